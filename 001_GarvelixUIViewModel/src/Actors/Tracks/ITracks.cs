@@ -1,0 +1,14 @@
+using System.Collections.ObjectModel;
+using System.Linq.Expressions;
+using Garvelix.UI.ViewModel.Actors.Voice;
+
+namespace Garvelix.UI.ViewModel.Actors.Tracks
+{
+	/// <summary>
+	/// Exposes an observable list of tracks for binding.
+	/// </summary>
+	public interface ITracks
+	{
+		ObservableCollection<Track> Tracks { get; }
+	}
+}

@@ -1,0 +1,15 @@
+namespace Garvelix.UI.View.Controls
+{
+	using System.Windows;
+	using System.Windows.Controls;
+
+	using Garvelix.UI.Library.Controls.Data;
+	using Garvelix.UI.Library.Math;
+
+	/// <summary>
+	/// A control that represents a generic 2 degree of freedom head look at control.
+	/// </summary>
+	public class HeadLookAtControl : LookAtControl
+	{
+	}
+}
