@@ -156,13 +156,14 @@ namespace Garvelix.UI.Library
 
         public void CopyTo(T[] array, int index)
         {
-            // The offset FirstIndex + index is passed as the destination array index, not as a
-            // source offset.
-            m_Collection.CopyTo(array, FirstIndex + index);
+            // Copies the items of the current page into the array, starting at index.
+            foreach (T item in this)
+                array[index++] = item;
         }
         public void CopyTo(Array array, int index)
         {
-            m_Collection.CopyTo(array.OfType<T>().ToArray(), FirstIndex + index);
+            foreach (T item in this)
+                array.SetValue(item, index++);
         }
 
         public int IndexOf(T item)
@@ -277,7 +278,7 @@ namespace Garvelix.UI.Library
         {
             get
             {
-                return Math.Min(FirstIndex + ItemsPerPage, m_Collection.Count);
+                return System.Math.Min(FirstIndex + ItemsPerPage, m_Collection.Count);
             }
         }
 

@@ -49,8 +49,8 @@ namespace Garvelix.UI.Library.Extensions
 			
 			// Both ends are clamped, so a line running past the edge is cut off and never written
 			// outside the buffer.
-			Int32 top = Math.Min(y0, y1).Clamp(0, bitmap.PixelHeight - 1);
-			Int32 bottom = Math.Max(y0, y1).Clamp(0, bitmap.PixelHeight - 1);
+			Int32 top = System.Math.Min(y0, y1).Clamp(0, bitmap.PixelHeight - 1);
+			Int32 bottom = System.Math.Max(y0, y1).Clamp(0, bitmap.PixelHeight - 1);
 			
 			IntPtr backBuffer = bitmap.BackBuffer;
 			Int32 stride = bitmap.BackBufferStride;
