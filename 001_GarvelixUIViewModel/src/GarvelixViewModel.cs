@@ -11,14 +11,9 @@ using Garvelix.UI.Library.Commands;
 using Garvelix.UI.Library.Extensions;
 using Garvelix.UI.ViewModel.Actors;
 using Garvelix.UI.ViewModel.Actors.Tracks;
-using Garvelix.UI.ViewModel.Camera;
 using Garvelix.UI.ViewModel.Data;
 using Garvelix.UI.ViewModel.Dialogs;
-using Garvelix.UI.ViewModel.Dialogs.Character;
 using Garvelix.UI.ViewModel.Dialogs.Editor;
-using Garvelix.UI.ViewModel.Import;
-using Garvelix.UI.ViewModel.Library;
-using Garvelix.UI.ViewModel.Library.Image;
 using Garvelix.UI.ViewModel.Licence;
 using Garvelix.UI.ViewModel.Media;
 using Garvelix.UI.ViewModel.NavBar;
@@ -26,7 +21,6 @@ using Garvelix.UI.ViewModel.Presets;
 using Garvelix.UI.ViewModel.Props;
 using Garvelix.UI.ViewModel.RenderLayers;
 using Garvelix.UI.ViewModel.State;
-using Garvelix.UI.ViewModel.Upload;
 using Garvelix.UI.ViewModel.View;
 using Clipboard = Garvelix.UI.ViewModel.State.Clipboard;
 using InputManager = Garvelix.UI.ViewModel.State.InputManager;
@@ -268,6 +262,11 @@ namespace Garvelix.UI.ViewModel
         {
             get { return m_VideoFileName.Value; }
             set { m_VideoFileName.Value = value; }
+        }
+        public bool IsPaymentRequired
+        {
+            get { return m_IsPaymentRequired.Value; }
+            set { m_IsPaymentRequired.Value = value; }
         }
 
         public bool IsBeta
@@ -729,7 +728,7 @@ namespace Garvelix.UI.ViewModel
         void Api_OnEditActorRequest(string actorID)
         {
             // Edit requests are ignored while the transport is recording or printing.
-            if ((Transport.State == RecordingTypeID.Recording) || (Transport.State == RecordingTypeID.Printing))
+            if ((Transport.State == RecordingTypeID.Record) || (Transport.State == RecordingTypeID.Video))
             {
                 return;
             }
@@ -898,7 +897,7 @@ namespace Garvelix.UI.ViewModel
                 case LicenceTypeID.PlayPlus:
                     ApplicationName = "Garvelix:Play+";
                     break;
-                case LicenceTypeID.Create:
+                case LicenceTypeID.Pro:
                     ApplicationName = "Garvelix:Pro";
                     break;
                 case LicenceTypeID.Lordevel:

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using Garvelix.Services.Api;
 using Garvelix.UI.Library;
 using Garvelix.UI.Library.Commands;
-using Garvelix.UI.ViewModel.Actors.DefaultTrack;
 using Garvelix.UI.ViewModel.Actors.Tracks;
 using Garvelix.UI.ViewModel.Commands;
 using Garvelix.UI.ViewModel.NavBar;
@@ -391,7 +390,7 @@ namespace Garvelix.UI.ViewModel.Actors
 		/// <param name="name">The suffix of the Label reference (might be null).</param>
 		/// <param name="image">The image basename (might be null).</param>
 		/// <returns>An instance of <see cref="IMenuItem"/>.</returns>
-		protected static IMenuItem CreateContextMenuSubMenu(string name, string image)
+		protected static IMenuItem CreateContextMenuSubMenu(string name, string image = null)
 		{
 			// A null or empty name gives no label, and a null or empty image gives no image. For
 			// example, image "Edit/Cut" becomes "/Resources/NavBar/Edit/Cut.png".

@@ -255,7 +255,7 @@ namespace Garvelix.UI.ViewModel.Actors
                return "/Resources/ActorTypes/Group.png";
             case ActorTypeID.ImportedProp:
                return "/Resources/ActorTypes/ImportedProp.png";
-            case ActorTypeID.Soundtrack:
+            case ActorTypeID.SoundTrack:
                return "/Resources/ActorTypes/SoundTrack.png";
          }
 

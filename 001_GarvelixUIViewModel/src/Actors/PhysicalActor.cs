@@ -305,12 +305,12 @@ namespace Garvelix.UI.ViewModel.Actors
 		/// </summary>
 		public Boolean CanLookAt
 		{
-			get { return (TypeID != ActorTypeID.ENVIRONMENT); }
+			get { return (TypeID != ActorTypeID.Environment); }
 		}
 
 		public Boolean CanMoveTo
 		{
-			get { return (TypeID != ActorTypeID.ENVIRONMENT); }
+			get { return (TypeID != ActorTypeID.Environment); }
 		}
 
 		#endregion

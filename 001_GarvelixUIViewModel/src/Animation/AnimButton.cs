@@ -7,7 +7,6 @@ using Garvelix.Services.Api;
 using Garvelix.Services.Data;
 using Garvelix.Services.Data.Animation;
 using Garvelix.UI.Library;
-using Garvelix.UI.Service;
 using Garvelix.UI.ViewModel.Actors;
 using Garvelix.UI.ViewModel.Data;
 

@@ -9,7 +9,6 @@ using Garvelix.UI.Library;
 using Garvelix.UI.Library.Commands;
 using Garvelix.UI.Library.Extensions;
 using Garvelix.UI.ViewModel.Actors;
-using Garvelix.UI.ViewModel.Actors.Characters;
 using Garvelix.UI.ViewModel.Actors.Tracks;
 using Garvelix.UI.ViewModel.Data;
 using Garvelix.UI.ViewModel.Dialogs;
@@ -84,8 +83,8 @@ namespace Garvelix.UI.ViewModel.Commands
         public static readonly ICommand CutChosenActor = new DelegateCommand(() => OnCutActor(GetVM().Actors.ChosenActor), () => CanCutActor(GetVM().Actors.ChosenActor));
         public static readonly ICommand CopyChosenActor = new DelegateCommand(() => OnCopyActor(GetVM().Actors.ChosenActor), () => CanCopyActor(GetVM().Actors.ChosenActor));
         public static readonly ICommand Paste = new DelegateCommand(OnPaste, () => CanPaste());
-        public static readonly ICommand Undo = new DelegateCommand(OnUndo, CanUndo);
-        public static readonly ICommand Redo = new DelegateCommand(OnRedo, CanRedo);
+        public static readonly DelegateCommand Undo = new DelegateCommand(OnUndo, CanUndo);
+        public static readonly DelegateCommand Redo = new DelegateCommand(OnRedo, CanRedo);
         public static readonly ICommand LookAtChosenActor = new DelegateCommand(() => OnLookAtActor(GetVM().Actors.ChosenActor), () => CanLookAtActor(GetVM().Actors.ChosenActor));
         public static readonly ICommand MoveToChosenActor = new DelegateCommand(() => OnMoveToActor(GetVM().Actors.ChosenActor), () => CanMoveToActor(GetVM().Actors.ChosenActor));
         public static readonly ICommand ToggleLitMode = new DelegateCommand(OnToggleLitMode);
@@ -496,7 +495,7 @@ namespace Garvelix.UI.ViewModel.Commands
             // This only runs when both the current and the last file name are blank.
             if (string.IsNullOrWhiteSpace(fileName))
             {
-                directory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                directory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
             }
 
             var dialog = new OpenFileDialogData
@@ -554,7 +553,7 @@ namespace Garvelix.UI.ViewModel.Commands
             if (String.IsNullOrWhiteSpace(fileName))
             {
                 defaultFilename = "Garvelix.set";
-                directory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                directory = System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal);
             }
 
             var dialog = new SaveFileDialogData

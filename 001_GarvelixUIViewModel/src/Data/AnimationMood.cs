@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 
 using Garvelix.Services.Api;
 using Garvelix.UI.Library;
-using Garvelix.UI.ViewModel.Themes;
 
 namespace Garvelix.UI.ViewModel.Data
 {

@@ -85,17 +85,17 @@ namespace Garvelix.UI.ViewModel.Data
         {
             switch (type)
             {
-                case ContentPackLicence.CPL_FREE:
+                case ContentPackLicence.Available:
                     IsPlayPlusRequired = false;
                     IsLicenceRequired = false;
                     break;
-                case ContentPackLicence.CPL_RESTRICTED:
+                case ContentPackLicence.RequiresLicence:
                     // Restricted packs need PlayPlus unless the current licence is a classroom
                     // licence, and always count as licence-required.
                     IsPlayPlusRequired = (GarvelixViewModel.Instance.Licence.TypeID != LicenceTypeID.LID_CLASSROOM_LICENCE);
                     IsLicenceRequired = true;
                     break;
-                case ContentPackLicence.CPL_PLAYPLUS:
+                case ContentPackLicence.RequiresPlayPlus:
                 case ContentPackLicence.CPL_ROYALTY:
                 // Royalty, PlayPlus and any unrecognised licence value all fall back to requiring
                 // PlayPlus.

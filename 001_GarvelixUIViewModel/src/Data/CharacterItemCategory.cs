@@ -51,7 +51,7 @@ namespace Garvelix.UI.ViewModel.Data
                 yield return category;
 
                 foreach (var subCategory in category.Categories)
-                    yield return subCategory;
+                    yield return (CharacterItemCategory)subCategory;
             }
         }
     }

@@ -3,7 +3,6 @@ namespace Garvelix.UI.ViewModel.Data
   using Garvelix.Services.Api;
   using Garvelix.UI.Library;
   using Garvelix.UI.ViewModel.Actors;
-  using Garvelix.UI.ViewModel.Actors.Characters;
   using Garvelix.UI.ViewModel.Props;
   using System.Collections.Generic;
   using System.Collections.ObjectModel;

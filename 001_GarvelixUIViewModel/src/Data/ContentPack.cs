@@ -25,8 +25,8 @@ namespace Garvelix.UI.ViewModel.Data
 
             // A new pack counts as not installed and up to date until the engine reports
             // otherwise.
-            var installedState = ContentPackInstalledState.CPIS_NOT_INSTALLED;
-            var updateState = ContentPackUpdateState.CPUS_UP_TO_DATE;
+            var installedState = ContentPackInstalledState.NotInstalled;
+            var updateState = ContentPackUpdateState.UpToDate;
             // Either state changing can alter every derived flag, so both members list the same
             // dependent property names.
             m_InstalledState = new NotifyMember<ContentPackInstalledState>(this, "InstalledState", installedState,
@@ -58,28 +58,28 @@ namespace Garvelix.UI.ViewModel.Data
         {
             get
             {
-                return InstalledState == ContentPackInstalledState.CPIS_NOT_INSTALLED;
+                return InstalledState == ContentPackInstalledState.NotInstalled;
             }
         }
         public Boolean IsInstalling
         {
             get
             {
-                return InstalledState == ContentPackInstalledState.CPIS_INSTALLING;
+                return InstalledState == ContentPackInstalledState.Installing;
             }
         }
         public Boolean IsInstalled
         {
             get
             {
-                return InstalledState == ContentPackInstalledState.CPIS_INSTALLED;
+                return InstalledState == ContentPackInstalledState.Installed;
             }
         }
         public Boolean IsToBeUninstalled
         {
             get
             {
-                return InstalledState == ContentPackInstalledState.CPIS_TO_BE_UNINSTALLED;
+                return InstalledState == ContentPackInstalledState.ToBeUninstalled;
             }
         }
         public ContentPackUpdateState UpdateState
@@ -97,7 +97,7 @@ namespace Garvelix.UI.ViewModel.Data
         {
             get
             {
-                if (IsInstalled && UpdateState == ContentPackUpdateState.CPUS_UP_TO_DATE)
+                if (IsInstalled && UpdateState == ContentPackUpdateState.UpToDate)
                 {
                     return true;
                 }
@@ -110,7 +110,7 @@ namespace Garvelix.UI.ViewModel.Data
             {
                 // Available means not installed yet offered; the engine reports this as an upgrade
                 // being available on an uninstalled pack.
-                if (IsNotInstalled && UpdateState == ContentPackUpdateState.CPUS_UPGRADE_AVAILABLE)
+                if (IsNotInstalled && UpdateState == ContentPackUpdateState.Available)
                 {
                     return true;
                 }
@@ -122,7 +122,7 @@ namespace Garvelix.UI.ViewModel.Data
             get
             {
                 // Same update state as IsAvailable, but told apart by the pack being installed.
-                if (IsInstalled && UpdateState == ContentPackUpdateState.CPUS_UPGRADE_AVAILABLE)
+                if (IsInstalled && UpdateState == ContentPackUpdateState.Available)
                 {
                     return true;
                 }
@@ -135,7 +135,7 @@ namespace Garvelix.UI.ViewModel.Data
             {
                 // Checked without regard to install state, so it can be true alongside any of the
                 // install flags.
-                if (UpdateState == ContentPackUpdateState.CPUS_REQUIRES_NEWER_VERSION)
+                if (UpdateState == ContentPackUpdateState.RequiresNewVersion)
                 {
                     return true;
                 }

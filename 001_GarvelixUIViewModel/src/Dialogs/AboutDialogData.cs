@@ -214,7 +214,7 @@ namespace Garvelix.UI.ViewModel.Dialogs
             Process process = Process.Start(new ProcessStartInfo(
               "dxdiag.exe",
               string.Format("/t {0} \"{1}\"",
-                Environment.Is64BitProcess ? "/64bit" : "",
+                System.Environment.Is64BitProcess ? "/64bit" : "",
                 tempFileName))
                 {
                   UseShellExecute = true,
@@ -223,10 +223,10 @@ namespace Garvelix.UI.ViewModel.Dialogs
             if (process != null)
             {
               process.WaitForExit();
-              m_SysInfo = File.ReadAllText(tempFileName);
+              m_SysInfo = System.IO.File.ReadAllText(tempFileName);
               try
               {
-                File.Delete(tempFileName);
+                System.IO.File.Delete(tempFileName);
               }
               catch
               {

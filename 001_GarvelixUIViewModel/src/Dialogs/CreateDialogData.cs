@@ -25,7 +25,7 @@ namespace Garvelix.UI.ViewModel.Dialogs
 		{
 			// Changing the tab raises change notifications for all six Is* flags, so radio-style
 			// bindings refresh together.
-			m_Tab = new Library.NotifyMember<CreateTab>(this, null, CreateTab.Characters, "IsCharacters", "IsProps", "IsBackdrops", "IsEffects", "IsLights", "IsFavourites");
+			m_Tab = new Library.NotifyMember<CreateTab>(this, (string)null, CreateTab.Characters, "IsCharacters", "IsProps", "IsBackdrops", "IsEffects", "IsLights", "IsFavourites");
 			RecentProps = new System.Collections.ObjectModel.ObservableCollection<PropItem>();
 			// Filled once here; afterwards it is refreshed only while the PropsChanged handler is
 			// attached.
@@ -176,7 +176,7 @@ namespace Garvelix.UI.ViewModel.Dialogs
 		
 		/// <summary>
 		/// First throws if a favourite points at an item missing from the database; Hat and
-		/// PropImport fall to the default and return null.
+		/// ImportedProp fall to the default and return null.
 		/// </summary>
 		private string GetFavouriteCategoryLabel(Favourite favourite)
 		{
@@ -217,7 +217,7 @@ namespace Garvelix.UI.ViewModel.Dialogs
                         // favourites.
                         CreateFavouriteCategory(allCategory.Items.Where(f => f.TypeID == Services.Api.ActorTypeID.Character || f.TypeID == Services.Api.ActorTypeID.Hat), "CATEGORY_CHARACTER");
                         // Imported props are grouped with ordinary props.
-                        CreateFavouriteCategory(allCategory.Items.Where(f => f.TypeID == Services.Api.ActorTypeID.Prop || f.TypeID == Services.Api.ActorTypeID.PropImport), "CATEGORY_PROP");
+                        CreateFavouriteCategory(allCategory.Items.Where(f => f.TypeID == Services.Api.ActorTypeID.Prop || f.TypeID == Services.Api.ActorTypeID.ImportedProp), "CATEGORY_PROP");
                         CreateFavouriteCategory(allCategory.Items.Where(f => f.TypeID == Services.Api.ActorTypeID.Backdrop), "CATEGORY_BACKDROP");
                         CreateFavouriteCategory(allCategory.Items.Where(f => f.TypeID == Services.Api.ActorTypeID.Effect), "CATEGORY_EFFECT");
                         CreateFavouriteCategory(allCategory.Items.Where(f => f.TypeID == Services.Api.ActorTypeID.Light), "CATEGORY_LIGHT");

@@ -427,7 +427,7 @@ namespace Garvelix.UI.ViewModel.Dialogs
             try
             {
                 // Code is read on the worker thread, after OnUpgrade has already returned.
-                webResult = Services.Website.ServiceManager.Service.RequestLicenceActivation(Code, GetMacAddress(), ref licenceData);
+                webResult = Services.Website.ServiceManager.Service.RequestLicenceActivation(Code, GetMacAddress(), out licenceData);
                 if (licenceData != null)
                     licenceData = licenceData.Replace("\r", "");
             }
@@ -457,9 +457,11 @@ namespace Garvelix.UI.ViewModel.Dialogs
                     LicenceActivationResult apiResult = ApiManager.ActivateLicence(licenceData);
                     switch (apiResult)
                     {
-                        case LicenceActivationResult.Success:
-                        case LicenceActivationResult.Upgraded:
+                        case LicenceActivationResult.Upgrade:
                             Page = Pages.Success_Upgrade;
+                            break;
+                        case LicenceActivationResult.Sidegrade:
+                            Page = Pages.Success_Sidegrade;
                             break;
                         default:
                             ErrorCode = string.Format("E{0}", (int)apiResult);
@@ -472,13 +474,13 @@ namespace Garvelix.UI.ViewModel.Dialogs
                         () => LicenceInfo
                         );
                     break;
-                case Services.Website.ActivationRequestResult.NoConnection:
+                case Services.Website.ActivationRequestResult.NetworkError:
                     Page = Pages.Failure_NoConnection;
                     break;
-                case Services.Website.ActivationRequestResult.InvalidKey:
+                case Services.Website.ActivationRequestResult.CantFindDetails:
                     Page = Pages.Failure_InvalidKey;
                     break;
-                case Services.Website.ActivationRequestResult.TooManyActivations:
+                case Services.Website.ActivationRequestResult.TooManyActivation:
                     Page = Pages.Failure_TooManyActivations;
                     break;
                 default:

@@ -13,7 +13,7 @@ using Garvelix.UI.ViewModel.View;
 using Garvelix.UI.ViewModel.State;
 using Garvelix.UI.ViewModel.Data;
 using Garvelix.UI.ViewModel.Dialogs.File;
-using Garvelix.UI.ViewModel.State.VideoManager;
+using static Garvelix.UI.ViewModel.State.VideoManager;
 using Garvelix.UI.ViewModel.Choices;
 
 namespace Garvelix.UI.ViewModel.Dialogs
@@ -144,6 +144,11 @@ namespace Garvelix.UI.ViewModel.Dialogs
         {
             get { return m_IsPremiumFormat.Value; }
             private set { m_IsPremiumFormat.Value = value; }
+        }
+
+        public Boolean IsPaymentRequired
+        {
+            get { return GetVM().IsPaymentRequired; }
         }
 
         public TimeSpan StartTime
@@ -344,12 +349,21 @@ namespace Garvelix.UI.ViewModel.Dialogs
         {
             if (!IsMakingVideo)
             {
+                // A premium format must be paid for before it is rendered, and only the engine
+                // knows whether it has been.
+                VideoFormatItem format = GetVM().Video.VideoFormat;
+                GetVM().IsPaymentRequired = ((format != null) && format.IsPremium && !ApiManager.IsRenderPurchased());
+
                 // The times are compared in whole milliseconds, so a range shorter than 1 ms
                 // counts as zero length. Casting to Int32 limits the range to about 24.8 days.
                 Int32 startMS = (Int32) StartTime.TotalMilliseconds;
                 Int32 endMS = (Int32) EndTime.TotalMilliseconds;
 
-                if (startMS >= endMS)
+                if (IsPaymentRequired)
+                {
+                    ShowRequiresPaymentError();
+                }
+                else if (startMS >= endMS)
                 {
                     ShowZeroLengthError();
                 }

@@ -12,7 +12,6 @@ using Garvelix.UI.Library.Extensions;
 using Garvelix.UI.ViewModel.Commands;
 using Garvelix.UI.ViewModel.Data;
 using Garvelix.UI.ViewModel.State;
-using Garvelix.UI.ViewModel.Stock.Modeller;
 using Garvelix.UI.ViewModel.View;
 
 namespace Garvelix.UI.ViewModel.Dialogs
@@ -164,7 +163,7 @@ namespace Garvelix.UI.ViewModel.Dialogs
 				{
 					RecentScenes.Add(scene);
 				}
-				else if (File.Exists(fileName))
+				else if (System.IO.File.Exists(fileName))
 				{
 					// The scene might not be in the database yet
 					scene = new PresetSceneItem

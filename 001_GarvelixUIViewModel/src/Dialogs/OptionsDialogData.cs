@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using Garvelix.UI.Library;
 using Garvelix.UI.Library.Commands;
-using Garvelix.UI.ViewModel.State.VideoManager;
+using static Garvelix.UI.ViewModel.State.VideoManager;
 using Garvelix.Services.Api;
 using Garvelix.UI.ViewModel.View;
 using Garvelix.UI.ViewModel.Choices;

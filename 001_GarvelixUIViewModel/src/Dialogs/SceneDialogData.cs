@@ -292,12 +292,12 @@ namespace Garvelix.UI.ViewModel.Dialogs
                 case ActorTypeID.Backdrop:
                 case ActorTypeID.Effect:
                 case ActorTypeID.Group:
-                case ActorTypeID.Imported:
+                case ActorTypeID.ImportedCharacter:
                 case ActorTypeID.Wall:
                     // If the category is "any", "props" or "characters" and we have an item that matches then return it.
                     if (categoryTypeID == ActorTypeID.Actor || typeID == categoryTypeID ||
                         (categoryTypeID == ActorTypeID.Prop && typeID == ActorTypeID.Wall) ||
-                        (categoryTypeID == ActorTypeID.Character && typeID == ActorTypeID.Imported))
+                        (categoryTypeID == ActorTypeID.Character && typeID == ActorTypeID.ImportedCharacter))
                         return true;
 
                     break;

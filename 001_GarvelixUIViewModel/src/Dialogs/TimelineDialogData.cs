@@ -45,11 +45,11 @@ namespace Garvelix.UI.ViewModel.Dialogs
 			// Cameras are matched by owner type rather than track type, so every visible,
 			// non-default track of a camera actor counts here, including camera cut tracks.
 			FilterCameras = new Filter(CreateFilterLocalisation("CAMERAS"), "/GarvelixUIView;component/Resources/TrackTypes/Camera.png", GetVM().Tracks.AllTracks, t => FilterPredicate(t) && t.Owner != null && t.Owner.TypeID == ActorTypeID.Camera, IsDirecting);
-			FilterCameraCuts = new Filter(CreateFilterLocalisation("CAMERA_CUTS"), "/GarvelixUIView;component/Resources/TrackTypes/Camera.png", GetVM().Tracks.AllTracks, t => FilterPredicate(t, TrackTypeID.CameraCut), IsDirecting);
+			FilterCameraCuts = new Filter(CreateFilterLocalisation("CAMERA_CUTS"), "/GarvelixUIView;component/Resources/TrackTypes/Camera.png", GetVM().Tracks.AllTracks, t => FilterPredicate(t, TrackTypeID.Camera), IsDirecting);
 			FilterActions = new Filter(CreateFilterLocalisation("CHARACTER_ACTIONS"), "/GarvelixUIView;component/Resources/TrackTypes/CharacterAction.png", GetVM().Tracks.AllTracks, t => FilterPredicate(t, TrackTypeID.CharacterAction), IsDirecting);
-			FilterMovement = new Filter(CreateFilterLocalisation("CHARACTER_MOVEMENT"), "/GarvelixUIView;component/Resources/TrackTypes/CharacterMove.png", GetVM().Tracks.AllTracks, t => FilterPredicate(t, TrackTypeID.CharacterMovement), IsDirecting);
-			FilterAudio = new Filter(CreateFilterLocalisation("AUDIO"), "/GarvelixUIView;component/Resources/TrackTypes/Sound.png", GetVM().Tracks.AllTracks, t => FilterPredicate(t, TrackTypeID.AudioRecording, TrackTypeID.AudioLoop), IsDirecting);
-			FilterHead = new Filter(CreateFilterLocalisation("HEAD"), "/GarvelixUIView;component/Resources/TrackTypes/EyeDirection.png", GetVM().Tracks.AllTracks, t => FilterPredicate(t, TrackTypeID.FacialLook, TrackTypeID.FacialAnimation, TrackTypeID.FacialAnimation2), IsDirecting);
+			FilterMovement = new Filter(CreateFilterLocalisation("CHARACTER_MOVEMENT"), "/GarvelixUIView;component/Resources/TrackTypes/CharacterMove.png", GetVM().Tracks.AllTracks, t => FilterPredicate(t, TrackTypeID.CharacterMove), IsDirecting);
+			FilterAudio = new Filter(CreateFilterLocalisation("AUDIO"), "/GarvelixUIView;component/Resources/TrackTypes/Sound.png", GetVM().Tracks.AllTracks, t => FilterPredicate(t, TrackTypeID.Sound), IsDirecting);
+			FilterHead = new Filter(CreateFilterLocalisation("HEAD"), "/GarvelixUIView;component/Resources/TrackTypes/EyeDirection.png", GetVM().Tracks.AllTracks, t => FilterPredicate(t, TrackTypeID.EyeDirection, TrackTypeID.FacialAnimation, TrackTypeID.FacialAnimation2), IsDirecting);
 			FilterCharacterProperties = new Filter(CreateFilterLocalisation("CHARACTER_PROPERTIES"), "/GarvelixUIView;component/Resources/TrackTypes/CharacterProperties.png", GetVM().Tracks.AllTracks, t => FilterCharacterPropertiesPredicate(t), IsDirecting);
 			FilterObjectMovement = new Filter(CreateFilterLocalisation("OBJECT_MOVEMENT"), "/GarvelixUIView;component/Resources/TrackTypes/ObjectMove.png", GetVM().Tracks.AllTracks, t => FilterObjectMovementPredicate(t), IsDirecting);
 			FilterObjectProperties = new Filter(CreateFilterLocalisation("OBJECT_PROPERTIES"), "/GarvelixUIView;component/Resources/TrackTypes/Property.png", GetVM().Tracks.AllTracks, t => FilterObjectPropertiesPredicate(t), IsDirecting);
@@ -713,12 +713,12 @@ namespace Garvelix.UI.ViewModel.Dialogs
 		}
 
 		/// <summary>
-		/// Appearance tracks belong here only when owned by a character item or a character. For a
+		/// Property tracks belong here only when owned by a character item or a character. For a
 		/// character item, the chosen state of its owning actor decides.
 		/// </summary>
 		private bool FilterCharacterPropertiesPredicate(Track track)
 		{
-			if (FilterPredicate(track, TrackTypeID.Appearance))
+			if (FilterPredicate(track, TrackTypeID.Property))
 			{
 				var item = track.Owner as CharacterItem;
 
@@ -739,12 +739,12 @@ namespace Garvelix.UI.ViewModel.Dialogs
 		}
 
 		/// <summary>
-		/// Transform tracks on anything that is neither a camera nor a character. This dereferences
+		/// ObjectMove tracks on anything that is neither a camera nor a character. This dereferences
 		/// Owner, so it relies on FilterPredicate having accepted the track first.
 		/// </summary>
 		private bool FilterObjectMovementPredicate(Track track)
 		{
-			if (FilterPredicate(track, TrackTypeID.Transform) && track.Owner.TypeID != ActorTypeID.Camera && track.Owner.TypeID != ActorTypeID.Character)
+			if (FilterPredicate(track, TrackTypeID.ObjectMove) && track.Owner.TypeID != ActorTypeID.Camera && track.Owner.TypeID != ActorTypeID.Character)
 			{
 				return true;
 			}
@@ -753,12 +753,12 @@ namespace Garvelix.UI.ViewModel.Dialogs
 		}
 
 		/// <summary>
-		/// Appearance tracks that are not character items, cameras or characters, which keeps them
+		/// Property tracks that are not character items, cameras or characters, which keeps them
 		/// apart from the character properties filter.
 		/// </summary>
 		private bool FilterObjectPropertiesPredicate(Track track)
 		{
-			if (FilterPredicate(track, TrackTypeID.Appearance) && (track.Owner is CharacterItem) == false && track.Owner.TypeID != ActorTypeID.Camera && track.Owner.TypeID != ActorTypeID.Character)
+			if (FilterPredicate(track, TrackTypeID.Property) && (track.Owner is CharacterItem) == false && track.Owner.TypeID != ActorTypeID.Camera && track.Owner.TypeID != ActorTypeID.Character)
 			{
 				return true;
 			}

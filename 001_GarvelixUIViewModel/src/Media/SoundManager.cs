@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Garvelix.Services.Api;
-using UIEventArgs = Garvelix.UI.Library.EventArgs;
+using Garvelix.UI.Library;
 
 namespace Garvelix.UI.ViewModel.Media
 {
@@ -102,22 +102,22 @@ namespace Garvelix.UI.ViewModel.Media
         /// <summary>
         /// Events start with an empty delegate so they can be raised without a null check.
         /// </summary>
-        public event EventHandler<UIEventArgs<Sound>> SoundPlaybackStarted =
+        public event EventHandler<EventArgs<Sound>> SoundPlaybackStarted =
             delegate { };
 
-        public event EventHandler<UIEventArgs<Sound>> SoundPlaybackUpdated =
+        public event EventHandler<EventArgs<Sound>> SoundPlaybackUpdated =
             delegate { };
 
-        public event EventHandler<UIEventArgs<Sound>> SoundPlaybackStopped =
+        public event EventHandler<EventArgs<Sound>> SoundPlaybackStopped =
             delegate { };
 
         public event EventHandler SoundRecordingStarted =
             delegate { };
 
-        public event EventHandler<UIEventArgs<float>> SoundRecordingVolumeChanged =
+        public event EventHandler<EventArgs<float>> SoundRecordingVolumeChanged =
             delegate { };
 
-        public event EventHandler<UIEventArgs<TimeSpan>> SoundRecordingDurationChanged =
+        public event EventHandler<EventArgs<TimeSpan>> SoundRecordingDurationChanged =
             delegate { };
 
         public event EventHandler SoundRecordingStopped =
@@ -184,7 +184,7 @@ namespace Garvelix.UI.ViewModel.Media
                 // never shows a stale time.
                 sound.CurrentTime = TimeSpan.Zero;
 
-                SoundPlaybackStarted(this, new UIEventArgs<Sound>(sound));
+                SoundPlaybackStarted(this, new EventArgs<Sound>(sound));
             }
         }
 
@@ -196,7 +196,7 @@ namespace Garvelix.UI.ViewModel.Media
                 sound.IsPlaying = false;
                 sound.CurrentTime = TimeSpan.Zero;
 
-                SoundPlaybackStopped(this, new UIEventArgs<Sound>(sound));
+                SoundPlaybackStopped(this, new EventArgs<Sound>(sound));
             }
         }
 
@@ -210,7 +210,7 @@ namespace Garvelix.UI.ViewModel.Media
                     TimeSpan.FromMilliseconds(time);
                 sound.Volume = volume;
 
-                SoundPlaybackUpdated(this, new UIEventArgs<Sound>(sound));
+                SoundPlaybackUpdated(this, new EventArgs<Sound>(sound));
             }
         }
 
@@ -225,10 +225,10 @@ namespace Garvelix.UI.ViewModel.Media
         {
             // Volume is raised before duration on every progress tick; the isRecording flag is not
             // used here.
-            SoundRecordingVolumeChanged(this, new UIEventArgs<float>(volume));
+            SoundRecordingVolumeChanged(this, new EventArgs<float>(volume));
 
             SoundRecordingDurationChanged(this,
-                new UIEventArgs<TimeSpan>(TimeSpan.FromMilliseconds(duration)));
+                new EventArgs<TimeSpan>(TimeSpan.FromMilliseconds(duration)));
         }
 
         private void Api_OnSoundRecordingStopped()

@@ -36,13 +36,13 @@ namespace Garvelix.UI.ViewModel.Media
             {
                 if (width > 0 && height > 0 && pData != IntPtr.Zero)
                 {
-                    if (format == TextureFormat.FormatBGRA32)
+                    if (format == TextureFormat.A8R8G8B8)
                     {
                         // Stride is 4 bytes per pixel, so a 64x32 texture is a 256-byte stride and
                         // an 8192-byte buffer.
                         bitmapSource = BitmapSource.Create(width, height, 96, 96, PixelFormats.Bgra32, null, pData, width * height * 4, width * 4);
                     }
-                    else if (format == TextureFormat.FormatDxt1Compression)
+                    else if (format == TextureFormat.Dxt1)
                     {
                         // DXT data is expanded into one 32-bit BGRA value per pixel; the array is
                         // pinned only while it is decoded and copied into the bitmap.
@@ -56,7 +56,7 @@ namespace Garvelix.UI.ViewModel.Media
                             }
                         }
                     }
-                    else if (format == TextureFormat.FormatDxt5Compression)
+                    else if (format == TextureFormat.Dxt5)
                     {
                         uint[] decompressed = new uint[width * height];
                         unsafe

@@ -9,7 +9,6 @@ using Garvelix.Services.Api;
 using Garvelix.UI.Library;
 using Garvelix.UI.Library.Extensions;
 using Garvelix.UI.ViewModel.Actors;
-using Garvelix.UI.ViewModel.Themes;
 
 namespace Garvelix.UI.ViewModel.Presets
 {

@@ -1,7 +1,6 @@
 using Garvelix.Services.Api;
 using Garvelix.UI.Library;
 using Garvelix.UI.Library.Commands;
-using Garvelix.UI.Library.Serialisation;
 
 namespace Garvelix.UI.ViewModel.Presets
 {
@@ -47,7 +46,7 @@ namespace Garvelix.UI.ViewModel.Presets
         public Favourite()
         {
             m_ID = new NotifyMember<int>(this, "ID", -1);
-            m_TypeID = new NotifyMember<ActorTypeID>(this, "TypeID", ActorTypeID.Unknown);
+            m_TypeID = new NotifyMember<ActorTypeID>(this, "TypeID", ActorTypeID.None);
             m_ItemID = new NotifyMember<int>(this, "ItemID", -1);
             m_Label = new NotifyMember<string>(this, "Label", null);
             m_Icon = new NotifyMember<string>(this, "Icon", null);

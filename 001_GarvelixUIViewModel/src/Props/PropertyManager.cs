@@ -6,7 +6,6 @@ using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 
-using Garvelix.Engine;
 using Garvelix.Services.Api;
 using Garvelix.UI.ViewModel.Media;
 using Garvelix.UI.ViewModel.Data;
@@ -14,9 +13,7 @@ using Garvelix.UI.ViewModel.Actors;
 using Garvelix.UI.ViewModel.Actors.Tracks;
 
 using Garvelix.UI.Library;
-using Garvelix.UI.Library.Pickers;
 using Garvelix.UI.Library.Commands;
-using Garvelix.UI.Library.Dialogs.Messages;
 
 namespace Garvelix.UI.ViewModel.Props
 {

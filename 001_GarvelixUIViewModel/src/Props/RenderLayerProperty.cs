@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using Garvelix.Engine.Host;
 using Garvelix.Services.Api;
 using Garvelix.UI.ViewModel.RenderLayers;
 

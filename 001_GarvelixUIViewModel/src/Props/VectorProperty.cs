@@ -2,18 +2,7 @@ using System.Diagnostics;
 
 using Garvelix.Services.Api;
 using Garvelix.UI.ViewModel.Actors;
-using Garvelix.UI.ViewModel.Animations;
-using Garvelix.UI.ViewModel.Cameras;
-using Garvelix.UI.ViewModel.Characters;
 using Garvelix.UI.ViewModel.Data;
-using Garvelix.UI.ViewModel.Effects;
-using Garvelix.UI.ViewModel.MovementPaths;
-using Garvelix.UI.ViewModel.Objects;
-using Garvelix.UI.ViewModel.Panels;
-using Garvelix.UI.ViewModel.Particles;
-using Garvelix.UI.ViewModel.Skins;
-using Garvelix.UI.ViewModel.Sounds;
-using Garvelix.UI.ViewModel.Themes;
 
 using Garvelix.UI.Library;
 using Garvelix.UI.Library.Extensions;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using sys = System.Diagnostics;
-using Garvelix.UI.Service;
 using Garvelix.UI.ViewModel.Dialogs;
 using Garvelix.UI.ViewModel.Dialogs.Direct;
 using Garvelix.UI.ViewModel.Dialogs.Editor;

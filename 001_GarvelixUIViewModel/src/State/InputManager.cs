@@ -134,7 +134,7 @@ namespace Garvelix.UI.ViewModel.State
             {
                 if (GetVM().Transport.IsStopped)
                 {
-                    if (Services.Api.ApiManager.IsFeatureLicenced(Services.Api.FeatureTypeID.AdvancedTiledScreenGrab))
+                    if (Services.Api.ApiManager.IsFeatureLicenced(Services.Api.FeatureTypeID.LargeScreenshot))
                     {
                         // Both numeric arguments are passed to the console exactly as written
                         // here.

@@ -6,9 +6,6 @@ using Garvelix.Services.Api;
 
 using Garvelix.UI.Library;
 using Garvelix.UI.ViewModel.Actors;
-using Garvelix.UI.ViewModel.Effects;
-using Garvelix.UI.ViewModel.Skins;
-using Garvelix.UI.ViewModel.Themes;
 
 namespace Garvelix.UI.ViewModel.State
 {

@@ -19,6 +19,7 @@ namespace Garvelix.UI.ViewModel.State
         private readonly NotifyMember<TimeSpan> m_CurrentTime;
         private readonly NotifyMember<TimeSpan> m_StartTime;
         private readonly NotifyMember<TimeSpan> m_EndTime;
+        private int m_CountDown;
 
         public event EventHandler<ChangedEventArgs<TimeSpan>> CurrentTimeChanged = delegate { };
         public event EventHandler<ChangedEventArgs<TimeSpan>> StartTimeChanged = delegate { };
@@ -66,6 +67,7 @@ namespace Garvelix.UI.ViewModel.State
             ApiManager.OnBlockTimeChanged += ApiManager_OnBlockTimeChanged;
             ApiManager.OnBlockDeleted += ApiManager_OnBlockDeleted;
             ApiManager.OnBlockSpawned += ApiManager_OnBlockSpawned;
+            ApiManager.OnCountdownTick += ApiManager_OnCountdownTick;
         }
 
         public bool IsStatePending
@@ -166,7 +168,7 @@ namespace Garvelix.UI.ViewModel.State
         }
         public bool IsPlaying
         {
-            get { return State == RecordingTypeID.Playback || PendingState == RecordingTypeID.Playback; }
+            get { return State == RecordingTypeID.Play || PendingState == RecordingTypeID.Play; }
         }
         public bool CanPlay
         {
@@ -627,6 +629,13 @@ namespace Garvelix.UI.ViewModel.State
         private void Api_OnTransportEndTimeChanged(int end)
         {
             EndTime = TimeSpan.FromMilliseconds(end);
+        }
+
+        private void ApiManager_OnCountdownTick(int seconds)
+        {
+            int oldCountDown = m_CountDown;
+            m_CountDown = seconds;
+            CountDownTick(this, new ChangedEventArgs<int>(seconds, oldCountDown));
         }
 
         private void ApiManager_OnBlockTimeChanged(string blockID, int time, int duration, int desiredDuration)

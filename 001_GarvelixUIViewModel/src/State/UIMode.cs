@@ -110,7 +110,7 @@ namespace Garvelix.UI.ViewModel.State
 
         /// <summary>
         /// Prepare and direct variants of the same activity share an action; for example, both
-        /// PrepareDialogue and DirectDialogue map to Speech.
+        /// PrepareDialogue and DirectDialogue map to Dialogue.
         /// </summary>
         public static Api.DirectAction GetDirectAction(UIModes mode)
         {
@@ -125,11 +125,11 @@ namespace Garvelix.UI.ViewModel.State
 
                 case UIModes.PrepareCharacterActions:
                 case UIModes.DirectCharacterActions:
-                    return Api.DirectAction.Animation;
+                    return Api.DirectAction.Action;
 
                 case UIModes.PrepareDialogue:
                 case UIModes.DirectDialogue:
-                    return Api.DirectAction.Speech;
+                    return Api.DirectAction.Dialogue;
 
                 case UIModes.DirectCharacterEyesAndHead:
                     return Api.DirectAction.Properties;

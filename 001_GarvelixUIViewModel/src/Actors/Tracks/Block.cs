@@ -483,9 +483,9 @@ namespace Garvelix.UI.ViewModel.Actors.Tracks
             {
                 var canDel = true;
 
-                // A Camera1 block can be deleted only while its track holds more than one block,
+                // A Camera block can be deleted only while its track holds more than one block,
                 // so a track always keeps at least one camera block.
-                if (this.TypeID == Garvelix.Services.Api.BlockTypeID.Camera1)
+                if (this.TypeID == Garvelix.Services.Api.BlockTypeID.Camera)
                 {
                     canDel = this.Owner.Blocks.Count() > 1;
                 }

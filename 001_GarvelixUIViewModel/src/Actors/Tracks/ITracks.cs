@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using System.Linq.Expressions;
-using Garvelix.UI.ViewModel.Actors.Voice;
 
 namespace Garvelix.UI.ViewModel.Actors.Tracks
 {

@@ -110,7 +110,7 @@ namespace Garvelix.UI.ViewModel.Actors.Tracks
 
                 if (Owner != null)
                 {
-                    if (TypeID == TrackTypeID.Action)
+                    if (TypeID == TrackTypeID.CharacterAction)
                     {
                         var control = Owner as CharacterItem;
                         if (control != null)

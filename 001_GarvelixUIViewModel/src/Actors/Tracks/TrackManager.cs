@@ -113,11 +113,11 @@ namespace Garvelix.UI.ViewModel.Actors.Tracks
                 case TrackTypeID.CharacterMove: return "/Resources/TrackTypes/CharacterMove.png";
                 case TrackTypeID.EyeDirection: return "/Resources/TrackTypes/EyeDirection.png";
                 case TrackTypeID.EyeSize: return "/Resources/TrackTypes/EyeSize.png";
-                case TrackTypeID.HeadAngle: return "/Resources/TrackTypes/HeadDirection.png";
+                case TrackTypeID.HeadDirection: return "/Resources/TrackTypes/HeadDirection.png";
                 case TrackTypeID.ObjectMove: return "/Resources/TrackTypes/ObjectMove.png";
                 case TrackTypeID.Property: return "/Resources/TrackTypes/Property.png";
                 case TrackTypeID.Sound: return "/Resources/TrackTypes/Sound.png";
-                case TrackTypeID.Dialogue: return "/Resources/TrackTypes/Speech.png";
+                case TrackTypeID.Speech: return "/Resources/TrackTypes/Speech.png";
 			}
 
             return string.Empty;
@@ -135,11 +135,11 @@ namespace Garvelix.UI.ViewModel.Actors.Tracks
                 case BlockTypeID.CharacterMove: return "/Resources/TrackTypes/CharacterMove.png";
                 case BlockTypeID.EyeDirection: return "/Resources/TrackTypes/EyeDirection.png";
                 case BlockTypeID.EyeSize: return "/Resources/TrackTypes/EyeSize.png";
-                case BlockTypeID.HeadAngle: return "/Resources/TrackTypes/HeadDirection.png";
+                case BlockTypeID.HeadDirection: return "/Resources/TrackTypes/HeadDirection.png";
                 case BlockTypeID.ObjectMove: return "/Resources/TrackTypes/ObjectMove.png";
                 case BlockTypeID.Property: return "/Resources/TrackTypes/Property.png";
                 case BlockTypeID.Sound: return "/Resources/TrackTypes/Sound.png";
-                case BlockTypeID.Dialogue: return "/Resources/TrackTypes/Speech.png";
+                case BlockTypeID.Speech: return "/Resources/TrackTypes/Speech.png";
             }
 
             return string.Empty;
@@ -198,7 +198,7 @@ namespace Garvelix.UI.ViewModel.Actors.Tracks
                     CameraCutTrack = track;
                     break;
 
-                case TrackTypeID.Cue:
+                case TrackTypeID.CuePoint:
                     CuePointTrack = track;
                     break;
             }
@@ -384,7 +384,7 @@ namespace Garvelix.UI.ViewModel.Actors.Tracks
                 {
                     case UIModes.PrepareDialogue:
                     case UIModes.DirectDialogue:
-                        return (track.TypeID == TrackTypeID.Dialogue);
+                        return (track.TypeID == TrackTypeID.Speech);
 
                     case UIModes.PrepareSoundEffects:
                     case UIModes.DirectSoundEffects:
@@ -397,7 +397,7 @@ namespace Garvelix.UI.ViewModel.Actors.Tracks
                         {
                             case TrackTypeID.EyeDirection:
                             case TrackTypeID.EyeSize:
-                            case TrackTypeID.HeadAngle:
+                            case TrackTypeID.HeadDirection:
                                 return true;
                         }
                         break;

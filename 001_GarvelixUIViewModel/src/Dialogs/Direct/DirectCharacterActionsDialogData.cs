@@ -239,7 +239,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Direct
                         dialog.ShowDialog(true);
                     }
                     // Show the imported animations dialog.
-                    else if (character.TypeID == ActorTypeID.Imported)
+                    else if (character.TypeID == ActorTypeID.ImportedCharacter)
                     {
                         var dialog = new ImportedActionPickerDialogData(character, action);
                         dialog.Picked += (sender, e) => ApiManager.SetCharacterActionButton(character.ID, index, e.Value.ID);

@@ -32,7 +32,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Direct
         {
             // The dialog opens on the eye position tab. When the tab changes, change notification
             // is raised for all three Is* properties, so bound radio buttons stay exclusive.
-            m_Tab = new Library.NotifyMember<Tabs>(this, null, Tabs.EyePosition, "IsHeadPosition", "IsEyePosition", "IsEyeSize");
+            m_Tab = new Library.NotifyMember<Tabs>(this, (string)null, Tabs.EyePosition, "IsHeadPosition", "IsEyePosition", "IsEyeSize");
         }
 
         #region Properties

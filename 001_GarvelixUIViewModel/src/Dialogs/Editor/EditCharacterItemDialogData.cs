@@ -1,10 +1,8 @@
 namespace Garvelix.UI.ViewModel.Dialogs.Editor
 {
   using Garvelix.UI.Library;
-  using Garvelix.UI.Library.Collections;
   using Garvelix.UI.Library.Commands;
   using Garvelix.UI.ViewModel.Actors;
-  using Garvelix.UI.ViewModel.Actors.Characters;
   using Garvelix.UI.ViewModel.Props;
   using Garvelix.UI.ViewModel.View;
   using System;

@@ -10,7 +10,6 @@ using Garvelix.UI.ViewModel.Actors;
 using Garvelix.UI.ViewModel.Animation;
 using Garvelix.UI.ViewModel.Commands;
 using Garvelix.UI.ViewModel.Data;
-using Garvelix.UI.ViewModel.Stock.Modeller;
 using Garvelix.UI.ViewModel.View;
 
 namespace Garvelix.UI.ViewModel.Dialogs.Picker

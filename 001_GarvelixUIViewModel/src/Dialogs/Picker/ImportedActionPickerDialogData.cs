@@ -135,7 +135,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Picker
         {
             // Missing files and imports made before the Api is initialised are skipped without any
             // error.
-            if (File.Exists(fileName) && Services.Api.ApiManager.IsInitialised)
+            if (System.IO.File.Exists(fileName) && Services.Api.ApiManager.IsInitialised)
             {
                 Services.Api.ApiManager.ImportCharacterAnimation(this.Character.ID, fileName);
             }
