@@ -189,7 +189,7 @@ namespace Garvelix.Services.Data
 
         public int GetContentPackIDByCharacterItemID(int styleID, int itemID)
         {
-            return GetContentPackIDByItemIDAndOwnerID(ContentPackData.Props, itemID, styleID);
+            return GetContentPackIDByItemIDAndOwnerID(ContentPackData.CharacterItems, itemID, styleID);
         }
 
         public int GetContentPackIDByPropItemID(int itemID)

@@ -1,4 +1,3 @@
-using Google.YouTube;
 using System.Collections.Generic;
 
 namespace Garvelix.Services.VideoUpload

@@ -113,7 +113,7 @@ namespace Garvelix.Services.VideoUpload
         private static string ms_AppKey = "YOUR_TUDOU_APP_KEY";
         private const string ms_ConfigSection = "Tudou";
         private const string ms_ConfigAccessToken = "AccessToken";
-        private const string ms_ConfigAccessExpires = "AccessExpires";
+        private const string ms_ConfigAccessExpires = "AccessExpiry";
         private WebClient m_WebClient;
         private int m_PercentageUploaded;
         private bool m_UploadSuccess;

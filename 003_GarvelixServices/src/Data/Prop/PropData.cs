@@ -106,4 +106,25 @@ namespace Garvelix.Services.Data.Prop
 		[XmlArrayItem( "CategoryItemLink" )]
 		public List<CategoryItemLink> CategoryItemLinks = new List<CategoryItemLink>();
 	};
+
+	/// <summary>
+	/// Roots of the light, effect and backdrop XML: items only, in the prop item shape.
+	/// </summary>
+	public class LightData
+	{
+		[XmlArrayItem( "Item" )]
+		public List<Item> Items = new List<Item>();
+	};
+
+	public class EffectData
+	{
+		[XmlArrayItem( "Item" )]
+		public List<Item> Items = new List<Item>();
+	};
+
+	public class BackdropData
+	{
+		[XmlArrayItem( "Item" )]
+		public List<Item> Items = new List<Item>();
+	};
 };

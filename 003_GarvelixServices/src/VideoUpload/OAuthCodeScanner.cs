@@ -7,7 +7,7 @@ using System.Text.RegularExpressions;
 
 
 
-namespace Garvelix.UI.ViewModel.Dialogs
+namespace Garvelix.Services.VideoUpload
   {
   public static class OAuthCodeScanner
     {
