@@ -3,7 +3,6 @@ namespace Garvelix.Services.Api
     using Garvelix.Services.Data;
     using Garvelix.Services.Data.Character;
     using Garvelix.Services.Data.Prop;
-    using Garvelix.Services.Data.Sets;
     using System;
     using System.Collections.Generic;
     using System.Runtime.InteropServices;

@@ -122,5 +122,31 @@ namespace Garvelix.Services.Api {
 			add { kc += value; }
 			remove { kc -= value; }
 		}
+
+		static OnActorLabelChangedDelegate je;
+		static OnActorChoosableStateChangedDelegate jf;
+		static OnActorClipboardStateChangedDelegate jg;
+		static OnActorGroupStateChangedDelegate jh;
+		static OnActorLockStateChangedDelegate ji;
+		static OnActorRenderLayerChangedDelegate jj;
+		static OnActorCanResetChangedDelegate jk;
+		static OnChosenActorChangedDelegate jl;
+		static OnChosenActorsChangedExDelegate jm;
+		static OnActorDrivingChangedDelegate jn;
+		static OnActorFavouritesChangedDelegate jo;
+		static OnGroupStateChangedExDelegate jp;
+		static OnCameraTrackChangedDelegate jq;
+		static OnCameraTextureChangedDelegate jr;
+		static OnCameraRollChangedDelegate js;
+		static OnCharacterInitialTalkingChangedDelegate jt;
+		static OnCharacterEyePositionChangedDelegate ju;
+		static OnCharacterEyeSizeChangedDelegate jv;
+		static OnCharacterHeadPositionChangedDelegate jw;
+		static OnCharacterHeadSpeedChangedDelegate jx;
+		static OnCharacterHeadIsLockedChangedDelegate jy;
+		static OnCharacterAnimationStateChangedDelegate jz;
+		static OnCharacterActionStateChangedDelegate ka;
+		static OnCharacterDialogueChangedDelegate kb;
+		static OnCharacterLocomotionChangedDelegate kc;
 	}
 }

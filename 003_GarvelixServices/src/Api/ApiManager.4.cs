@@ -1,19 +1,4 @@
-using Google.GData.Client;
-using Google.YouTube;
-using Ionic.Zip;
-using Garvelix.GameModes.BuildAndPlay.Events;
-using Garvelix.GameModes.BuildAndPlay.Models.Track;
-using Garvelix.GameModes.Shared;
-using Garvelix.GameModes.Shared.Events;
-using Garvelix.GameModes.Shared.Models;
-using Garvelix.Models.Asset;
-using Garvelix.Models.Asset.Character;
-using Garvelix.Models.Asset.PropertySettings;
-using Garvelix.Models.Garvelix;
-using Garvelix.Models.Property;
 using Garvelix.Services;
-using Garvelix.Utils;
-using Garvelix.Properties;
 
 namespace Garvelix.Services.Api
 {

@@ -169,5 +169,32 @@ namespace Garvelix.Services.Api
             add { mc += value; }
             remove { mc -= value; }
         }
+
+        static OnBoolPropertyChangedDelegate ld;
+        static OnChoicePropertyChangedDelegate le;
+        static OnColourPropertyChangedDelegate lf;
+        static OnFloatPropertyChangedDelegate lg;
+        static OnRenderLayerPropertyChangedDelegate lh;
+        static OnSoundPropertyChangedDelegate li;
+        static OnStringPropertyChangedDelegate lj;
+        static OnTexturePropertyChangedDelegate lk;
+        static OnTimePropertyChangedDelegate ll;
+        static OnVectorPropertyChangedDelegate lm;
+        static OnScenePaletteChangedDelegate ln;
+        static OnDirectColourPaletteChangedDelegate lo;
+        static OnDirectTexturePaletteChangedDelegate lp;
+        static OnFavouritesChangedDelegate lq;
+        static OnSoundStartedDelegate lr;
+        static OnSoundStoppedDelegate ls;
+        static OnPlayingSoundChangedDelegate lt;
+        static SetSoundWaveDataDelegate lu;
+        static OnSoundRecordingStartedDelegate lv;
+        static OnSoundRecordingProgressDelegate lw;
+        static OnSoundRecordingStoppedDelegate lx;
+        static OnClipboardChangedDelegate ly;
+        static OnUndoBufferChangedDelegate lz;
+        static OnEditActorRequestDelegate ma;
+        static OnActorRightClickedDelegate mb;
+        static OnActorDoubleClickedDelegate mc;
     }
 }

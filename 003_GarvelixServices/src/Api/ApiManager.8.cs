@@ -1,10 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Google.GData.YouTube;
-using Google.GData.Extensions;
-using Google.GData.Client;
-using Ionic.Zip;
 
 namespace Garvelix.Services.Api
 {

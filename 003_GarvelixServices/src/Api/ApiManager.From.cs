@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
-using Google.GData.Client;
-using Google.GData.YouTube;
-using Ionic.Zip;
+using Garvelix3D = Garvelix.Services.Api;
 
 namespace Garvelix.Services.Api
 {
@@ -48,7 +46,7 @@ namespace Garvelix.Services.Api
 			                                             {
 															EnterFrom();
 			                                             	ApiManager_OnInitialise();
-			                                             	OnInitialise();
+			                                             	hn?.Invoke();
 			                                             	ExitFrom();
 			                                             };
 			/// <summary>
@@ -58,7 +56,7 @@ namespace Garvelix.Services.Api
 			public OnPostInitialiseDelegate m_OnPostInitialise = delegate(string fileName)
 			                                                     {
 																	EnterFrom();
-			                                                     	OnPostInitialise(fileName);
+			                                                     	ho?.Invoke(fileName);
 			                                                     	ExitFrom();
 			                                                     };
 			
@@ -70,7 +68,7 @@ namespace Garvelix.Services.Api
 			public OnExitDelegate m_OnExit = delegate
 			                                 {
 												EnterFrom();
-			                                 	OnExit();
+			                                 	hp?.Invoke();
 												ApiManager_OnExit();
 												ExitFrom();
 			                                 };
@@ -83,7 +81,7 @@ namespace Garvelix.Services.Api
 			                                 {
 												EnterFrom();
 			                                 	ApiManager_OnTick();
-			                                 	OnTick();
+			                                 	hq?.Invoke();
 			                                 	ExitFrom();
 			                                 };
 			
@@ -94,7 +92,7 @@ namespace Garvelix.Services.Api
 			public OnTickDispatcherDelegate m_OnTickDispatcher = delegate
 			                                                     {
 																	EnterFrom();
-			                                                     	OnTickDispatcher();
+			                                                     	hr?.Invoke();
 			                                                     	ExitFrom();
 			                                                     };
 
@@ -105,7 +103,7 @@ namespace Garvelix.Services.Api
 			public OnRequestExitDelegate m_OnRequestExit = delegate
 			                                               {
 																EnterFrom();
-																OnRequestExit();
+																hs?.Invoke();
 																ExitFrom();
 			                                               };
 
@@ -116,7 +114,7 @@ namespace Garvelix.Services.Api
 			public OnInputDelegate m_OnInput = delegate(string input)
 			                                   {
 													EnterFrom(true);
-			                                   		OnInput(input);
+			                                   		ht?.Invoke(input);
 													ExitFrom(true);
 			                                   };
 			
@@ -128,7 +126,7 @@ namespace Garvelix.Services.Api
 			public SetEmptyTextureIDDelegate m_SetEmptyTextureID = delegate(string textureID)
 			                                                       {
 																		EnterFrom();
-			                                                       	SetEmptyTextureID(textureID);
+			                                                       	hu?.Invoke(textureID);
 			                                                       	ExitFrom();
 			                                                       };
 			
@@ -139,7 +137,7 @@ namespace Garvelix.Services.Api
 			public SetTextureDataDelegate m_SetTextureData = delegate(string textureID, Garvelix3D.TextureFormat format, int width, int height, IntPtr pData, bool isColour, uint colour)
 			                                                 {
 																EnterFrom();
-			                                                 	SetTextureData(textureID, format, width, height, pData, isColour, colour);
+			                                                 	hv?.Invoke(textureID, format, width, height, pData, isColour, colour);
 			                                                 	ExitFrom();
 			                                                 }; 
 			
@@ -150,7 +148,7 @@ namespace Garvelix.Services.Api
 			public OnErrorDelegate m_OnError = delegate(string message, Garvelix3D.ErrorID errorID, string userString, string fileName, int line, string developerString)
 			                                   {								
 													EnterFrom();
-													OnError(message, errorID, userString, fileName, line, developerString);
+													hw?.Invoke(message, errorID, userString, fileName, line, developerString);
 													ExitFrom();
 			                                   };
 			
@@ -161,7 +159,7 @@ namespace Garvelix.Services.Api
 			public OnMemoryChangedDelegate m_OnMemoryChangedD = delegate(bool isLowMemory)
 			                                                    {
 																	EnterFrom();
-			                                                    	OnMemoryChanged(isLowMemory);
+			                                                    	hx?.Invoke(isLowMemory);
 			                                                    	ExitFrom();
 			                                                    };
 			
@@ -169,7 +167,7 @@ namespace Garvelix.Services.Api
 			public OnVideoFormatChangedDelegate m_OnVideoFormatChanged = delegate(int formatID, uint codecGuid, bool isWatermarked)
 			                                                             {
 																			EnterFrom();
-			                                                             	OnVideoFormatChanged(formatID, codecGuid, isWatermarked);
+			                                                             	hy?.Invoke(formatID, codecGuid, isWatermarked);
 			                                                             	ExitFrom();
 			                                                             };
 			/// <summary>
@@ -349,7 +347,7 @@ namespace Garvelix.Services.Api
 			/// <summary>
 			/// Forwards the new end time to OnTransportEndTimeChanged.
 			/// </summary>
-			public OnTransportStartTimeChangedDelegate m_OnTransportEndTimeChanged = delegate(int end)
+			public OnTransportEndTimeChangedDelegate m_OnTransportEndTimeChanged = delegate(int end)
 			                                                                         {
 																						EnterFrom();
 			                                                                         	OnTransportEndTimeChanged(end);
@@ -451,7 +449,7 @@ namespace Garvelix.Services.Api
 			public OnActorLabelChangedDelegate m_OnActorLabelChanged = delegate(string actorID, string defaultLabel, string userLabel, bool isEditable)
 			                                                           {
 																			EnterFrom();
-			                                                           	OnActorLabelChanged(actorID, defaultLabel, userLabel, isEditable);
+			                                                           	je?.Invoke(actorID, defaultLabel, userLabel, isEditable);
 			                                                           	ExitFrom();
 			                                                           };
 			
@@ -461,7 +459,7 @@ namespace Garvelix.Services.Api
 			public OnActorChoosableStateChangedDelegate m_OnActorChoosableStateChanged = delegate(string actorID, bool isChoosable)
 			                                                                             {
 																							EnterFrom();
-			                                                                             	OnActorChoosableStateChanged(actorID, isChoosable);
+			                                                                             	jf?.Invoke(actorID, isChoosable);
 			                                                                             	ExitFrom();
 			                                                                             };
 			/// <summary>
@@ -471,7 +469,7 @@ namespace Garvelix.Services.Api
 			public OnActorClipboardStateChangedDelegate m_OnActorClipboardStateChanged = delegate(string actorID, bool canCut, bool canCopy, bool canDelete)
 			                                                                             {
 																							EnterFrom();
-			                                                                             	OnActorClipboardStateChanged(actorID, canCut, canCopy, canDelete);
+			                                                                             	jg?.Invoke(actorID, canCut, canCopy, canDelete);
 			                                                                             	ExitFrom();
 																							
 			                                                                             };
@@ -482,7 +480,7 @@ namespace Garvelix.Services.Api
 			public OnActorGroupStateChangedDelegate m_OnActorGroupStateChanged = delegate(string actorID, bool isGroupable, bool canGroup, bool canUngroup)
 			                                                                     {
 																					EnterFrom();
-			                                                                     	OnActorGroupStateChanged(actorID, isGroupable, canGroup, canUngroup);
+			                                                                     	jh?.Invoke(actorID, isGroupable, canGroup, canUngroup);
 			                                                                     	ExitFrom();
 			                                                                     };
 			
@@ -492,7 +490,7 @@ namespace Garvelix.Services.Api
 			public OnActorLockStateChangedDelegate m_OnActorLockStateChanged = delegate(string actorID, bool isLockable, bool isLocked)
 			                                                                   {
 																					EnterFrom();
-			                                                                   	OnActorLockStateChanged(actorID, isLockable, isLocked);
+			                                                                   	ji?.Invoke(actorID, isLockable, isLocked);
 			                                                                   	ExitFrom();
 			                                                                   };
 			
@@ -502,7 +500,7 @@ namespace Garvelix.Services.Api
 			public OnActorRenderLayerChangedDelegate m_OnActorRenderLayerChanged = delegate(string actorID, string renderLayerID)
 			                                                                       {
 																						EnterFrom();
-			                                                                       	OnActorRenderLayerChanged(actorID, renderLayerID);
+			                                                                       	jj?.Invoke(actorID, renderLayerID);
 			                                                                       	ExitFrom();
 			                                                                       };
 			
@@ -512,7 +510,7 @@ namespace Garvelix.Services.Api
 			public OnActorCanResetChangedDelegate m_OnActorCanResetChanged = delegate(string actorID, bool canReset)
 			                                                                 {
 																				EnterFrom();
-			                                                                 	OnActorCanResetChanged(actorID, canReset);
+			                                                                 	jk?.Invoke(actorID, canReset);
 			                                                                 	ExitFrom();
 			                                                                 };
 			
@@ -524,7 +522,7 @@ namespace Garvelix.Services.Api
 			public OnChosenActorChangedDelegate m_OnChosenActorChanged = delegate(string actorID)
 			                                                             {
 																			EnterFrom();
-			                                                             	OnChosenActorsChanged(new string[] { actorID });
+			                                                             	jm?.Invoke(new string[] { actorID });
 			                                                             	ExitFrom();
 			                                                             };
 			
@@ -535,7 +533,7 @@ namespace Garvelix.Services.Api
 			public OnChosenActorsChangedDelegate m_OnChosenActorsChanged = delegate(string varActorIDs)
 			                                                               {
 																				EnterFrom();
-			                                                               	OnChosenActorsChanged(ArrayManager.GetStringArray(varActorIDs));
+			                                                               	jm?.Invoke(ArrayManager.GetStringArray(varActorIDs));
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -545,7 +543,7 @@ namespace Garvelix.Services.Api
 			public OnActorDrivingChangedDelegate m_OnActorDrivingChanged = delegate(string actorID, float movementSpeed, float rotationSpeed, float accelTime, float gravityScale)
 			                                                               {
 																				EnterFrom();
-			                                                               	OnActorDrivingChanged(actorID, movementSpeed, rotationSpeed, accelTime, gravityScale);
+			                                                               	jn?.Invoke(actorID, movementSpeed, rotationSpeed, accelTime, gravityScale);
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -555,7 +553,7 @@ namespace Garvelix.Services.Api
 			public OnActorFavouritesChangedDelegate m_OnActorFavouritesChanged = delegate(string actorID, bool canSaveFavourite, bool canApplyFavourite)
 			                                                                     {
 																					EnterFrom();
-			                                                                     	OnActorFavouritesChanged(actorID, canSaveFavourite, canApplyFavourite);
+			                                                                     	jo?.Invoke(actorID, canSaveFavourite, canApplyFavourite);
 			                                                                     	ExitFrom();
 			                                                                     };
 			
@@ -566,7 +564,7 @@ namespace Garvelix.Services.Api
 			public OnGroupStateChangedDelegate m_OnGroupStateChanged = delegate(string actorID, bool isPermanent, string varChildrenIDs)
 			                                                           {
 																			EnterFrom();
-			                                                           	OnGroupStateChanged(actorID, isPermanent, ArrayManager.GetStringArray(varChildrenIDs));
+			                                                           	jp?.Invoke(actorID, isPermanent, ArrayManager.GetStringArray(varChildrenIDs));
 			                                                           	ExitFrom();
 			                                                           };
 			
@@ -576,7 +574,7 @@ namespace Garvelix.Services.Api
 			public OnCameraTrackChangedDelegate m_OnCameraTrackChanged = delegate(string initialID, string activeID)
 			                                                             {
 																			EnterFrom();
-			                                                             	OnCameraTrackChanged(initialID, activeID);
+			                                                             	jq?.Invoke(initialID, activeID);
 			                                                             	ExitFrom();
 			                                                             };
 			
@@ -586,7 +584,7 @@ namespace Garvelix.Services.Api
 			public OnCameraTextureChangedDelegate m_OnCameraTextureChanged = delegate(string cameraID, string textureID, int width, int height)
 			                                                                 {
 																				EnterFrom();
-			                                                                 	OnCameraTextureChanged(cameraID, textureID, width, height);
+			                                                                 	jr?.Invoke(cameraID, textureID, width, height);
 			                                                                 	ExitFrom();
 			                                                                 };
 			
@@ -596,7 +594,7 @@ namespace Garvelix.Services.Api
 			public OnCameraRollChangedDelegate m_OnCameraRollChanged = delegate(string cameraID, int roll)
 			                                                           {
 																			EnterFrom();
-			                                                           	OnCameraRollChanged(cameraID, roll);
+			                                                           	js?.Invoke(cameraID, roll);
 			                                                           	ExitFrom();
 			                                                           };
 			
@@ -606,7 +604,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterInitialTalkingChangedDelegate m_OnCharacterInitialTalkingChanged = delegate(string actorID, bool isTalking)
 			                                                                                     {
 																									EnterFrom();
-			                                                                                     	OnCharacterInitialTalkingChanged(actorID, isTalking);
+			                                                                                     	jt?.Invoke(actorID, isTalking);
 			                                                                                     	ExitFrom();
 			                                                                                     };
 			
@@ -616,7 +614,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterEyePositionChangedDelegate m_OnCharacterEyePositionChanged = delegate(string actorID, float x, float y)
 			                                                                               {
 																							EnterFrom();
-			                                                                               	OnCharacterEyePositionChanged(actorID, x, y);
+			                                                                               	ju?.Invoke(actorID, x, y);
 			                                                                               	ExitFrom();
 			                                                                               };
 			
@@ -626,7 +624,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterEyeSizeChangedDelegate m_OnCharacterEyeSizeChanged = delegate(string actorID, float size)
 			                                                                       {
 																						EnterFrom();
-			                                                                       	OnCharacterEyeSizeChanged(actorID, size);
+			                                                                       	jv?.Invoke(actorID, size);
 			                                                                       	ExitFrom();
 			                                                                       };
 			
@@ -636,7 +634,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterHeadPositionChangedDelegate m_OnCharacterHeadPositionChanged = delegate(string actorID, float x, float y)
 			                                                                                 {
 																								EnterFrom();
-			                                                                                 	OnCharacterHeadPositionChanged(actorID, x, y);
+			                                                                                 	jw?.Invoke(actorID, x, y);
 			                                                                                 	ExitFrom();
 			                                                                                 };
 			
@@ -646,7 +644,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterHeadSpeedChangedDelegate m_OnCharacterHeadSpeedChanged = delegate(string actorID, float speed)
 			                                                                           {
 																							EnterFrom();
-			                                                                           	OnCharacterHeadSpeedChanged(actorID, speed);
+			                                                                           	jx?.Invoke(actorID, speed);
 			                                                                           	ExitFrom();
 			                                                                           };
 			
@@ -656,7 +654,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterHeadIsLockedChangedDelegate m_OnCharacterHeadIsLockedChanged = delegate(string actorID, bool isLocked)
 			                                                                                 {
 																								EnterFrom();
-			                                                                                 	OnCharacterHeadIsLockedChanged(actorID, isLocked);
+			                                                                                 	jy?.Invoke(actorID, isLocked);
 			                                                                                 	ExitFrom();
 			                                                                                 };
 			
@@ -666,7 +664,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterAnimationStateChangedDelegate m_OnCharacterAnimationStateChanged = delegate(string actorID, int initialMoodID, int initialStateID, int currentAnimID)
 			                                                                                     {
 																									EnterFrom();
-			                                                                                     	OnCharacterAnimationStateChanged(actorID, initialMoodID, initialStateID, currentAnimID);
+			                                                                                     	jz?.Invoke(actorID, initialMoodID, initialStateID, currentAnimID);
 			                                                                                     	ExitFrom();
 			                                                                                     };
 			
@@ -676,7 +674,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterActionStateChangedDelegate m_OnCharacterActionStateChanged = delegate(string actorID, int index, string actionID)
 			                                                                               {
 																							EnterFrom();
-			                                                                               	OnCharacterActionStateChanged(actorID, index, actionID);
+			                                                                               	ka?.Invoke(actorID, index, actionID);
 			                                                                               	ExitFrom();
 			                                                                               };
 			
@@ -686,7 +684,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterDialogueChangedDelegate m_OnCharacterDialogueChanged = delegate(string actorID, string dialogueTrackID, bool isTalking)
 			                                                                         {
 																						EnterFrom();
-			                                                                         	OnCharacterDialogueChanged(actorID, dialogueTrackID, isTalking);
+			                                                                         	kb?.Invoke(actorID, dialogueTrackID, isTalking);
 			                                                                         	ExitFrom();
 			                                                                         };
 			
@@ -696,7 +694,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterLocomotionChangedDelegate m_OnCharacterLocomotionChanged = delegate(string actorID, Garvelix3D.LocomotionMode locomotionMode, bool isOnTheSpot)
 			                                                                             {
 																							EnterFrom();
-			                                                                             	OnCharacterLocomotionChanged(actorID, locomotionMode, isOnTheSpot);
+			                                                                             	kc?.Invoke(actorID, locomotionMode, isOnTheSpot);
 			                                                                             	ExitFrom();
 			                                                                             };
 			
@@ -971,14 +969,14 @@ namespace Garvelix.Services.Api
 			public OnBoolPropertyChangedDelegate m_OnBoolPropertyChanged = delegate(string propertyID, bool hasValue, bool value)
 			                                                               {
 																				EnterFrom();
-			                                                               	OnBoolPropertyChanged(propertyID, hasValue, value);
+			                                                               	ld?.Invoke(propertyID, hasValue, value);
 			                                                               	ExitFrom();
 			                                                               };
 			
 			public OnChoicePropertyChangedDelegate m_OnChoicePropertyChanged = delegate(string propertyID, bool hasValue, int selectedIndex)
 			                                                                   {
 																					EnterFrom();
-			                                                                   	OnChoicePropertyChanged(propertyID, hasValue, selectedIndex);
+			                                                                   	le?.Invoke(propertyID, hasValue, selectedIndex);
 			                                                                   	ExitFrom();
 			                                                                   };
 			
@@ -988,7 +986,7 @@ namespace Garvelix.Services.Api
 			public OnColourPropertyChangedDelegate m_OnColourPropertyChanged = delegate(string propertyID, bool hasValue, uint selectedIndex)
 			                                                                   {
 																					EnterFrom();
-			                                                                   	OnColourPropertyChanged(propertyID, hasValue, selectedIndex);
+			                                                                   	lf?.Invoke(propertyID, hasValue, selectedIndex);
 			                                                                   	ExitFrom();
 			                                                                   };
 			
@@ -998,7 +996,7 @@ namespace Garvelix.Services.Api
 			public OnFloatPropertyChangedDelegate m_OnFloatPropertyChanged = delegate(string propertyID, bool hasValue, float value)
 			                                                                 {
 																				EnterFrom();
-			                                                                 	OnFloatPropertyChanged(propertyID, hasValue, value);
+			                                                                 	lg?.Invoke(propertyID, hasValue, value);
 			                                                                 	ExitFrom();
 			                                                                 };
 			
@@ -1008,7 +1006,7 @@ namespace Garvelix.Services.Api
 			public OnRenderLayerPropertyChangedDelegate m_OnRenderLayerPropertyChanged = delegate(string propertyID, bool hasValue, string layerID)
 			                                                                             {
 																							EnterFrom();
-			                                                                             	OnRenderLayerPropertyChanged(propertyID, hasValue, layerID);
+			                                                                             	lh?.Invoke(propertyID, hasValue, layerID);
 			                                                                             	ExitFrom();
 			                                                                             };
 			
@@ -1018,7 +1016,7 @@ namespace Garvelix.Services.Api
 			public OnSoundPropertyChangedDelegate m_OnSoundPropertyChanged = delegate(string propertyID, bool hasValue, string value)
 			                                                                 {
 																				EnterFrom();
-			                                                                 	OnSoundPropertyChanged(propertyID, hasValue, value);
+			                                                                 	li?.Invoke(propertyID, hasValue, value);
 			                                                                 	ExitFrom();
 			                                                                 };
 			
@@ -1028,7 +1026,7 @@ namespace Garvelix.Services.Api
 			public OnStringPropertyChangedDelegate m_OnStringPropertyChanged = delegate(string propertyID, bool hasValue, string value)
 			                                                                 {
 																				EnterFrom();
-			                                                                 	OnStringPropertyChanged(propertyID, hasValue, value);
+			                                                                 	lj?.Invoke(propertyID, hasValue, value);
 			                                                                 	ExitFrom();
 			                                                                 };
 			
@@ -1038,7 +1036,7 @@ namespace Garvelix.Services.Api
 			public OnTexturePropertyChangedDelegate m_OnTexturePropertyChanged = delegate(string propertyID, bool hasValue, string value)
 			                                                                   {
 																					EnterFrom();
-			                                                                   	OnTexturePropertyChanged(propertyID, hasValue, value);
+			                                                                   	lk?.Invoke(propertyID, hasValue, value);
 			                                                                   	ExitFrom();
 			                                                                   };
 			
@@ -1048,7 +1046,7 @@ namespace Garvelix.Services.Api
 			public OnTimePropertyChangedDelegate m_OnTimePropertyChanged = delegate(string propertyID, bool hasValue, int value)
 			                                                               {
 																				EnterFrom();
-			                                                               	OnTimePropertyChanged(propertyID, hasValue, value);
+			                                                               	ll?.Invoke(propertyID, hasValue, value);
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -1058,7 +1056,7 @@ namespace Garvelix.Services.Api
 			public OnVectorPropertyChangedDelegate m_OnVectorPropertyChanged = delegate(string propertyID, bool hasValue, float valueX, float valueY, float valueZ)
 			                                                                   {
 																					EnterFrom();
-			                                                                   	OnVectorPropertyChanged(propertyID, hasValue, valueX, valueY, valueZ);
+			                                                                   	lm?.Invoke(propertyID, hasValue, valueX, valueY, valueZ);
 			                                                                   	ExitFrom();
 			                                                                   };
 			
@@ -1068,7 +1066,7 @@ namespace Garvelix.Services.Api
 			public OnScenePaletteChangedDelegate m_OnScenePaletteChanged = delegate(int index, uint colour)
 			                                                               {
 																				EnterFrom();
-			                                                               	OnScenePaletteChanged(index, colour);
+			                                                               	ln?.Invoke(index, colour);
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -1078,7 +1076,7 @@ namespace Garvelix.Services.Api
 			public OnDirectColourPaletteChangedDelegate m_OnDirectColourPaletteChanged = delegate(int index, uint colour)
 			                                                                             {
 																							EnterFrom();
-			                                                                             	OnDirectColourPaletteChanged(index, colour);
+			                                                                             	lo?.Invoke(index, colour);
 			                                                                             	ExitFrom();
 			                                                                             };
 			/// <summary>
@@ -1087,7 +1085,7 @@ namespace Garvelix.Services.Api
 			public OnDirectTexturePaletteChangedDelegate m_OnDirectTexturePaletteChanged = delegate(int index, string textureID)
 			                                                                               {
 																							EnterFrom();
-			                                                                               	OnDirectTexturePaletteChanged(index, textureID);
+			                                                                               	lp?.Invoke(index, textureID);
 			                                                                               	ExitFrom();
 			                                                                               };
 			
@@ -1097,7 +1095,7 @@ namespace Garvelix.Services.Api
 			public OnFavouritesChangedDelegate m_OnFavouritesChanged = delegate
 			                                                     	{
 																		EnterFrom();
-			                                                     		OnFavouritesChanged();
+			                                                     		lq?.Invoke();
 			                                                     		ExitFrom();
 			                                                     	};
 			
@@ -1107,7 +1105,7 @@ namespace Garvelix.Services.Api
 			public OnSoundStartedDelegate m_OnSoundStarted = delegate(string soundID)
 			                                                 {
 																EnterFrom();
-			                                                 	OnSoundStarted(soundID);
+			                                                 	lr?.Invoke(soundID);
 			                                                 	ExitFrom();
 			                                                 };
 			
@@ -1117,7 +1115,7 @@ namespace Garvelix.Services.Api
 			public OnSoundStoppedDelegate m_OnSoundStopped = delegate(string soundID)
 			                                                 {
 																EnterFrom();
-			                                                 	OnSoundStopped(soundID);
+			                                                 	ls?.Invoke(soundID);
 			                                                 	ExitFrom();
 			                                                 };
 			
@@ -1127,7 +1125,7 @@ namespace Garvelix.Services.Api
 			public OnPlayingSoundChangedDelegate m_OnPlayingSoundChanged = delegate(string soundID, int time, float volume)
 			                                                               {
 																				EnterFrom();
-			                                                               	OnPlayingSoundChanged(soundID, time, volume);
+			                                                               	lt?.Invoke(soundID, time, volume);
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -1138,7 +1136,7 @@ namespace Garvelix.Services.Api
 			public SetSoundWaveDataDelegate m_SetSoundWaveData = delegate(string soundID, int numChannels, int sampleRate, IntPtr pData, int dataSize)
 			                                                     {
 																	EnterFrom();
-			                                                     	SetSoundWaveData(soundID, numChannels, sampleRate, pData, dataSize);
+			                                                     	lu?.Invoke(soundID, numChannels, sampleRate, pData, dataSize);
 			                                                     	ExitFrom();
 			                                                     };
 			
@@ -1149,7 +1147,7 @@ namespace Garvelix.Services.Api
 			public OnSoundRecordingStartedDelegate m_OnSoundRecordingStarted = delegate
 			                                                      		{
 																			EnterFrom();
-			                                                      			OnSoundRecordingStarted();
+			                                                      			lv?.Invoke();
 			                                                      			ExitFrom();
 			                                                      		};
 			
@@ -1159,7 +1157,7 @@ namespace Garvelix.Services.Api
 			public OnSoundRecordingProgressDelegate m_OnSoundRecordingProgress = delegate(bool isRecording, float volume, int duration)
 			                                                                  	{
 																					EnterFrom();
-			                                                                  		OnSoundRecordingProgress(isRecording, volume, duration);
+			                                                                  		lw?.Invoke(isRecording, volume, duration);
 			                                                                  		ExitFrom();
 			                                                                  	};
 			
@@ -1169,7 +1167,7 @@ namespace Garvelix.Services.Api
 			public OnSoundRecordingStoppedDelegate m_OnSoundRecordingStopped = delegate
 			                                                   	{
 																	EnterFrom();
-			                                                   		OnSoundRecordingStopped();
+			                                                   		lx?.Invoke();
 			                                                   		ExitFrom();
 			                                                   	};
 			
@@ -1179,7 +1177,7 @@ namespace Garvelix.Services.Api
 			public OnClipboardChangedDelegate m_OnClipboardChanged = delegate(bool canCut, bool canCopy, bool canPaste)
 			                                                         {
 																		EnterFrom();
-			                                                         	OnClipboardChanged(canCut, canCopy, canPaste);
+			                                                         	ly?.Invoke(canCut, canCopy, canPaste);
 			                                                         	ExitFrom();
 			                                                         };
 			
@@ -1189,7 +1187,7 @@ namespace Garvelix.Services.Api
 			public OnUndoBufferChangedDelegate m_OnUndoBufferChanged = delegate(bool canUndo, bool canRedo)
 			                                                           {
 																			EnterFrom();
-			                                                           	OnUndoBufferChanged(canUndo, canRedo);
+			                                                           	lz?.Invoke(canUndo, canRedo);
 			                                                           	ExitFrom();
 			                                                           };
 			
@@ -1199,7 +1197,7 @@ namespace Garvelix.Services.Api
 			public OnEditActorRequestDelegate m_OnEditActorRequest = delegate(string actorID)
 			                                                         {
 																		EnterFrom();
-			                                                         	OnEditActorRequest(actorID);
+			                                                         	ma?.Invoke(actorID);
 			                                                         	ExitFrom();
 			                                                         };
 			
@@ -1207,7 +1205,7 @@ namespace Garvelix.Services.Api
 			public OnActorRightClickedDelegate m_OnActorRightClickedRequest = delegate(string actorID)
 			                                                                  {
 																				EnterFrom();
-			                                                                  	OnActorRightClickedRequest(actorID);
+			                                                                  	mb?.Invoke(actorID);
 			                                                                  	ExitFrom();
 			                                                                  };
 			
@@ -1217,7 +1215,7 @@ namespace Garvelix.Services.Api
 			public OnActorDoubleClickedDelegate m_OnActorDoubleClickedRequest = delegate(string actorID)
 			                                                                    {
 																					EnterFrom();
-			                                                                    	OnActorDoubleClickedRequest(actorID);
+			                                                                    	mc?.Invoke(actorID);
 			                                                                    	ExitFrom();
 			                                                                    };
 			// END TOUCH
@@ -1227,7 +1225,7 @@ namespace Garvelix.Services.Api
 			public OnFoleySoundChangedDelegate m_OnFoleySoundChanged = delegate(int index, string soundID, string label, float volume, int duration)
 			                                                          {
 																		EnterFrom();
-			                                                          	OnFoleySoundChanged(index, soundID, label, volume, duration);
+			                                                          	md?.Invoke(index, soundID, label, volume, duration);
 			                                                          	ExitFrom();
 			                                                          };
 
@@ -1237,7 +1235,7 @@ namespace Garvelix.Services.Api
 			public OnProgressStartedDelegate m_OnProgressStarted = delegate(string title, string text, string cancelText)
 			                                                       {
 																		EnterFrom();
-			                                                       	OnProgressStarted(title, text, cancelText);
+			                                                       	me?.Invoke(title, text, cancelText);
 			                                                       	ExitFrom();
 			                                                       };
 			
@@ -1247,7 +1245,7 @@ namespace Garvelix.Services.Api
 			public OnProgressStoppedDelegate m_OnProgressStopped = delegate
 			                                                       {
 																		EnterFrom();
-			                                                       	OnProgressStopped();
+			                                                       	mf?.Invoke();
 			                                                       	ExitFrom();
 			                                                       };
 			
@@ -1257,7 +1255,7 @@ namespace Garvelix.Services.Api
 			public OnCountdownTickDelegate m_OnCountdownTick = delegate(int seconds)
 			                                                   {
 																	EnterFrom();
-			                                                   	OnCountdownTick(seconds);
+			                                                   	mg?.Invoke(seconds);
 			                                                   	ExitFrom();
 			                                                   };
 			
@@ -1286,7 +1284,7 @@ namespace Garvelix.Services.Api
 			                                                               	// The handler receives every call, with or without a
 			                                                               	// texture ID. The collection step above only decides
 			                                                               	// whether memory is reclaimed first.
-			                                                               	OnVideoCaptureChanged(isCapturing, textureID);
+			                                                               	mh?.Invoke(isCapturing, textureID);
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -1296,7 +1294,7 @@ namespace Garvelix.Services.Api
 			public OnVideoUploadCompletedDelegate m_OnVideoUploadCompleted = delegate(bool success)
 			                                                               {
 																				EnterFrom();
-			                                                               	OnVideoUploadCompleted(success);
+			                                                               	mi?.Invoke(success);
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -1307,7 +1305,7 @@ namespace Garvelix.Services.Api
 			public DeclareContentPackDelegate m_DeclareContentPack = delegate(int packID, string label, string iconUrl)
 			                                                         {
 																		EnterFrom();
-			                                                         	DeclareContentPack(packID, label, iconUrl);
+			                                                         	mj?.Invoke(packID, label, iconUrl);
 			                                                         	ExitFrom();
 			                                                         };
 			
@@ -1317,7 +1315,7 @@ namespace Garvelix.Services.Api
 			public OnContentPackStateChangedDelegate m_OnContentPackStateChanged = delegate(int packID, Garvelix3D.ContentPackInstalledState installedStatus, Garvelix3D.ContentPackUpdateState updateStatus, string version)
 			                                                                       {
 																						EnterFrom();
-			                                                                       	OnContentPackStateChanged(packID, installedStatus, updateStatus, version);
+			                                                                       	mk?.Invoke(packID, installedStatus, updateStatus, version);
 			                                                                       	ExitFrom();
 			                                                                       };
 
@@ -1328,7 +1326,7 @@ namespace Garvelix.Services.Api
 			public OnLicenceChangedDelegate m_OnLicenceChanged = delegate(bool initial, Garvelix3D.LicenceTypeID typeID, string userName, string startDate, string issuedDate, string endDate, string licenceType, string comment)
 			                                                     {
 			                                                        EnterFrom();
-			                                                      		OnLicenceChanged(initial, typeID, userName, startDate, issuedDate, endDate, licenceType, comment);
+			                                                      		ml?.Invoke(initial, typeID, userName, startDate, issuedDate, endDate, licenceType, comment);
 			                                                      		ExitFrom();
 			                                                     	};
 

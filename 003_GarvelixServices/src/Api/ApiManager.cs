@@ -3,7 +3,6 @@ using System.Threading;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Google.GData.Client;
 
 namespace Garvelix.Services.Api
 {
@@ -317,6 +316,19 @@ namespace Garvelix.Services.Api
             add { UpdateHandler(ref hy, value, true); }
             remove { UpdateHandler(ref hy, value, false); }
         }
+
+        static OnInitialiseDelegate hn;
+        static OnPostInitialiseDelegate ho;
+        static OnExitDelegate hp;
+        static OnTickDelegate hq;
+        static OnTickDispatcherDelegate hr;
+        static OnRequestExitDelegate hs;
+        static OnInputDelegate ht;
+        static SetEmptyTextureIDDelegate hu;
+        static SetTextureDataDelegate hv;
+        static OnErrorDelegate hw;
+        static OnMemoryChangedDelegate hx;
+        static OnVideoFormatChangedDelegate hy;
 
         #endregion
     }

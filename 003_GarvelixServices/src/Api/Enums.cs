@@ -38,7 +38,30 @@ namespace Garvelix.Services.Api
         Track = 27,
         TrackBlock = 28,
         ImportedCharacter = 29,
-        ImportedStaticMesh = 30
+        ImportedStaticMesh = 30,
+        Actor = 31,
+        Wall = 32,
+        Hat = 33,
+        CameraDirection = 34,
+        BasicState = 35,
+        CharacterItem = 36,
+        CharacterSet = 37,
+        CharacterEdit = 38,
+        CharacterClothingStyle = 39,
+        CharacterHairStyle = 40,
+        CharacterHatStyle = 41,
+        CharacterEyewearStyle = 42,
+        CharacterBreastSize = 43,
+        CharacterOutfit = 44,
+        Tatoo = 45,
+        Skin = 46,
+        Headwear = 47,
+        Bottomwear = 48,
+        Chestwear = 49,
+        EyeFeature = 50,
+        AccessoryFeature = 51,
+        BodyFeature = 52,
+        Jewelry = 53
     };
 
 	/// <summary>
@@ -73,7 +96,8 @@ namespace Garvelix.Services.Api
 		Available = 0,
 		Error = 1,
 		RequiresPlayPlus = 2,
-        RequiresLicence = 3
+        RequiresLicence = 3,
+        CPL_ROYALTY = 4
 	};
 
 	public enum ContentPackUpdateState
@@ -91,7 +115,9 @@ namespace Garvelix.Services.Api
         Property = 3,
         Action = 4,
         Dialogue = 5,
-        Eyes = 6
+        Eyes = 6,
+        Sequence = 7,
+        Material = 8
 	};
 
 	public enum DirectLevel
@@ -177,7 +203,9 @@ namespace Garvelix.Services.Api
         CannotCreateTemporaryFile = 52,
 		InvalidServerResponse = 53,
         RenderPaymentFailed = 54,
-        UnimplementedFeature = 55
+        UnimplementedFeature = 55,
+        Info_Message = 56,
+        ENCODER = 57
     };
 
     /// <summary>
@@ -194,7 +222,14 @@ namespace Garvelix.Services.Api
         UnlimitedCameras = 6,
         LargeScreenshot = 7,
         HoldingObjects = 8,
-        ImportAttachments = 9
+        ImportAttachments = 9,
+        Import_Ase = 10,
+        Import_CollisionObject = 11,
+        Import_CollisionGeometry = 12,
+        Import_FBX = 13,
+        UnknownCharacter = 14,
+        CharacterCustomisation = 15,
+        FbxImport = 16
 	};
 
 	public enum LicenceActivationResult
@@ -216,14 +251,16 @@ namespace Garvelix.Services.Api
         PlayPlus = 1,
         Publish = 2,
         Pro = 3,
-        Lordevel = 4
+        Lordevel = 4,
+        LID_CLASSROOM_LICENCE = 5
 	};
 
 	public enum LocomotionMode
     {
         Normal = 0,
         Walk = 1,
-        Run = 2
+        Run = 2,
+        Teleport = 3
 	};
 
 	public enum PrepareMode
@@ -257,6 +294,14 @@ namespace Garvelix.Services.Api
         Time = 12,
         Translation = 13,
 		Void = 14
+	};
+
+	/// <summary>
+	/// What Record records. The engine's number for it cannot be read from this code.
+	/// </summary>
+	public enum RecordAction
+	{
+		All = 0
 	};
 
 	public enum RecordingTypeID
@@ -294,6 +339,9 @@ namespace Garvelix.Services.Api
         ObjectMove = 8,
         Property = 9,
         Sound = 10,
-        Speech = 11
+        Speech = 11,
+        Experssion = 12,
+        Accessory = 13,
+        Vertex = 14
     };
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading;
-using Garvelix.Services.Sound;
 
 //----------------------------------------------------------------------------------------------------------------
 // ApiManager Helpers
@@ -30,6 +29,15 @@ namespace Garvelix.Services.Api
         public static event DeclareContentPackDelegate DeclareContentPack { add { DeclareContentPackDelegate oldHandler; DeclareContentPackDelegate currentHandler = mj; do { oldHandler = currentHandler; DeclareContentPackDelegate newHandler = (DeclareContentPackDelegate)Delegate.Combine(oldHandler, value); currentHandler = Interlocked.CompareExchange<DeclareContentPackDelegate>(ref mj, newHandler, oldHandler); }while(currentHandler != oldHandler); } remove { DeclareContentPackDelegate oldHandler; DeclareContentPackDelegate currentHandler = mj; do { oldHandler = currentHandler; DeclareContentPackDelegate newHandler = (DeclareContentPackDelegate)Delegate.Remove(oldHandler, value); currentHandler = Interlocked.CompareExchange<DeclareContentPackDelegate>(ref mj, newHandler, oldHandler); }while(currentHandler != oldHandler); } }
         public static event OnContentPackStateChangedDelegate OnContentPackStateChanged { add { OnContentPackStateChangedDelegate oldHandler; OnContentPackStateChangedDelegate currentHandler = mk; do { oldHandler = currentHandler; OnContentPackStateChangedDelegate newHandler = (OnContentPackStateChangedDelegate)Delegate.Combine(oldHandler, value); currentHandler = Interlocked.CompareExchange<OnContentPackStateChangedDelegate>(ref mk, newHandler, oldHandler); }while(currentHandler != oldHandler); } remove { OnContentPackStateChangedDelegate oldHandler; OnContentPackStateChangedDelegate currentHandler = mk; do { oldHandler = currentHandler; OnContentPackStateChangedDelegate newHandler = (OnContentPackStateChangedDelegate)Delegate.Remove(oldHandler, value); currentHandler = Interlocked.CompareExchange<OnContentPackStateChangedDelegate>(ref mk, newHandler, oldHandler); }while(currentHandler != oldHandler); } }
         public static event OnLicenceChangedDelegate OnLicenceChanged { add { OnLicenceChangedDelegate oldHandler; OnLicenceChangedDelegate currentHandler = ml; do { oldHandler = currentHandler; OnLicenceChangedDelegate newHandler = (OnLicenceChangedDelegate)Delegate.Combine(oldHandler, value); currentHandler = Interlocked.CompareExchange<OnLicenceChangedDelegate>(ref ml, newHandler, oldHandler); }while(currentHandler != oldHandler);} remove { OnLicenceChangedDelegate oldHandler; OnLicenceChangedDelegate currentHandler = ml; do { oldHandler = currentHandler; OnLicenceChangedDelegate newHandler = (OnLicenceChangedDelegate)Delegate.Remove(oldHandler, value); currentHandler = Interlocked.CompareExchange<OnLicenceChangedDelegate>(ref ml, newHandler, oldHandler); }while(currentHandler != oldHandler);} }
+        static OnFoleySoundChangedDelegate md;
+        static OnProgressStartedDelegate me;
+        static OnProgressStoppedDelegate mf;
+        static OnCountdownTickDelegate mg;
+        static OnVideoCaptureChangedDelegate mh;
+        static OnVideoUploadCompletedDelegate mi;
+        static DeclareContentPackDelegate mj;
+        static OnContentPackStateChangedDelegate mk;
+        static OnLicenceChangedDelegate ml;
 
         
         //------------------------------------------------------------------------------------------------------------
@@ -165,7 +173,7 @@ namespace Garvelix.Services.Api
         /// before they finish.
         /// </summary>
         public static void LoadOnlineSet(int setID) { EnqueueEvent(delegate { ms_ToGarvelix.m_LoadOnlineSet(setID); }); }
-        public static void LoadSet(string fileName, bool canCancel) { EnqueueEvent(delegate { ms_ToGarvelix.m_LoadSet(fileName, canCancel); }); }
+        public static void LoadSet(string fileName, bool canCancel = false) { EnqueueEvent(delegate { ms_ToGarvelix.m_LoadSet(fileName, canCancel); }); }
         public static void SaveSet(string fileName, bool canCancel) { EnqueueEvent(delegate { ms_ToGarvelix.m_SaveSet(fileName, canCancel); }); }
         /// <summary>
         /// Runs on the next engine tick and uses a fixed 256-character buffer; the callback fires
