@@ -117,7 +117,8 @@ namespace Garvelix.Services.Api
         Dialogue = 5,
         Eyes = 6,
         Sequence = 7,
-        Material = 8
+        Material = 8,
+        Properties = 9
 	};
 
 	public enum DirectLevel
@@ -342,6 +343,8 @@ namespace Garvelix.Services.Api
         Speech = 11,
         Experssion = 12,
         Accessory = 13,
-        Vertex = 14
+        Vertex = 14,
+        FacialAnimation = 15,
+        FacialAnimation2 = 16
     };
 }
