@@ -4,7 +4,8 @@
  * this library only exports the entry points the project imports, so that the program's own code can run here.
  * - appGetVersion / appGetBaseVersion: the environment variables GARVELIX_VERSION / GARVELIX_BASE_VERSION.
  * - RegisterApiService keeps the FromGarvelix table and fills every slot of the ToGarvelix table with a function that
- *   does nothing and returns zero (so nothing is licenced, activated or purchased).
+ *   does nothing and returns zero (so nothing is licenced, activated or purchased), but the content-pack licence
+ *   query, which answers Error (1), since its zero would mean a free pack.
  * - Register{Data,File,Image,VideoUpload}Service keep the callback tables they are handed.
  * - Launch / LaunchWithParent call OnInitialise, OnPostInitialise("") and OnExit, as an engine starts and stops.
  * - appLog writes its text to standard error; PIBLaunch, PIBTick and ConsoleCommand do nothing.
@@ -41,6 +42,14 @@ static intptr_t Nothing(void)
 	return 0;
 }
 
+/* ToGarvelix's m_GetContentPackLicenceType slot: ContentPackLicence.Error, never Available. */
+enum { GetContentPackLicenceType = 30 };
+
+static intptr_t NoContentPackLicence(void)
+{
+	return 1;
+}
+
 /* Mono hands each table passed by ref as a pointer to the pointer to its marshalled copy. */
 void RegisterApiService(void **fromGarvelix, void **toGarvelix)
 {
@@ -52,6 +61,8 @@ void RegisterApiService(void **fromGarvelix, void **toGarvelix)
 	void *nothing = (void *)Nothing;
 	for (char *slot = (char *)*toGarvelix + 8; slot + sizeof nothing <= (char *)*toGarvelix + size - 4; slot += sizeof nothing)
 		memcpy(slot, &nothing, sizeof nothing);
+	void *refuse = (void *)NoContentPackLicence;
+	memcpy((char *)*toGarvelix + 8 + GetContentPackLicenceType * sizeof refuse, &refuse, sizeof refuse);
 }
 
 void RegisterDataService(const void *callbacks) { free(ms_DataService); ms_DataService = Keep(callbacks); }
