@@ -172,19 +172,18 @@ namespace Garvelix.Services.Image
 
                     if (data != IntPtr.Zero)
                     {
-                        // The whole internal buffer length is compared, which can exceed the bytes
-                        // actually written.
-                        bSuccess = bSuccess && !(buffer.GetBuffer().Length > size);
+                        // Only the bytes written count, not the whole internal buffer.
+                        bSuccess = bSuccess && !(buffer.Length > size);
                     }
 
                     if (bSuccess && (data != IntPtr.Zero))
                     {
-                        Marshal.Copy(buffer.GetBuffer(), 0, data, size);
+                        Marshal.Copy(buffer.GetBuffer(), 0, data, (int)buffer.Length);
                     }
 
                     // Reports the needed size even when the copy was refused, so the caller can
                     // retry with a larger buffer.
-                    size = buffer.GetBuffer().Length;
+                    size = (int)buffer.Length;
                 }
 
                 return bSuccess;
