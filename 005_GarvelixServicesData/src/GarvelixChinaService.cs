@@ -197,7 +197,7 @@ namespace Garvelix.Services.Data
                 // Every exception, whether a network fault, a timeout or a SOAP fault, is reported
                 // as an invalid key. The caller cannot tell an unreachable service from a rejected
                 // key.
-                return ActivationRequestResult.InvalidActivationKey;
+                return ActivationRequestResult.CantFindDetails;
             }
         }
         

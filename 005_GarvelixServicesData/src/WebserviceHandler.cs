@@ -1995,10 +1995,10 @@ namespace Garvelix.Services.Data
         }
         catch
         {
-          // Any exception is reported as Error, with licenceData set to an empty string so the out
+          // Any exception is reported as Unknown, with licenceData set to an empty string so the out
           // parameter is always assigned.
           licenceData = "";
-          return Garvelix.Services.Website.ActivationRequestResult.Error;
+          return Garvelix.Services.Website.ActivationRequestResult.Unknown;
         }
       }
       #endregion
