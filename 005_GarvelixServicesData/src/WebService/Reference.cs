@@ -16,10 +16,13 @@ namespace WebService
     {
         public ApplicationService()
         {
-            string urlSetting = System.Configuration.ConfigurationManager.AppSettings["WebService.ApplicationService"];
+            // Read from the .config file itself: under Mono, System.Web.Services sets its own
+            // configuration system in place of the program's, and AppSettings comes out empty.
+            System.Configuration.KeyValueConfigurationElement urlSetting = System.Configuration.ConfigurationManager
+                .OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings["WebService.ApplicationService"];
             if ((urlSetting != null))
             {
-                this.Url = urlSetting;
+                this.Url = urlSetting.Value;
             }
         }
 
