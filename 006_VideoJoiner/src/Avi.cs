@@ -403,10 +403,16 @@ namespace VideoJoiner
             // pixels begin header-size bytes past pFrame.
             IntPtr pData = (IntPtr)((long)pFrame + Marshal.SizeOf(m_VideoFormat));
 
-            // The Bitmap wraps memory owned by the decoder, with no copy made. The pixels stay
-            // valid only until the next AVIStreamGetFrame call on this stream.
-            Bitmap bitmap = new Bitmap(m_VideoFormat.Width, m_VideoFormat.Height,
-                m_VideoFormat.Stride, m_VideoFormat.PixelFormat, pData);
+            // The pixels stay valid only until the next AVIStreamGetFrame call on this stream, so
+            // they are copied into a Bitmap of its own (Mono's libgdiplus also misreads a 24-bit
+            // Bitmap made over outside memory, as it keeps 24-bit images in 32 bits).
+            Bitmap bitmap = new Bitmap(m_VideoFormat.Width, m_VideoFormat.Height, m_VideoFormat.PixelFormat);
+            BitmapData bitmapData = bitmap.LockBits(new Rectangle(0, 0, m_VideoFormat.Width, m_VideoFormat.Height),
+                ImageLockMode.WriteOnly, m_VideoFormat.PixelFormat);
+            byte[] pixels = new byte[m_VideoFormat.Stride * m_VideoFormat.Height];
+            Marshal.Copy(pData, pixels, 0, pixels.Length);
+            Marshal.Copy(pixels, 0, bitmapData.Scan0, pixels.Length);
+            bitmap.UnlockBits(bitmapData);
             // AVI bitmaps are stored bottom-up. Rotating 180 degrees and flipping horizontally
             // amounts to a vertical flip, giving top-down rows.
             bitmap.RotateFlip(RotateFlipType.Rotate180FlipX);

@@ -369,4 +369,254 @@ namespace VideoJoiner {
 		[DllImport("msvfw32.dll",CharSet=CharSet.Ansi)]
 		public static extern UInt32 ICClose(UInt32 hic);
 	}
+	/// <summary>
+	/// The AVIFile functions of avifil32.dll that Avi and Pcm use, with their records. Handles are
+	/// UInt32, as in msvfw32 above.
+	/// </summary>
+	public class avifil32 {
+		[StructLayout(LayoutKind.Sequential,Pack=1)] public struct BITMAPINFOHEADER {
+			public DWORD	biSize;
+			public LONG		biWidth;
+			public LONG		biHeight;
+			public WORD		biPlanes;
+			public WORD		biBitCount;
+			public DWORD	biCompression;
+			public DWORD	biSizeImage;
+			public LONG		biXPelsPerMeter;
+			public LONG		biYPelsPerMeter;
+			public DWORD	biClrUsed;
+			public DWORD	biClrImportant;
+
+			public int Width { get { return biWidth; } }
+			public int Height { get { return biHeight; } }
+			public int BitsPerPixel { get { return biBitCount; } }
+			/// <summary>
+			/// Rows are padded to whole DWORDs.
+			/// </summary>
+			public int Stride { get { return ((biWidth * biBitCount + 31) / 32) * 4; } }
+			public PixelFormat PixelFormat {
+				get {
+					switch (biBitCount) {
+						case 16: return PixelFormat.Format16bppRgb555;
+						case 32: return PixelFormat.Format32bppRgb;
+						default: return PixelFormat.Format24bppRgb;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// One sample here is one block of all channels. The setters keep nBlockAlign and
+		/// nAvgBytesPerSec in step.
+		/// </summary>
+		[StructLayout(LayoutKind.Sequential,Pack=1)] public struct PCMWAVEFORMAT {
+			public WORD		wFormatTag;
+			public WORD		nChannels;
+			public DWORD	nSamplesPerSec;
+			public DWORD	nAvgBytesPerSec;
+			public WORD		nBlockAlign;
+			public WORD		wBitsPerSample;
+
+			public int SampleRate {
+				get { return (int)nSamplesPerSec; }
+				set { nSamplesPerSec = (DWORD)value; Update(); }
+			}
+			public int BitsPerSample {
+				get { return wBitsPerSample; }
+				set { wBitsPerSample = (WORD)value; Update(); }
+			}
+			public int NumberOfChannels {
+				get { return nChannels; }
+				set { nChannels = (WORD)value; Update(); }
+			}
+			void Update() {
+				nBlockAlign = (WORD)(nChannels * wBitsPerSample / 8);
+				nAvgBytesPerSec = nSamplesPerSec * nBlockAlign;
+			}
+			public int SamplesToSize(int Samples) { return Samples * nBlockAlign; }
+			public int SizeToSamples(int Size) { return Size / nBlockAlign; }
+			public int DurationToSamples(double Duration) { return (int)(Duration * nSamplesPerSec); }
+			public int DurationToSize(double Duration) { return SamplesToSize(DurationToSamples(Duration)); }
+			public double SizeToDuration(int Size) { return SizeToSamples(Size) / (double)nSamplesPerSec; }
+		}
+
+		/// <summary>
+		/// 11 DWORDs, then 64 UTF-16 units of file type: 172 bytes.
+		/// </summary>
+		[StructLayout(LayoutKind.Sequential,Pack=1)] public struct AVIFILEINFOW {
+			public DWORD	dwMaxBytesPerSec;
+			public DWORD	dwFlags;
+			public DWORD	dwCaps;
+			public DWORD	dwStreams;
+			public DWORD	dwSuggestedBufferSize;
+			public DWORD	dwWidth;
+			public DWORD	dwHeight;
+			public DWORD	dwScale;
+			public DWORD	dwRate;
+			public DWORD	dwLength;
+			public DWORD	dwEditCount;
+			[MarshalAs(UnmanagedType.ByValArray,SizeConst=64)] public WORD[] szFileType;
+
+			/// <summary>
+			/// Length in seconds: dwLength units of dwScale / dwRate seconds each.
+			/// </summary>
+			public double Duration { get { return dwLength * (double)dwScale / dwRate; } }
+		}
+
+		/// <summary>
+		/// The stream header as the functions hand it over: 204 bytes.
+		/// </summary>
+		[StructLayout(LayoutKind.Sequential,Pack=1)] public struct AVISTREAMINFOW {
+			public FOURCC	fccType;
+			public FOURCC	fccHandler;
+			public DWORD	dwFlags;
+			public DWORD	dwCaps;
+			public WORD		wPriority;
+			public WORD		wLanguage;
+			public DWORD	dwScale;
+			public DWORD	dwRate;
+			public DWORD	dwStart;
+			public DWORD	dwLength;
+			public DWORD	dwInitialFrames;
+			public DWORD	dwSuggestedBufferSize;
+			public DWORD	dwQuality;
+			public DWORD	dwSampleSize;
+			public DWORD	rect_left;
+			public DWORD	rect_top;
+			public DWORD	rect_right;
+			public DWORD	rect_bottom;
+			public DWORD	dwEditCount;
+			public DWORD	dwFormatChangeCount;
+			[MarshalAs(UnmanagedType.ByValArray,SizeConst=64)] public WORD[] szName;
+
+			/// <summary>
+			/// Samples per second, dwRate / dwScale. Set with a scale of 1000, so 29.97 keeps its
+			/// fraction.
+			/// </summary>
+			public double Framerate {
+				get { return dwRate / (double)dwScale; }
+				set { dwScale = 1000; dwRate = (DWORD)Math.Round(value * 1000); }
+			}
+			public string Codec {
+				get { return FromFourCharacterCode(fccHandler); }
+				set { fccHandler = ToFourCharacterCode(value); }
+			}
+			public int Quality {
+				get { return (int)dwQuality; }
+				set { dwQuality = (DWORD)value; }
+			}
+			public int TimeToFrame(double Seconds) { return (int)(Seconds * dwRate / dwScale); }
+		}
+
+		/// <summary>
+		/// Asks AVIMakeCompressedStream for a codec (fccHandler) and quality (0 to 10000).
+		/// </summary>
+		[StructLayout(LayoutKind.Sequential,Pack=1)] public struct AVICOMPRESSOPTIONS {
+			public FOURCC	fccType;
+			public FOURCC	fccHandler;
+			public DWORD	dwKeyFrameEvery;
+			public DWORD	dwQuality;
+			public DWORD	dwBytesPerSecond;
+			public DWORD	dwFlags;
+			public IntPtr	lpFormat;
+			public DWORD	cbFormat;
+			public IntPtr	lpParms;
+			public DWORD	cbParms;
+			public DWORD	dwInterleaveEvery;
+
+			public string Codec { set { fccHandler = ToFourCharacterCode(value); } }
+			public int Quality { set { dwQuality = (DWORD)value; } }
+		}
+
+		public const FOURCC	streamtypeVIDEO		= 0x73646976; // 'vids'
+		public const FOURCC	streamtypeAUDIO		= 0x73647561; // 'auds'
+		/// <summary>
+		/// AVIFileGetStream's answer when the file has no stream of the asked type.
+		/// </summary>
+		public const UInt32	AVIERR_NODATA		= 0x80044073;
+		public const WORD	WAVE_FORMAT_PCM		= 1;
+
+		/// <summary>
+		/// The characters of a FOURCC, low byte first, without its zero bytes: 0 gives "".
+		/// </summary>
+		public static string FromFourCharacterCode(FOURCC Code) {
+			string code = "";
+			for (int i = 0; i < 4; i++) {
+				BYTE b = (BYTE)(Code >> (8 * i));
+				if (b != 0)
+					code += (char)b;
+			}
+			return code;
+		}
+		public static FOURCC ToFourCharacterCode(string Code) {
+			FOURCC code = 0;
+			for (int i = 0; i < 4 && i < Code.Length; i++)
+				code |= (FOURCC)(BYTE)Code[i] << (8 * i);
+			return code;
+		}
+
+		[DllImport("avifil32.dll")]
+		public static extern void AVIFileInit();
+		[DllImport("avifil32.dll")]
+		public static extern void AVIFileExit();
+		/// <summary>
+		/// uMode 32 (OF_SHARE_DENY_WRITE) reads the file; 4097 (OF_CREATE | OF_WRITE) makes it anew.
+		/// </summary>
+		[DllImport("avifil32.dll",CharSet=CharSet.Unicode)]
+		public static extern UInt32 AVIFileOpenW(out UInt32 ppfile,string szFile,int uMode,IntPtr lpHandler);
+		[DllImport("avifil32.dll",EntryPoint="AVIFileInfoW")]
+		public static extern UInt32 AVIFileInfo(UInt32 pfile,out AVIFILEINFOW pfi,int lSize);
+		/// <summary>
+		/// Returns AVIERR_NODATA when the file has no lParam-th stream of fccType.
+		/// </summary>
+		[DllImport("avifil32.dll")]
+		public static extern UInt32 AVIFileGetStream(UInt32 pfile,out UInt32 ppavi,FOURCC fccType,int lParam);
+		[DllImport("avifil32.dll",EntryPoint="AVIFileCreateStreamW")]
+		public static extern UInt32 AVIFileCreateStream(UInt32 pfile,ref UInt32 ppavi,ref AVISTREAMINFOW psi);
+		/// <summary>
+		/// A file made for writing is finished (headers and index) when its last reference goes.
+		/// </summary>
+		[DllImport("avifil32.dll")]
+		public static extern UInt32 AVIFileRelease(UInt32 pfile);
+		[DllImport("avifil32.dll",EntryPoint="AVIStreamInfoW")]
+		public static extern UInt32 AVIStreamInfo(UInt32 pavi,out AVISTREAMINFOW psi,int lSize);
+		/// <summary>
+		/// With lpFormat zero only the size is returned in lpcbFormat; otherwise lpcbFormat holds
+		/// the buffer size on entry.
+		/// </summary>
+		[DllImport("avifil32.dll")]
+		public static extern UInt32 AVIStreamReadFormat(UInt32 pavi,int lPos,IntPtr lpFormat,out int lpcbFormat);
+		[DllImport("avifil32.dll")]
+		public static extern UInt32 AVIStreamSetFormat(UInt32 pavi,int lPos,ref BITMAPINFOHEADER lpFormat,int cbFormat);
+		[DllImport("avifil32.dll")]
+		public static extern UInt32 AVIStreamSetFormat(UInt32 pavi,int lPos,ref PCMWAVEFORMAT lpFormat,int cbFormat);
+		/// <summary>
+		/// Start and length are in samples (frames for video); -1 on error.
+		/// </summary>
+		[DllImport("avifil32.dll")]
+		public static extern int AVIStreamStart(UInt32 pavi);
+		[DllImport("avifil32.dll")]
+		public static extern int AVIStreamLength(UInt32 pavi);
+		[DllImport("avifil32.dll")]
+		public static extern UInt32 AVIStreamRead(UInt32 pavi,int lStart,int lSamples,IntPtr lpBuffer,int cbBuffer,out int plBytes,out int plSamples);
+		[DllImport("avifil32.dll")]
+		public static extern UInt32 AVIStreamWrite(UInt32 pavi,int lStart,int lSamples,IntPtr lpBuffer,int cbBuffer,int dwFlags,out int plSampWritten,out int plBytesWritten);
+		/// <summary>
+		/// Returns zero when no decompressor gives lpbiWanted from the stream's format.
+		/// </summary>
+		[DllImport("avifil32.dll")]
+		public static extern UInt32 AVIStreamGetFrameOpen(UInt32 pavi,ref BITMAPINFOHEADER lpbiWanted);
+		/// <summary>
+		/// A packed DIB (header, then bottom-up rows), owned by the decoder and valid until its
+		/// next call.
+		/// </summary>
+		[DllImport("avifil32.dll")]
+		public static extern IntPtr AVIStreamGetFrame(UInt32 pgf,int lPos);
+		[DllImport("avifil32.dll")]
+		public static extern UInt32 AVIStreamGetFrameClose(UInt32 pgf);
+		[DllImport("avifil32.dll")]
+		public static extern UInt32 AVIStreamRelease(UInt32 pavi);
+		[DllImport("avifil32.dll")]
+		public static extern UInt32 AVIMakeCompressedStream(ref UInt32 ppsCompressed,UInt32 ppsSource,ref AVICOMPRESSOPTIONS lpOptions,IntPtr pclsidHandler);
+	}
 }
