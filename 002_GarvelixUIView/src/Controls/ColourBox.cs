@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using Garvelix.UI.View.Helpers;
 using Garvelix.UI.ViewModel.Media;
-using Garvelix.UI.Library.Localisation;
-using Garvelix.UI.Library.Media.Imaging;
 using System.Windows.Input;
 using Garvelix.UI.Library;
 using Garvelix.UI.View.Dialogs;

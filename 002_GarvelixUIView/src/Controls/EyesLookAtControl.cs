@@ -3,7 +3,6 @@ namespace Garvelix.UI.View.Controls
 	using System.Windows;
 	using System.Windows.Controls;
 
-	using Garvelix.UI.Library.Controls.Data;
 	using Garvelix.UI.Library.Math;
 
 	/// <summary>

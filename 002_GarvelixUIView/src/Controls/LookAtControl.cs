@@ -6,7 +6,6 @@ namespace Garvelix.UI.View.Controls
 	using System.Windows.Input;
 
 	using Garvelix.UI.View.Converters;
-	using Garvelix.UI.Library.Controls.Data;
 	using Garvelix.UI.Library.Math;
 
 	/// <summary>

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Data;
 
 // Garvelix
-using Garvelix.Resourcing.Localisation;
 
 /**********************************************************************************************************************/
 #endregion

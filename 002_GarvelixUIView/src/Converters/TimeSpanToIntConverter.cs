@@ -1,9 +1,6 @@
 using System;
 using System.Windows.Data;
-using Garvelix.Services.Api.Media;
-using Garvelix.Services.Native;
 using Garvelix.UI.ViewModel.Data;
-using Garvelix.Services.Api.Utility;
 using System.Globalization;
 
 namespace Garvelix.UI.View.Converters

@@ -5,9 +5,6 @@ namespace Garvelix.UI.View.Dialogs
 
 	using Garvelix.UI.View.Controls.Widgets;
 	using Garvelix.UI.ViewModel.Actors;
-	using Garvelix.UI.ViewModel.Actors.Categories;
-	using Garvelix.UI.Library.Controls;
-	using Garvelix.UI.Library.Engine;
     using Garvelix.UI.ViewModel.Dialogs;
 
     /// <summary>

@@ -1,4 +1,3 @@
-using Garvelix.UI.Library.Win32;
 using Garvelix.UI.View.WindowPanes;
 using Garvelix.UI.ViewModel.View;
 using System;

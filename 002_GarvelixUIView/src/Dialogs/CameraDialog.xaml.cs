@@ -3,9 +3,6 @@ namespace Garvelix.UI.View.Dialogs
 	using System.Windows;
 	using System.Windows.Input;
 
-	using Garvelix.UI.Library.Controls.Data;
-	using Garvelix.UI.Library.Engine;
-	using Garvelix.UI.Library.Games;
 	using Garvelix.UI.ViewModel.Actors;
 	using Garvelix.UI.ViewModel.Dialogs;
 

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Garvelix.UI.Library.Extensions;
-using Garvelix.UI.Library.Managers;
 using Garvelix.UI.ViewModel.Properties;
 
 namespace Garvelix.UI.View.Dialogs

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Garvelix.Engine;
 using Garvelix.UI.ViewModel;
 
 namespace Garvelix.UI.View.Dialogs

@@ -3,11 +3,7 @@ using System.Windows.Controls;
 using Garvelix.UI.Library;
 using Garvelix.UI.View;
 using Garvelix.UI.View.Controls.Widgets;
-using Garvelix.UI.View.Data;
-using Garvelix.Services.Api.Utility;
 using Garvelix.Services.File;
-using Garvelix.UI.ViewModel.EventArguments;
-using Garvelix.Services.Native;
 using Garvelix.Services.Api;
 
 namespace Garvelix.UI.View.Dialogs

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using Garvelix.UI.ViewModel.Data;
 using Garvelix.UI.ViewModel.Media;
 using Garvelix.UI.ViewModel.Actors;
-using Garvelix.Services.Native.Data;
 
 namespace Garvelix.UI.View.Dialogs
 {

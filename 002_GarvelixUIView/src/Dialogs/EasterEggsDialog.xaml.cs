@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Garvelix.UI.ViewModel;
 using Garvelix.UI.ViewModel.Actors;
-using Garvelix.UI.ViewModel.Misc;
-using Garvelix.UI.View.Utilities;
 
 namespace Garvelix.UI.View.Dialogs
 {

@@ -5,17 +5,10 @@ using System.Windows.Input;
 using Garvelix.UI.Library;
 using System.Windows.Threading;
 using Garvelix.UI.ViewModel.Actors;
-using Garvelix.Services.Api.Timeline;
-using Garvelix.Services.Api.Element;
-using Garvelix.Services.Api.Utility;
 using Garvelix.Services.Api;
-using Garvelix.UI.View.Data;
 using Garvelix.UI.ViewModel.Media;
-using Garvelix.Services.Api.Control;
 using Garvelix.Services.File;
-using Garvelix.Services.Native;
 using Garvelix.UI.ViewModel.Commands;
-using Garvelix.UI.View.Actors;
 using Garvelix.UI.View;
 
 namespace Garvelix.UI.View.Dialogs

@@ -2,7 +2,6 @@ using System.Windows.Controls;
 using System.Windows;
 using Garvelix.UI.Library.Extensions;
 using Garvelix.UI.Library;
-using Garvelix.UI.Library.Managers;
 using Garvelix.UI.ViewModel.Presets;
 
 namespace Garvelix.UI.View.Dialogs

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Garvelix.UI.ViewModel.Actors;
-using Garvelix.UI.ViewModel.Appearances;
-using Garvelix.UI.ViewModel.Library;
 using Garvelix.UI.View.Controls.Widgets;
 
 namespace Garvelix.UI.View.Dialogs

@@ -5,11 +5,7 @@ using System.Windows.Controls;
 using Garvelix.UI.Library;
 using Garvelix.UI.View;
 using Garvelix.UI.View.Controls.Widgets;
-using Garvelix.UI.View.Data;
-using Garvelix.Services.Api.Utility;
 using Garvelix.Services.File;
-using Garvelix.UI.ViewModel.EventArguments;
-using Garvelix.Services.Native;
 using Garvelix.UI.ViewModel.Actors;
 using Garvelix.Services.Api;
 

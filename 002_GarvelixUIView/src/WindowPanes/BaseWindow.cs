@@ -6,17 +6,11 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Interop;
 using System.Windows.Threading;
-using Garvelix.UI.Helpers;
 using Garvelix.UI.Library;
-using Garvelix.UI.Library.Diagnostics;
-using Garvelix.UI.Library.Localisation;
-using Garvelix.UI.Library.Media.Imaging;
-using Garvelix.UI.Library.System;
-using Garvelix.UI.Library.Win32;
+using static Garvelix.UI.Library.Win32;
 using Garvelix.UI.View.Controls;
 using Garvelix.UI.View.Diagnostics;
 using Garvelix.UI.ViewModel.Data;
-using Garvelix.UI.ViewModel.Diagnostics;
 
 namespace Garvelix.UI.View.WindowPanes
 {

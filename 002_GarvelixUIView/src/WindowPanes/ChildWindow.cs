@@ -1,5 +1,5 @@
 using Garvelix.UI.Library.Extensions;
-using Garvelix.UI.Library.Win32;
+using static Garvelix.UI.Library.Win32;
 using Garvelix.UI.View.Controls;
 using Garvelix.UI.ViewModel;
 using Garvelix.UI.ViewModel.View;

@@ -11,7 +11,6 @@ namespace Garvelix.UI.View.Controls.Timeline {
     using System.Windows.Markup;
     using Garvelix.UI.View.Helpers;
     using Garvelix.UI.ViewModel.NavBar;
-    using Garvelix.UI.ViewModel.Utilities;
     using System.Linq;
 
     public class Timeline : ItemsControl {

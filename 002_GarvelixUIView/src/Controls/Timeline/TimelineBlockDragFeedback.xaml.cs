@@ -9,14 +9,10 @@ using System.Windows;
 using System.Windows.Threading;
 
 // Garvelix
-using Garvelix.ValueObjects.Moviemaker;
 
 using System.Windows.Controls;
-using Garvelix.UI.View.Controls.Timeline.ViewModels;
 using System.Windows.Media.Effects;
 using Garvelix.UI.View.Helpers;
-using Garvelix.Common.Threading;
-using Garvelix.Models.Moviemaker;
 
 /**********************************************************************************************************************/
 #endregion

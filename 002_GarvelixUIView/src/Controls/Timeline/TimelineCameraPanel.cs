@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows;
-using Garvelix.UI.ViewModel.Collections;
 
 namespace Garvelix.UI.View.Controls.Timeline
 {

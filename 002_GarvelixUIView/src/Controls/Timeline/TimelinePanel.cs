@@ -3,7 +3,6 @@ using System.Windows;
 using System;
 using System.Windows.Controls;
 using Garvelix.UI.View.Helpers;
-using Garvelix.UI.ViewModel.Collections;
 
 namespace Garvelix.UI.View.Controls.Timeline
 {

@@ -1,7 +1,4 @@
-using Garvelix.UI.ViewModel.Actors.States;
 using Garvelix.UI.ViewModel.Actors;
-using Garvelix.UI.ViewModel.Direct;
-using Garvelix.UI.ViewModel.Tools;
 using System.Windows;
 using System.Windows.Controls;
 

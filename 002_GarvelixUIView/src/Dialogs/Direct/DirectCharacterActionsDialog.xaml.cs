@@ -1,8 +1,6 @@
 using Garvelix.UI.Library.Extensions;
-using Garvelix.UI.View.Data;
 using Garvelix.UI.View.WindowPanes;
 using Garvelix.UI.ViewModel;
-using Garvelix.UI.ViewModel.DataWrappers;
 using Garvelix.UI.ViewModel.View;
 using System.Windows;
 using System.Windows.Controls;

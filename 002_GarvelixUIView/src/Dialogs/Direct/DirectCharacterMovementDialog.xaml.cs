@@ -8,7 +8,6 @@ using System.Windows.Interop;
 
 // Garvelix
 using Garvelix.UI.Library;
-using Garvelix.UI.ViewModel.Direct;
 
 /**********************************************************************************************************************/
 #endregion

@@ -1,9 +1,7 @@
-using Garvelix.Services.Api.Media;
 using System.Windows;
 using System.Windows.Controls;
 using Garvelix.UI.Library;
 using Garvelix.Services.Api;
-using Garvelix.Services.Api.Utility;
 using Garvelix.UI.ViewModel.Commands;
 
 namespace Garvelix.UI.View.Dialogs.Direct

@@ -1,4 +1,3 @@
-using Garvelix.Services.Api.Media;
 using System.Windows;
 using System.Windows.Controls;
 using Garvelix.UI.ViewModel.Commands;

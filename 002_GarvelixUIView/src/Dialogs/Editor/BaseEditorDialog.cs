@@ -2,8 +2,6 @@ using System;
 
 using Garvelix.UI.Library.Commands;
 using Garvelix.UI.ViewModel.Actors;
-using Garvelix.Services.Native.Data.Settings;
-using Garvelix.UI.Library.Plugins;
 using Garvelix.UI.Library;
 
 namespace Garvelix.UI.View.Dialogs.Editor

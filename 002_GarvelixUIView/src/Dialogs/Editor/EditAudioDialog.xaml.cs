@@ -1,8 +1,6 @@
 using System.CodeDom.Compiler;
 using System.Windows;
 using System.Windows.Controls;
-using Garvelix.Services.Api.Media;
-using Garvelix.Services.Api.Utility;
 using Garvelix.UI.View.Dialogs.Panels;
 using Garvelix.UI.ViewModel.Data;
 using Garvelix.UI.ViewModel.Media;

@@ -6,11 +6,8 @@ using System.Windows;
 using System.Windows.Controls;
 
 // Garvelix
-using Garvelix.Models.Moviemaker;
 
-using Garvelix.UI.View.ViewModels;
 using Garvelix.UI.ViewModel;
-using Garvelix.UI.ViewModel.Editor;
 
 /**********************************************************************************************************************/
 #endregion

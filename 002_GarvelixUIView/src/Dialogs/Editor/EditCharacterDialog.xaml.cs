@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using Garvelix.UI.View.Controls.Widgets;
-using Garvelix.UI.ViewModel.Appearances;
 using Garvelix.UI.ViewModel.Data;
 
 namespace Garvelix.UI.View.Dialogs.Editor

@@ -5,12 +5,9 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 
 using Garvelix.Services.Api;
-using Garvelix.Services.Api.Scene;
 using Garvelix.UI.View.Controls;
 using Garvelix.UI.ViewModel.Actors;
 
-using Garvelix.UI.ViewModel.Modules;
-using Garvelix.UI.ViewModel.Modules.Threads;
 
 namespace Garvelix.UI.View.Dialogs.Panels
 {

@@ -4,8 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Garvelix.UI.ViewModel.Data;
-using Garvelix.UI.Library.Localisation;
-using Garvelix.UI.Library.Media.Imaging;
 using Garvelix.UI.Library;
 using Garvelix.UI.Library.Extensions;
 using Garvelix.UI.View.Controls.Widgets;

@@ -10,7 +10,6 @@ using Garvelix.UI.View.Controls.Widgets;
 using Garvelix.UI.View.Dialogs;
 using Garvelix.UI.View.Helpers;
 using Garvelix.UI.ViewModel.Data;
-using Garvelix.UI.ViewModel.Editor.Magic;
 
 namespace Garvelix.UI.View.Dialogs.Panels
 {

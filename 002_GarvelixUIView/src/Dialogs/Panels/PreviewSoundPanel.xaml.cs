@@ -1,6 +1,5 @@
 using System.Windows;
 using Garvelix.UI.ViewModel.Commands;
-using Garvelix.Services.Api.Control;
 using System.Windows.Controls;
 using Garvelix.UI.Library;
 using Garvelix.UI.ViewModel.Media;

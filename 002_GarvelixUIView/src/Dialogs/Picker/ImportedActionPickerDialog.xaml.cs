@@ -4,8 +4,6 @@ using Garvelix.Services.Api;
 using Garvelix.UI.View.Controls.Widgets;
 using Garvelix.UI.ViewModel.Animation;
 using Garvelix.UI.ViewModel.Dialogs;
-using Garvelix.UI.ViewModel.Editor;
-using Garvelix.UI.View.CustomEventArgs;
 using Mvz = Garvelix.UI.ViewModel;
 
 using Garvelix.UI.View.Dialogs.Editor;

@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 
 using Garvelix.UI.ViewModel.Actors;
-using Garvelix.UI.ViewModel.Effects;
-using Garvelix.UI.ViewModel.Timeline;
 
 namespace Garvelix.UI.View.Dialogs.Timeline
 {
