@@ -9,6 +9,7 @@ namespace Garvelix.UI.View
     using System.Windows.Threading;
     using Garvelix.Services;
     using Garvelix.Services.UI;
+    using Garvelix.UI.ViewModel;
     using Garvelix.UI.ViewModel.Dialogs.File;
     using Garvelix.UI.ViewModel.NavBar;
     using Garvelix.UI.ViewModel.State;
@@ -51,7 +52,7 @@ namespace Garvelix.UI.View
             LoadGenericTheme();
             // The theme is loaded before the main window is constructed, so the styles it needs
             // are already in place when the window builds its content.
-            MainWindow = new GarvelixWindow { WindowState = WindowState.Minimized };
+            MainWindow = new GarvelixWindow { WindowState = WindowState.Minimized, DataContext = GarvelixViewModel.Instance };
             // Showing the window once makes WPF create its native window handle and hosted
             // content, such as the handle that GetUE3WindowHandle returns. Starting minimized and
             // hiding it straight away keeps the window from flashing on screen before
@@ -520,9 +521,9 @@ namespace Garvelix.UI.View
 
         IDialog IDialogService.CreateUploadVideoDialog(object data)
         {
-            // The upload target is chosen from Config.IsChinese, and both dialogs are created
-            // through the same helper.
-            if (Config.IsChinese)
+            // The upload target is chosen from the view-model's IsChinese, the same value that
+            // chose which upload data was made, and both dialogs are created through the same helper.
+            if (GarvelixViewModel.Instance.IsChinese)
             {
                 return CreateDialog<UploadToTudouDialog>(data);
             }

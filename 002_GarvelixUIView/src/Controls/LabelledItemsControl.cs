@@ -40,13 +40,13 @@ namespace Garvelix.UI.View.Controls
 		protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
 		{
             // The paths are relative to the container's DataContext, which is the item, so each
-            // item needs Label and HasLabel members. Label also passes through LabelConverter.
+            // item needs Label and HasLabel members. Label also passes through LocalisationConverter.
             if(element is LabelledControl)
             {
                 LabelledControl container = element as LabelledControl;
 
                 Binding binding = new Binding("Label");
-                binding.Converter = LabelConverter.Instance;
+                binding.Converter = LocalisationConverter.Instance;
 
                 container.SetBinding(LabelledControl.LabelProperty, binding);
                 container.SetBinding(LabelledControl.HasLabelProperty, new Binding("HasLabel"));

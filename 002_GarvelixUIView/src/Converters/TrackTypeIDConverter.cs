@@ -36,8 +36,7 @@ namespace Garvelix.UI.View.Converters
             {
                 switch ((Garvelix.Services.Api.TrackTypeID)value)
                 {
-                    // CharacterCamera is shown with the Camera string.
-                    case TrackTypeID.CharacterCamera:
+                    case TrackTypeID.Camera:
                         return Camera; 
 
                     case TrackTypeID.CharacterAction:
@@ -46,22 +45,22 @@ namespace Garvelix.UI.View.Converters
                     case TrackTypeID.CharacterMove:
                         return CharacterMove;
 
-                    case TrackTypeID.CharacterEyeWhereToLook:
+                    case TrackTypeID.EyeDirection:
                         return EyeDirection;
 
-                    case TrackTypeID.CharacterEyeSize:
+                    case TrackTypeID.EyeSize:
                         return EyeSize;
 
-                    case TrackTypeID.CharacterHeadWhereToLook:
+                    case TrackTypeID.HeadDirection:
                         return HeadDirection;
 
                     case TrackTypeID.ObjectMove:
                         return ObjectMove;
 
-                    case TrackTypeID.ObjectProperty:
+                    case TrackTypeID.Property:
                         return Property;
 
-                    case TrackTypeID.SndEffect:
+                    case TrackTypeID.Sound:
                         return Sound;
 
                     case TrackTypeID.Speech:

@@ -56,7 +56,7 @@ namespace Garvelix.UI.View.Helpers
         /// <summary>
         /// Walks up the visual tree to find object of type T, starting from initial object.
         /// </summary>
-        public static T FindVisualParent<T>(UIElement element) where T : UIElement
+        public static T FindVisualParent<T>(this UIElement element) where T : UIElement
         {
             UIElement parent = element;
             while (parent != null)
@@ -76,7 +76,7 @@ namespace Garvelix.UI.View.Helpers
         /// <summary>
         /// Walks down the visual tree to find the first typed object located
         /// </summary>
-	    public static T FindVisualChild<T>(DependencyObject parent) where T : Visual
+	    public static T FindVisualChild<T>(this DependencyObject parent) where T : Visual
 	    {
 		    T result = null;
 		    int childrenCount = VisualTreeHelper.GetChildrenCount(parent);

@@ -311,7 +311,7 @@ namespace Garvelix.UI.View.WindowPanes
             if (args.Cancel)
                 return;
 
-            Garvelix.UI.View.ChildWindow window = Window.GetWindow(this) as ChildWindow;
+            Garvelix.UI.View.WindowPanes.ChildWindow window = Window.GetWindow(this) as ChildWindow;
             if (window != null)
             {
                 window.IsPinned = !window.IsPinned;

@@ -63,7 +63,7 @@ namespace Garvelix.UI.View.Controls.Timeline
                 ResourceDictionary rd = new ResourceDictionary();
                 // The pack path names the component assembly directly, so renaming that assembly
                 // breaks this lookup.
-                rd.Source = new Uri("MilaNo;component/Themes/Generic.xaml", UriKind.RelativeOrAbsolute);
+                rd.Source = new Uri("GarvelixUIView;component/Themes/Generic.xaml", UriKind.RelativeOrAbsolute);
                 this.Resources.MergedDictionaries.Add(rd);
 
                 // Added after the generic dictionary, so on any key clash the theme's entries win

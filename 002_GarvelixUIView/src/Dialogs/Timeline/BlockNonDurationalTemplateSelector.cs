@@ -18,7 +18,7 @@ namespace Garvelix.UI.View.Dialogs.Timeline
             var block = item as Block;
             if (block != null)
             {
-                if (block.TypeID == Services.Api.BlockTypeID.Dialogue)
+                if (block.TypeID == Services.Api.BlockTypeID.Speech)
                 {
                     return SpeechTemplate;
                 }

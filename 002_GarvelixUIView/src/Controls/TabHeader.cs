@@ -40,16 +40,15 @@ namespace Garvelix.UI.View.Controls
                 new PropertyMetadata(null));
 
         /// <summary>
-        /// A default of null for a double-typed property does not match the property type, and WPF
-        /// rejects that when the property is registered.
+        /// NaN by default, so an image with no size set takes its own size.
         /// </summary>
         public static readonly DependencyProperty ImageWidthProperty =
             DependencyProperty.Register("ImageWidth", typeof(double), typeof(TabHeader),
-                new PropertyMetadata(null));
+                new PropertyMetadata(double.NaN));
 
         public static readonly DependencyProperty ImageHeightProperty =
             DependencyProperty.Register("ImageHeight", typeof(double), typeof(TabHeader),
-                new PropertyMetadata(null));
+                new PropertyMetadata(double.NaN));
 
         /// <summary>
         /// Label starts as an empty string rather than null, so bindings to it never see null by
