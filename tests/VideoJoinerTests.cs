@@ -1,6 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using VideoJoiner;
 using Xunit;
 
@@ -9,12 +14,17 @@ namespace Garvelix.Tests
 	public class VideoJoinerTests
 	{
 		/// <summary>
+		/// The clips are written here.
+		/// </summary>
+		static readonly string ms_Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "videojoiner-tests")).FullName;
+
+		/// <summary>
 		/// Writes an uncompressed AVI through Avi's own write path: frames with a red top half and a
 		/// blue bottom half, and (when sampleRate is not 0) that much mono 16-bit silence.
 		/// </summary>
-		internal static string WriteAvi(string name, int width, int height, double framerate, int frames, int sampleRate)
+		static string WriteAvi(string name, int width, int height, double framerate, int frames, int sampleRate)
 		{
-			string path = Path.Combine(Path.GetTempPath(), "vj-" + name);
+			string path = Path.Combine(ms_Folder, name);
 			Avi avi = Avi.ToFile(path);
 			if (frames > 0)
 			{
@@ -70,6 +80,149 @@ namespace Garvelix.Tests
 			{
 				Assert.False(avi.HasVideo);
 				Assert.True(avi.HasAudio);
+			}
+		}
+	
+		/// <summary>
+		/// Answers the dialogs that the program opens, in turn: a file dialog gets the next of the
+		/// names (files in ms_Folder, several parted by blanks) typed in, a message box is closed
+		/// and its caption kept.
+		/// </summary>
+		class Dialogs : IDisposable
+		{
+			System.Windows.Forms.Timer m_Timer = new System.Windows.Forms.Timer { Interval = 100 };
+			Queue<string> m_Names;
+			bool m_Answering;
+			public List<string> Captions = new List<string>();
+
+			public Dialogs(params string[] names)
+			{
+				m_Names = new Queue<string>(names.Select(name => name.Contains(" ")
+					? string.Join(" ", name.Split(' ').Select(file => "\"" + Path.Combine(ms_Folder, file) + "\""))
+					: Path.Combine(ms_Folder, name)));
+				m_Timer.Tick += (sender, e) =>
+				{
+					Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form.Modal && form.Visible);
+					if (dialog == null || m_Answering)
+						return;
+					m_Answering = true;
+					ComboBox name = dialog.Controls.OfType<ComboBox>().FirstOrDefault(box => box.DropDownStyle == ComboBoxStyle.DropDown);
+					if (name != null)
+						name.Text = m_Names.Dequeue();
+					else
+						Captions.Add(dialog.Text);
+					Button button = dialog.Controls.OfType<Button>().First(b => b.Text == "OK" || b.Text == "Open" || b.Text == "Save");
+					dialog.BeginInvoke((MethodInvoker)(() => { button.PerformClick(); m_Answering = false; }));
+				};
+				m_Timer.Start();
+			}
+
+			public void Dispose()
+			{
+				m_Timer.Dispose();
+			}
+		}
+
+		static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+		}
+
+		static void Click(object owner, string button)
+		{
+			Field<Button>(owner, button).PerformClick();
+		}
+
+		static string[] Listed(VideoJoinerThing form)
+		{
+			return form.Videos.Cast<object>().Select(video => video.ToString()).ToArray();
+		}
+
+		/// <summary>
+		/// The main window, shown, with the clips that the file dialog is answered with added
+		/// through Add Video.
+		/// </summary>
+		static VideoJoinerThing Joiner()
+		{
+			VideoJoinerThing form = new VideoJoinerThing();
+			form.Show();
+			Click(form, "btnAddVideo");
+			return form;
+		}
+
+		[Fact]
+		public void AddVideoListsMatchingClipsAndRefusesOneOfAnotherSize()
+		{
+			WriteAvi("a.avi", 32, 24, 25, 50, 8000);
+			WriteAvi("b.avi", 32, 24, 25, 50, 0);
+			WriteAvi("wide.avi", 48, 24, 25, 50, 0);
+			using (Dialogs dialogs = new Dialogs("a.avi wide.avi b.avi"))
+			using (VideoJoinerThing form = Joiner())
+			{
+				Assert.Equal(new[] { "a.avi", "b.avi" }, Listed(form));
+				Assert.Equal(new[] { "Error adding file" }, dialogs.Captions);
+				Assert.True(Field<Button>(form, "Generate").Enabled);
+				Bitmap thumbnail = (Bitmap)form.Videos[0].GetType().GetProperty("ThumbnailImage").GetValue(form.Videos[0]);
+				Assert.Equal(Color.Red.ToArgb(), thumbnail.GetPixel(0, 0).ToArgb());
+			}
+		}
+
+		[Fact]
+		public void MoveButtonsReorderTheSelectedClipAndDeleteRemovesIt()
+		{
+			WriteAvi("a.avi", 32, 24, 25, 50, 8000);
+			WriteAvi("b.avi", 32, 24, 25, 50, 0);
+			WriteAvi("c.avi", 32, 24, 25, 25, 0);
+			using (Dialogs dialogs = new Dialogs("a.avi b.avi c.avi"))
+			using (VideoJoinerThing form = Joiner())
+			{
+				ListBox list = Field<ListBox>(form, "listVideo");
+				Click(form, "btnTop");
+				Assert.Equal(new[] { "c.avi", "a.avi", "b.avi" }, Listed(form));
+				Click(form, "btnDown");
+				Assert.Equal(new[] { "a.avi", "c.avi", "b.avi" }, Listed(form));
+				Click(form, "btnBottom");
+				Click(form, "btnUp");
+				Assert.Equal(new[] { "a.avi", "c.avi", "b.avi" }, Listed(form));
+				Assert.Equal(1, list.SelectedIndex);
+				Click(form, "btnDelete");
+				Assert.Equal(new[] { "a.avi", "b.avi" }, Listed(form));
+				Assert.Equal(1, list.SelectedIndex);
+				Click(form, "btnDelete");
+				Assert.False(Field<Button>(form, "Generate").Enabled);
+				Assert.True(Field<Button>(form, "btnDelete").Enabled);
+			}
+		}
+
+		[Fact]
+		public void GenerateJoinsTheListedClipsIntoOneAvi()
+		{
+			WriteAvi("a.avi", 32, 24, 25, 50, 8000);
+			WriteAvi("b.avi", 32, 24, 25, 25, 0);
+			File.Delete(Path.Combine(ms_Folder, "joined.avi"));
+			using (Dialogs dialogs = new Dialogs("a.avi b.avi", "joined.avi"))
+			using (VideoJoinerThing form = Joiner())
+			{
+				Click(form, "Generate");
+				Application.DoEvents();
+				Click(form.renderingPanel, "btnGenerateVideo");
+				DateTime deadline = DateTime.Now.AddSeconds(60);
+				while (dialogs.Captions.Count == 0 && DateTime.Now < deadline)
+				{
+					Application.DoEvents();
+					Thread.Sleep(10);
+				}
+				Assert.Equal(new[] { "Joining Complete" }, dialogs.Captions);
+				Bitmap preview = (Bitmap)Field<PictureBox>(form.renderingPanel, "pictureBox1").Image;
+				Assert.Equal(Color.Red.ToArgb(), preview.GetPixel(0, 0).ToArgb());
+			}
+			using (Avi joined = Avi.FromFile(Path.Combine(ms_Folder, "joined.avi")))
+			{
+				Assert.Equal(75, joined.FrameCount);
+				Assert.Equal(32, joined.Width);
+				Assert.Equal(24, joined.Height);
+				Assert.Equal(25.0, joined.Framerate);
+				Assert.True(joined.HasAudio);
 			}
 		}
 	}

@@ -146,18 +146,18 @@ namespace VideoJoiner
 			TimeSpan total = TimeSpan.FromSeconds(duration);
 			
 			this.label3.Text = string.Format("{0:D}:{1:D2}:{2:D2}.{3:D3}", total.Hours, total.Minutes, total.Seconds, total.Milliseconds);
-			this.btnCancel.BaseImage = Properties.Resources.joiner_smallButton_cancel;
-			this.btnCancel.HighlightImage = Properties.Resources.joiner_smallButton_cancel_overState;
-			this.btnCancel.PressedImage = Properties.Resources.joiner_smallButton_cancel_downState;
-			this.btnCancel.DisabledImage = Properties.Resources.joiner_smallButton_cancel_inactiveState;
-			this.btnGenerateVideo.BaseImage = Properties.Resources.joiner_smallButton_joinVideos;
-			this.btnGenerateVideo.HighlightImage = Properties.Resources.joiner_smallButton_joinVideos_overState;
-			this.btnGenerateVideo.PressedImage = Properties.Resources.joiner_smallButton_joinVideos_downState;
-			this.btnGenerateVideo.DisabledImage = Properties.Resources.joiner_smallButton_joinVideos_inactiveState;
-			this.btnPrevious.BaseImage = Properties.Resources.joiner_smallButton_previous;
-			this.btnPrevious.HighlightImage = Properties.Resources.joiner_smallButton_previous_overState;
-			this.btnPrevious.PressedImage = Properties.Resources.joiner_smallButton_previous_downState;
-			this.btnPrevious.DisabledImage = Properties.Resources.joiner_smallButton_previous_inactiveState;
+			this.btnCancel.BaseImage = Resources.joiner_smallButton_cancel;
+			this.btnCancel.HighlightImage = Resources.joiner_smallButton_cancel_overState;
+			this.btnCancel.PressedImage = Resources.joiner_smallButton_cancel_downState;
+			this.btnCancel.DisabledImage = Resources.joiner_smallButton_cancel_inactiveState;
+			this.btnGenerateVideo.BaseImage = Resources.joiner_smallButton_joinVideos;
+			this.btnGenerateVideo.HighlightImage = Resources.joiner_smallButton_joinVideos_overState;
+			this.btnGenerateVideo.PressedImage = Resources.joiner_smallButton_joinVideos_downState;
+			this.btnGenerateVideo.DisabledImage = Resources.joiner_smallButton_joinVideos_inactiveState;
+			this.btnPrevious.BaseImage = Resources.joiner_smallButton_previous;
+			this.btnPrevious.HighlightImage = Resources.joiner_smallButton_previous_overState;
+			this.btnPrevious.PressedImage = Resources.joiner_smallButton_previous_downState;
+			this.btnPrevious.DisabledImage = Resources.joiner_smallButton_previous_inactiveState;
 		}
 
 
@@ -523,14 +523,14 @@ namespace VideoJoiner
 			// The source buffer is bottom-up, so copying starts at its last row and walks
 			// backwards while the bitmap is filled top-down. Both buffers are assumed to share
 			// dst.Stride for 24 bpp rows.
-			IntPtr Dest = (IntPtr)((uint)(int)ptr + dst.Stride * (VideoHeight - 1));
+			IntPtr Dest = (IntPtr)((long)ptr + dst.Stride * (VideoHeight - 1));
 
 			
 			for (int i = 0; i < VideoHeight; i++)
 			{
 				CopyMemory(Src, Dest, dst.Stride);
-				Dest = (IntPtr)((uint)(int)Dest - dst.Stride);
-				Src = (IntPtr)((uint)(int)Src + dst.Stride);
+				Dest = (IntPtr)((long)Dest - dst.Stride);
+				Src = (IntPtr)((long)Src + dst.Stride);
 			}
 
 			bmp.UnlockBits(dst);
