@@ -31,7 +31,7 @@ namespace Garvelix.Services.VideoUpload
 
         public void RequestAuthorisation()
         {
-            string url = String.Format("https://api.tudou.com/oauth2/authorize?client_id={0}&redirect_uri={1}", ms_AppKey, "http://www.studio-site.example/tudouAuthorised.php");
+            string url = String.Format("{0}/oauth2/authorize?client_id={1}&redirect_uri={2}", Config.GetString(ms_ConfigSection, ms_ConfigApiServer, "https://api.tudou.com"), ms_AppKey, Config.GetString(ms_ConfigSection, ms_ConfigSiteServer, "http://www.studio-site.example") + "/tudouAuthorised.php");
             System.Diagnostics.Process.Start(url);
         }
 
@@ -86,7 +86,7 @@ namespace Garvelix.Services.VideoUpload
                 m_UploadSuccess = true;
                 TudouChannel channel = m_Channels.FirstOrDefault(c => c.Name == category);
                 int channelID = (channel != null) ? channel.ChannelID : -1;
-                string requestUrl = String.Format("http://api.tudou.com/v6/video/upload_url?app_key={0}&access_token={1}&title={2}&tags={3}&channelId={4}", ms_AppKey, m_AccessToken, title, keywords, channelID);
+                string requestUrl = Config.GetString(ms_ConfigSection, ms_ConfigApiServer, "http://api.tudou.com") + String.Format("/v6/video/upload_url?app_key={0}&access_token={1}&title={2}&tags={3}&channelId={4}", ms_AppKey, m_AccessToken, title, keywords, channelID);
                 string uploadUrl;
                 RequestUploadUrl(requestUrl, out uploadUrl, out m_ItemID);
                 if (uploadUrl != null)
@@ -114,6 +114,9 @@ namespace Garvelix.Services.VideoUpload
         private const string ms_ConfigSection = "Tudou";
         private const string ms_ConfigAccessToken = "AccessToken";
         private const string ms_ConfigAccessExpires = "AccessExpiry";
+        // The sites' addresses (scheme and host), which a run on this machine points at the stand-in.
+        private const string ms_ConfigApiServer = "ApiServer";
+        private const string ms_ConfigSiteServer = "SiteServer";
         private WebClient m_WebClient;
         private int m_PercentageUploaded;
         private bool m_UploadSuccess;
@@ -289,7 +292,7 @@ namespace Garvelix.Services.VideoUpload
             {
                 try
                 {
-                    string completeUrl = String.Format("http://studio-site.example/RegisterVideo?ItemID={0}", itemID);
+                    string completeUrl = Config.GetString(ms_ConfigSection, ms_ConfigSiteServer, "http://studio-site.example") + String.Format("/RegisterVideo?ItemID={0}", itemID);
                     WebRequest request = WebRequest.Create(completeUrl);
                     request.GetResponse();
                     // Don't actually bother reading the response, no need.
@@ -308,7 +311,7 @@ namespace Garvelix.Services.VideoUpload
         private void RequestAccessToken()
         {
             string ms_AppSecret = "YOUR_TUDOU_APP_SECRET";
-            string requestUrl = "https://api.tudou.com/oauth2/access_token";
+            string requestUrl = Config.GetString(ms_ConfigSection, ms_ConfigApiServer, "https://api.tudou.com") + "/oauth2/access_token";
             string postData = String.Format("code={0}&client_id={1}&client_secret={2}", m_AuthToken, ms_AppKey, ms_AppSecret);
 
             WebRequest request = WebRequest.Create(requestUrl);
