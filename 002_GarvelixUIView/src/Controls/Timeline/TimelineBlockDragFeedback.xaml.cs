@@ -9,14 +9,10 @@ using System.Windows;
 using System.Windows.Threading;
 
 // Garvelix
-using Garvelix.ValueObjects.Moviemaker;
 
 using System.Windows.Controls;
-using Garvelix.UI.View.Controls.Timeline.ViewModels;
 using System.Windows.Media.Effects;
 using Garvelix.UI.View.Helpers;
-using Garvelix.Common.Threading;
-using Garvelix.Models.Moviemaker;
 
 /**********************************************************************************************************************/
 #endregion
@@ -67,7 +63,7 @@ namespace Garvelix.UI.View.Controls.Timeline
                 ResourceDictionary rd = new ResourceDictionary();
                 // The pack path names the component assembly directly, so renaming that assembly
                 // breaks this lookup.
-                rd.Source = new Uri("MilaNo;component/Themes/Generic.xaml", UriKind.RelativeOrAbsolute);
+                rd.Source = new Uri("GarvelixUIView;component/Themes/Generic.xaml", UriKind.RelativeOrAbsolute);
                 this.Resources.MergedDictionaries.Add(rd);
 
                 // Added after the generic dictionary, so on any key clash the theme's entries win
