@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Garvelix.Services.Api;
 using Garvelix.UI.ViewModel.Licence;
 using Garvelix.UI.ViewModel.State;
@@ -51,6 +53,22 @@ namespace Garvelix.Tests
 
 			Assert.True(clipboard.CanPaste);
 			Assert.Equal(new[] { "CanPaste" }, changed);
+		}
+
+		[Fact]
+		public void RecentScenesAreKeptInUISettingsMostRecentFirst()
+		{
+			// Settings' UISettings.ini is in ../GarvelixGame/Config beside the program.
+			Directory.CreateDirectory(Path.GetFullPath(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, @"..\GarvelixGame\Config")));
+			var recent = new RecentlyUsed(new Settings());
+			for (int i = 0; i < 12; i++)
+				recent.AddScene("scene" + i + ".set");
+			recent.AddScene("scene5.set");
+
+			var reloaded = new RecentlyUsed(new Settings());
+
+			var expected = new[] { 5, 11, 10, 9, 8, 7, 6, 4, 3, 2 }.Select(i => "scene" + i + ".set");
+			Assert.Equal(expected, reloaded.Scenes);
 		}
 	}
 }
