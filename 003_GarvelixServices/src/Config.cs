@@ -54,7 +54,7 @@ namespace Garvelix.Services
 		}
 
 		[DllImport("kernel32", EntryPoint="WritePrivateProfileString", SetLastError=true)]
-		private static extern Int64 WritePrivateProfileString(String section, String key, String value, String fileName);
+		private static extern Int32 WritePrivateProfileString(String section, String key, String value, String fileName);
 
 		[DllImport("kernel32", EntryPoint="GetPrivateProfileString")]
 		private static extern Int32 GetPrivateProfileString(String section, String key, String defaultValue, StringBuilder value, Int32 size, String fileName);
