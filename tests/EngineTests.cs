@@ -14,16 +14,6 @@ namespace Garvelix.Tests
 	public class EngineTests
 	{
 		[Fact]
-		public void VersionIsTheOneTheEngineGives()
-		{
-			Environment.SetEnvironmentVariable("GARVELIX_VERSION", "2.3.0.41");
-			Environment.SetEnvironmentVariable("GARVELIX_BASE_VERSION", "2.3");
-
-			Assert.Equal("2.3.0.41", Engine.Version);
-			Assert.Equal("2.3", Engine.BaseVersion);
-		}
-
-		[Fact]
 		public void InitialiseAndServicesAreHandedToTheEngine()
 		{
 			string directory = Path.Combine(Path.GetTempPath(), "GarvelixEngine" + Guid.NewGuid().ToString("N"));

@@ -21,7 +21,7 @@ namespace Garvelix.Tests
 
 		public WebsiteTests()
 		{
-			// The engine stand-in's version; Engine.Version is read once a process (EngineTests gives the same).
+			// The engine stand-in's version; Engine.Version is read once a process.
 			Environment.SetEnvironmentVariable("GARVELIX_VERSION", "2.3.0.41");
 			Serve(Engine.Version);
 		}
