@@ -21,8 +21,10 @@ namespace WebsiteServer
     {
         static readonly XNamespace ms_Soap = "http://schemas.xmlsoap.org/soap/envelope/";
         static readonly XNamespace ms_Service = "http://tempuri.org/";
+        /// <summary>
         /// The refusal of a licence request: ActivationRequestResult.CantFindDetails.
-        const int CantFindDetails = 1;
+        /// </summary>
+        const int ms_CantFindDetails = 1;
 
         readonly XElement m_Data;
         readonly HttpListener m_Listener = new HttpListener();
@@ -143,7 +145,7 @@ namespace WebsiteServer
                     break;
                 case "GetLicenceFile":
                 case "CheckActivationCode":
-                    result = CantFindDetails;
+                    result = ms_CantFindDetails;
                     outs.Add(new XElement("licenceData", ""));
                     break;
                 default:
