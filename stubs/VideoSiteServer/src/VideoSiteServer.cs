@@ -43,10 +43,7 @@ namespace VideoSiteServer
 		public class Video
 		{
 			public string ID;
-			public string User;
 			public string Title;
-			public string Description;
-			public string Keywords;
 			public string Category;
 			public bool Private;
 			public string FileName;
@@ -203,10 +200,7 @@ namespace VideoSiteServer
 			XElement group = XElement.Parse(Encoding.UTF8.GetString(parts[0].Value)).Element(ms_Media + "group");
 			Video video = new Video
 			{
-				User = holder,
 				Title = (string)group.Element(ms_Media + "title"),
-				Description = (string)group.Element(ms_Media + "description"),
-				Keywords = (string)group.Element(ms_Media + "keywords"),
 				Category = group.Elements(ms_Media + "category").Where(c => (string)c.Attribute("scheme") == ms_CategoryScheme)
 					.Select(c => c.Value).FirstOrDefault(),
 				Private = group.Element(ms_YouTube + "private") != null,
@@ -277,7 +271,7 @@ namespace VideoSiteServer
 				Refuse(context, ms_InvalidToken, "invalid or expired access token");
 				return;
 			}
-			Video video = new Video { ID = NewKey(), User = user, Title = query["title"], Keywords = query["tags"], Category = query["channelId"] };
+			Video video = new Video { ID = NewKey(), Title = query["title"], Category = query["channelId"] };
 			lock (m_Videos)
 				m_Videos[video.ID] = video;
 			Reply(context, 200, "application/json", "{\"uploadUrl\":\"" + new Uri(context.Request.Url, "/upload/" + video.ID) +
