@@ -55,16 +55,6 @@ namespace Google.GData.Client
 	}
 
 	/// <summary>
-	/// An entry to insert: its Atom XML, and the media sent with it.
-	/// </summary>
-	public abstract class AtomEntry
-	{
-		public MediaFileSource MediaSource { get; set; }
-
-		public abstract XElement ToXml();
-	}
-
-	/// <summary>
 	/// A feed as the server lists it; Post is the address new entries are posted to.
 	/// </summary>
 	public class AtomFeed

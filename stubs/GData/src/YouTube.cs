@@ -39,7 +39,10 @@ namespace Google.GData.Extensions.MediaRss
 
 namespace Google.GData.YouTube
 {
-	public class YouTubeEntry : AtomEntry
+	/// <summary>
+	/// An entry to insert: its Atom XML, and the media sent with it.
+	/// </summary>
+	public class YouTubeEntry
 	{
 		static readonly XNamespace ms_Atom = "http://www.w3.org/2005/Atom";
 		static readonly XNamespace ms_Media = "http://search.yahoo.com/mrss/";
@@ -60,7 +63,9 @@ namespace Google.GData.YouTube
 
 		public bool Private { get; set; }
 
-		public override XElement ToXml()
+		public MediaFileSource MediaSource { get; set; }
+
+		public XElement ToXml()
 		{
 			XElement group = new XElement(ms_Media + "group",
 				new XElement(ms_Media + "title", Title),
@@ -131,7 +136,7 @@ namespace Google.GData.YouTube
 			RequestFactory.AuthenticationToken = token;
 		}
 
-		public void InsertAsync(Uri feedUri, AtomEntry entry, object userState)
+		public void InsertAsync(Uri feedUri, YouTubeEntry entry, object userState)
 		{
 			Upload upload = new Upload();
 			lock (m_Uploads)
@@ -184,7 +189,7 @@ namespace Google.GData.YouTube
 			}
 		}
 
-		void Insert(Uri feedUri, AtomEntry entry, object userState, Upload upload)
+		void Insert(Uri feedUri, YouTubeEntry entry, object userState, Upload upload)
 		{
 			const string boundary = "END_OF_PART";
 			byte[] head = Encoding.UTF8.GetBytes("--" + boundary + "\r\nContent-Type: application/atom+xml; charset=UTF-8\r\n\r\n" +
