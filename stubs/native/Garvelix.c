@@ -6,10 +6,10 @@
  * - RegisterApiService keeps the FromGarvelix table and fills every slot of the ToGarvelix table with a function that
  *   does nothing and returns zero (so nothing is licenced, activated or purchased), but the content-pack licence
  *   query, which answers Error (1), since its zero would mean a free pack.
- * - Register{Data,File,Image,VideoUpload}Service keep the callback tables they are handed.
+ * - Register{Data,File,Image,VideoUpload}Service take the callback tables they are handed and use none of them.
  * - Launch / LaunchWithParent call OnInitialise, OnPostInitialise("") and OnExit, as an engine starts and stops.
  * - appLog writes its text to standard error; PIBLaunch, PIBTick and ConsoleCommand do nothing.
- * Every table starts with its size in bytes and a marker and ends with a marker, the slots between them.
+ * The API tables start with their size in bytes and a marker and end with a marker, the slots between them.
  */
 #include <stdint.h>
 #include <stdio.h>
@@ -19,7 +19,7 @@
 /* FromGarvelix slots, in the order of ApiManager.From.cs: four array helpers come first. */
 enum { OnInitialise = 4, OnPostInitialise = 5, OnExit = 6 };
 
-static void *ms_FromGarvelix, *ms_DataService, *ms_FileService, *ms_ImageService, *ms_VideoUploadService;
+static void *ms_FromGarvelix;
 
 static void *Keep(const void *table)
 {
@@ -65,10 +65,10 @@ void RegisterApiService(void **fromGarvelix, void **toGarvelix)
 	memcpy((char *)*toGarvelix + 8 + GetContentPackLicenceType * sizeof refuse, &refuse, sizeof refuse);
 }
 
-void RegisterDataService(const void *callbacks) { free(ms_DataService); ms_DataService = Keep(callbacks); }
-void RegisterFileService(const void *callbacks) { free(ms_FileService); ms_FileService = Keep(callbacks); }
-void RegisterImageService(const void *callbacks) { free(ms_ImageService); ms_ImageService = Keep(callbacks); }
-void RegisterVideoUploadService(const void *callbacks) { free(ms_VideoUploadService); ms_VideoUploadService = Keep(callbacks); }
+void RegisterDataService(const void *callbacks) {}
+void RegisterFileService(const void *callbacks) {}
+void RegisterImageService(const void *callbacks) {}
+void RegisterVideoUploadService(const void *callbacks) {}
 
 void Launch(void *hInstance)
 {
