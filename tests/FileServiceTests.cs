@@ -87,19 +87,12 @@ namespace Garvelix.Tests
 			}
 		}
 
-		static bool WaitFor(Func<bool> condition)
-		{
-			for (int i = 0; i < 200 && !condition(); i++)
-				Thread.Sleep(50);
-			return condition();
-		}
-
 		[Fact]
 		public void DownloadsCompleteWithTheServedBytes()
 		{
 			string fileName = Path.Combine(m_Directory, "new/ContentPack.exe");
 			int id = m_Service.StartFileDownload(m_Url + "ContentPack.exe", fileName);
-			Assert.True(WaitFor(() => m_Service.IsFileDownloadComplete(id)));
+			Assert.True(SpinWait.SpinUntil(() => m_Service.IsFileDownloadComplete(id), 10000));
 			Assert.Equal(100, m_Service.GetFileDownloadPercentage(id));
 			Assert.False(m_Service.IsFileDownloadError(id));
 			Assert.Equal(m_Served, File.ReadAllBytes(fileName));
@@ -118,7 +111,7 @@ namespace Garvelix.Tests
 		{
 			string fileName = Path.Combine(m_Directory, "missing.exe");
 			int id = m_Service.StartFileDownload(m_Url + "missing.exe", fileName);
-			Assert.True(WaitFor(() => m_Service.IsFileDownloadError(id)));
+			Assert.True(SpinWait.SpinUntil(() => m_Service.IsFileDownloadError(id), 10000));
 			Assert.False(m_Service.IsFileDownloadComplete(id));
 			Assert.False(File.Exists(fileName));
 
@@ -132,12 +125,12 @@ namespace Garvelix.Tests
 		{
 			string fileName = Path.Combine(m_Directory, "slow.exe");
 			int id = m_Service.StartFileDownload(m_Url + "slow", fileName);
-			Assert.True(WaitFor(() => m_Service.GetFileDownloadPercentage(id) >= 50));
+			Assert.True(SpinWait.SpinUntil(() => m_Service.GetFileDownloadPercentage(id) >= 50, 10000));
 			m_Service.CancelFileDownload(id);
 			m_Release.Set();
 
 			// The partly written file goes once the download's thread has stopped.
-			Assert.True(WaitFor(() => !File.Exists(fileName)));
+			Assert.True(SpinWait.SpinUntil(() => !File.Exists(fileName), 10000));
 			Assert.False(m_Service.IsFileDownloadComplete(id));
 			Assert.False(m_Service.IsFileDownloadError(id));
 		}
@@ -168,7 +161,7 @@ namespace Garvelix.Tests
 
 			Assert.True(data.StartContentPackDownload(2));
 			Assert.True(data.IsContentPackInstalling(2));
-			Assert.True(WaitFor(() => data.IsContentPackDownloadComplete(2)));
+			Assert.True(SpinWait.SpinUntil(() => data.IsContentPackDownloadComplete(2), 10000));
 			Assert.Equal(100, data.GetContentPackDownloadPercentage(2));
 			Assert.False(data.IsContentPackDownloadError(2));
 			Assert.Equal(m_Served, File.ReadAllBytes(Path.Combine(m_Directory, "2/ContentPack.exe")));
