@@ -60,7 +60,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Editor
                         {
                             if (item != first)
                             {
-                                item.NotifyLicenceType(ContentPackLicence.Available);
+                                item.NotifyLicenceType(ContentPackLicence.RequiresPlayPlus);
                             }
                         }
                     }
@@ -71,7 +71,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Editor
                             first = vampires.Items.ElementAtOrDefault(0);
                             if (item != first)
                             {
-                                item.NotifyLicenceType(ContentPackLicence.Available);
+                                item.NotifyLicenceType(ContentPackLicence.RequiresPlayPlus);
                             }
                         }
                     }
@@ -92,7 +92,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Editor
             // On a Play licence the import entry is marked Normal, as the locked morph items are.
             if (GarvelixViewModel.Instance.Licence.IsPlay)
             {
-                m_ImportItem.NotifyLicenceType(ContentPackLicence.Available);
+                m_ImportItem.NotifyLicenceType(ContentPackLicence.RequiresPlayPlus);
             }
 
             // Selecting the first category makes Category, Items and Item start filled. With no
