@@ -14,9 +14,10 @@ namespace Garvelix.Tests
 	public class VideoJoinerTests
 	{
 		/// <summary>
-		/// The clips are written here.
+		/// The clips are written here, beside the tests, so that runs from other folders don't
+		/// share them.
 		/// </summary>
-		static readonly string ms_Folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "videojoiner-tests")).FullName;
+		static readonly string ms_Folder = Directory.CreateDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "videojoiner-tests")).FullName;
 
 		/// <summary>
 		/// Writes an uncompressed AVI through Avi's own write path: frames with a red top half and a
