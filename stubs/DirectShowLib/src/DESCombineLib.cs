@@ -53,7 +53,7 @@ namespace DESCombineLib
 		double m_FPS;
 		int m_Width, m_Height;
 		List<Clip> m_Clips = new List<Clip>();
-		long m_VideoLength, m_AudioLength;
+		long m_VideoLength;
 		string m_OutputFile;
 		Compressor m_Compressor;
 		IDESCombineCB m_VideoCallback;
@@ -72,11 +72,11 @@ namespace DESCombineLib
 		}
 
 		/// <summary>
-		/// The end of the timeline, in 100 ns units.
+		/// The end of the timeline, in 100 ns units: the sound never runs past the video.
 		/// </summary>
 		public long MaxLength
 		{
-			get { return Math.Max(m_VideoLength, m_AudioLength); }
+			get { return m_VideoLength; }
 		}
 
 		/// <summary>
@@ -113,8 +113,6 @@ namespace DESCombineLib
 			clip.Length = (lEnd < 0 ? Probe(sFilename) : lEnd) - lStart;
 			m_Clips.Add(clip);
 			m_VideoLength += clip.Length;
-			if (Audio)
-				m_AudioLength = m_VideoLength;
 		}
 
 		/// <summary>
@@ -150,7 +148,7 @@ namespace DESCombineLib
 		}
 
 		/// <summary>
-		/// Sets the output file, the video compressor (null: uncompressed) and the callbacks. Sound
+		/// Sets the output file, the video compressor and the callbacks. Sound
 		/// is written as PCM, so ipAudioCompressor is not used, nor is pAudioCallback called.
 		/// </summary>
 		public void RenderToAVI(string sOutputFile, IBaseFilter ipVideoCompressor, IBaseFilter ipAudioCompressor,
@@ -166,8 +164,8 @@ namespace DESCombineLib
 		/// </summary>
 		public void StartRendering()
 		{
-			Compressor compressor = m_Compressor ?? new Compressor { Encoder = "rawvideo", FourCC = "DIB ", Options = "-pix_fmt bgr24 -flipped_raw_rgb 1" };
-			bool raw = compressor.Encoder == "rawvideo";
+			bool raw = m_Compressor.Encoder == "rawvideo";
+			bool audio = m_Clips.Exists(clip => clip.Audio);
 			string fps = m_FPS.ToString("R", CultureInfo.InvariantCulture);
 			StringBuilder inputs = new StringBuilder();
 			StringBuilder filters = new StringBuilder();
@@ -179,20 +177,20 @@ namespace DESCombineLib
 				inputs.AppendFormat("-ss {0} -t {1} -i {2} ", Seconds(clip.Start), Seconds(clip.Length), Quote(clip.Filename));
 				filters.AppendFormat("[{0}:v]scale={1}:{2},setsar=1,fps={3}[v{0}];", i, m_Width, m_Height, fps);
 				segments.AppendFormat("[v{0}]", i);
-				if (m_AudioLength > 0)
+				if (audio)
 					segments.AppendFormat("[{0}:a]", clip.Audio ? i : silences++);
 			}
 			for (int i = 0; i < m_Clips.Count; i++)
-				if (!m_Clips[i].Audio && m_AudioLength > 0)
+				if (!m_Clips[i].Audio && audio)
 					inputs.AppendFormat("-f lavfi -t {0} -i anullsrc ", Seconds(m_Clips[i].Length));
 			// The joined video goes to the file and, turned bottom-up, to the callbacks.
 			filters.AppendFormat("{0}concat=n={1}:v=1:a={2}[vc]{3};[vc]split[vf][vp];[vp]vflip[preview];[vf]{4}[video]",
-				segments, m_Clips.Count, m_AudioLength > 0 ? 1 : 0, m_AudioLength > 0 ? "[audio]" : "", raw ? "vflip" : "null");
+				segments, m_Clips.Count, audio ? 1 : 0, audio ? "[audio]" : "", raw ? "vflip" : "null");
 
 			string arguments = string.Format(
 				"-v error -y {0}-filter_complex \"{1}\" -map [video] {2}-c:v {3} {4} {5}-f avi {6} -map [preview] -f rawvideo -pix_fmt bgr24 pipe:1",
-				inputs, filters, m_AudioLength > 0 ? "-map [audio] -c:a pcm_s16le " : "", compressor.Encoder,
-				compressor.Options, raw ? "" : "-vtag " + compressor.FourCC + " ", Quote(m_OutputFile));
+				inputs, filters, audio ? "-map [audio] -c:a pcm_s16le " : "", m_Compressor.Encoder,
+				m_Compressor.Options, raw ? "" : "-vtag " + m_Compressor.FourCC + " ", Quote(m_OutputFile));
 			ProcessStartInfo info = new ProcessStartInfo("ffmpeg", arguments);
 			info.UseShellExecute = false;
 			info.RedirectStandardOutput = true;
