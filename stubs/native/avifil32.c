@@ -20,7 +20,6 @@
 #include <string.h>
 
 #define AVIERR_OK		0u
-#define AVIERR_UNSUPPORTED	0x80044065u
 #define AVIERR_BADFORMAT	0x80044066u
 #define AVIERR_MEMORY		0x80044067u
 #define AVIERR_FILEREAD		0x8004406Du
@@ -500,7 +499,7 @@ uint32_t AVIFileGetStream(uint32_t pfile, uint32_t *ppavi, uint32_t fccType, int
 	pthread_mutex_lock(&lock);
 	AVIFILE *f = get(pfile, T_FILE);
 	for (int n = 0; f && n < f->nStreams; n++)
-		if ((!fccType || f->streams[n]->info.fccType == fccType) && !lParam--) {
+		if (f->streams[n]->info.fccType == fccType && !lParam--) {
 			*ppavi = add_ref(f->streams[n]);
 			result = AVIERR_OK;
 			break;
@@ -600,7 +599,8 @@ int AVIStreamLength(uint32_t pavi)
 	return length;
 }
 
-/* Reads whole samples from lStart: one chunk for video, bytes across chunks for audio. */
+/* Reads whole audio samples (blocks of all channels) from lStart, across chunks; video is read through
+ * AVIStreamGetFrame. */
 uint32_t AVIStreamRead(uint32_t pavi, int lStart, int lSamples, void *lpBuffer, int cbBuffer, int *plBytes, int *plSamples)
 {
 	uint32_t result = AVIERR_OK;
@@ -609,19 +609,10 @@ uint32_t AVIStreamRead(uint32_t pavi, int lStart, int lSamples, void *lpBuffer, 
 	STREAM *s = get(pavi, T_STREAM);
 	if (!s)
 		result = AVIERR_BADHANDLE;
-	else if (!s->sampleSize) {
-		if (lStart >= 0 && lStart < s->count && lSamples > 0) {
-			ENTRY *e = &s->index[lStart];
-			bytes = e->size;
-			samples = 1;
-			if (lpBuffer && (bytes > cbBuffer || fseek(s->file->fp, e->offset, SEEK_SET)
-					|| fread(lpBuffer, 1, bytes, s->file->fp) != (size_t)bytes))
-				result = AVIERR_FILEREAD;
-		}
-	} else if (lStart >= 0 && lSamples > 0) {
+	else if (lStart >= 0 && lSamples > 0) {
 		uint64_t from = (uint64_t)lStart * s->sampleSize, at = 0;
 		uint64_t want = (uint64_t)lSamples * s->sampleSize;
-		if (lpBuffer && want > (uint64_t)cbBuffer)
+		if (want > (uint64_t)cbBuffer)
 			want = cbBuffer / s->sampleSize * s->sampleSize;
 		for (int i = 0; i < s->count && bytes < (int64_t)want && !result; at += s->index[i++].size) {
 			ENTRY *e = &s->index[i];
@@ -630,8 +621,8 @@ uint32_t AVIStreamRead(uint32_t pavi, int lStart, int lSamples, void *lpBuffer, 
 			uint64_t skip = from + bytes - at, n = e->size - skip;
 			if (n > want - bytes)
 				n = want - bytes;
-			if (lpBuffer && (fseek(s->file->fp, e->offset + skip, SEEK_SET)
-					|| fread((char *)lpBuffer + bytes, 1, n, s->file->fp) != n))
+			if (fseek(s->file->fp, e->offset + skip, SEEK_SET)
+					|| fread((char *)lpBuffer + bytes, 1, n, s->file->fp) != n)
 				result = AVIERR_FILEREAD;
 			bytes += n;
 		}
@@ -690,7 +681,7 @@ uint32_t AVIStreamGetFrameOpen(uint32_t pavi, const BITMAPINFOHEADER *lpbiWanted
 	BITMAPINFOHEADER *bi = s ? s->format : NULL;
 	if (bi && s->info.fccType == FCC('v', 'i', 'd', 's') && s->cbFormat >= (int)sizeof *bi && bi->biCompression == 0
 			&& (bi->biBitCount == 16 || bi->biBitCount == 24 || bi->biBitCount == 32)
-			&& (!lpbiWanted || (lpbiWanted->biCompression == 0 && lpbiWanted->biBitCount == bi->biBitCount))) {
+			&& lpbiWanted->biCompression == 0 && lpbiWanted->biBitCount == bi->biBitCount) {
 		GETFRAME *g = calloc(1, sizeof(GETFRAME));
 		int height = bi->biHeight < 0 ? -bi->biHeight : bi->biHeight;
 		g->type = T_GETFRAME;
