@@ -120,21 +120,8 @@ namespace DESCombineLib
 		/// </summary>
 		static long Probe(string sFilename)
 		{
-			string output = Run("ffprobe", "-v error -show_entries format=duration -of default=nw=1:nk=1 " + Quote(sFilename));
+			string output = DsDevice.Run("ffprobe", "-v error -show_entries format=duration -of default=nw=1:nk=1 " + Quote(sFilename));
 			return (long)(double.Parse(output.Trim(), CultureInfo.InvariantCulture) * 10000000);
-		}
-
-		static string Run(string program, string arguments)
-		{
-			ProcessStartInfo info = new ProcessStartInfo(program, arguments);
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			using (Process process = Process.Start(info))
-			{
-				string output = process.StandardOutput.ReadToEnd();
-				process.WaitForExit();
-				return output;
-			}
 		}
 
 		static string Quote(string argument)

@@ -83,19 +83,11 @@ namespace DirectShowLib
 
 			// Lines such as " V..... mjpeg                MJPEG (Motion JPEG)".
 			Dictionary<string, string> encoders = new Dictionary<string, string>();
-			ProcessStartInfo info = new ProcessStartInfo("ffmpeg", "-hide_banner -encoders");
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			using (Process ffmpeg = Process.Start(info))
+			foreach (string line in Run("ffmpeg", "-hide_banner -encoders").Split('\n'))
 			{
-				string line;
-				while ((line = ffmpeg.StandardOutput.ReadLine()) != null)
-				{
-					string[] parts = line.Trim().Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
-					if (parts.Length == 3 && parts[0].StartsWith("V"))
-						encoders[parts[1]] = parts[2].Trim();
-				}
-				ffmpeg.WaitForExit();
+				string[] parts = line.Trim().Split(new char[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+				if (parts.Length == 3 && parts[0].StartsWith("V"))
+					encoders[parts[1]] = parts[2].Trim();
 			}
 
 			for (int i = 0; i < ms_Compressors.GetLength(0); i++)
@@ -111,6 +103,22 @@ namespace DirectShowLib
 				devices.Add(device);
 			}
 			return devices.ToArray();
+		}
+
+		/// <summary>
+		/// Runs one of ffmpeg's programs and returns what it wrote.
+		/// </summary>
+		internal static string Run(string program, string arguments)
+		{
+			ProcessStartInfo info = new ProcessStartInfo(program, arguments);
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			using (Process process = Process.Start(info))
+			{
+				string output = process.StandardOutput.ReadToEnd();
+				process.WaitForExit();
+				return output;
+			}
 		}
 	}
 }
