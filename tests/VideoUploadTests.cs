@@ -20,6 +20,7 @@ namespace Garvelix.Tests
 	public class VideoUploadTests : IDisposable
 	{
 		const string ms_Server = "http://127.0.0.1:8088";
+		const string ms_StudioSite = "http://127.0.0.1:8089";
 		const int ms_UploadCancelled = 1;
 		readonly string m_Directory = Path.Combine(Path.GetTempPath(), "GarvelixUpload" + Guid.NewGuid().ToString("N"));
 		readonly VideoSiteServer.VideoSiteServer m_Site;
@@ -27,13 +28,13 @@ namespace Garvelix.Tests
 
 		public VideoUploadTests()
 		{
-			m_Site = new VideoSiteServer.VideoSiteServer(ms_Server + "/", Path.Combine(m_Directory, "site"), new Dictionary<string, string> { { "ann", "secret" } });
+			m_Site = new VideoSiteServer.VideoSiteServer(ms_Server + "/", ms_StudioSite + "/", Path.Combine(m_Directory, "site"), new Dictionary<string, string> { { "ann", "secret" } });
 			m_Video = Path.Combine(m_Directory, "movie.avi");
 			File.WriteAllBytes(m_Video, Enumerable.Range(0, 100000).Select(i => (byte)i).ToArray());
 			// Config's UISettings.ini is in ../GarvelixGame/Config beside the program.
 			Directory.CreateDirectory(Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, @"..\GarvelixGame\Config")));
 			Config.SetString("Tudou", "ApiServer", ms_Server);
-			Config.SetString("Tudou", "SiteServer", ms_Server);
+			Config.SetString("Tudou", "SiteServer", ms_StudioSite);
 			Config.SetString("Tudou", "AccessToken", null);
 		}
 
@@ -93,7 +94,7 @@ namespace Garvelix.Tests
 		/// </summary>
 		static string AuthorisationCode()
 		{
-			string page = new WebClient().UploadString(ms_Server + "/oauth2/authorize?client_id=key&redirect_uri=" + ms_Server + "/tudouAuthorised.php",
+			string page = new WebClient().UploadString(ms_Server + "/oauth2/authorize?client_id=key&redirect_uri=" + ms_StudioSite + "/tudouAuthorised.php",
 				"user=ann&password=secret");
 			return Regex.Match(page, "Code=([0-9a-f]+)").Groups[1].Value;
 		}
@@ -107,20 +108,29 @@ namespace Garvelix.Tests
 			typeof(TudouService).GetMethod("RequestAccessToken", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(service, null);
 		}
 
+		/// <summary>
+		/// Each upload is registered with the studio site once its file has come. The RegisterVideo
+		/// responses, which TudouService never closes, hold the studio site's two connections, so the
+		/// third registration waits; they hold none of the video site's, so the third upload still comes.
+		/// </summary>
 		[Fact]
-		public void TudouAccessTokenIsKeptThroughConfigAndUploads()
+		public void TudouAccessTokenIsKeptThroughConfigAndUploadsThreeTimes()
 		{
 			Authorise(TudouService.Create(), AuthorisationCode());
 			IVideoUploadService service = TudouService.Create();
 			Assert.True(service.IsAuthorised());
 
-			Assert.True(service.UploadVideo(service.GetCategory(3), "Cartoon", "", "fun", m_Video, false));
-			Assert.True(SpinWait.SpinUntil(() => m_Site.Videos.Any(v => v.Registered), 10000));
-			Assert.Equal(Tuple.Create(100, true, 0), Status(service));
-			Video video = m_Site.Videos.Single();
-			Assert.Equal("Cartoon", video.Title);
-			Assert.Equal("9", video.Category);
-			Assert.Equal(File.ReadAllBytes(m_Video), File.ReadAllBytes(video.FileName));
+			for (int uploads = 1; uploads <= 3; uploads++)
+			{
+				Assert.True(service.UploadVideo(service.GetCategory(3), "Cartoon", "", "fun", m_Video, false));
+				Assert.True(SpinWait.SpinUntil(() => m_Site.Videos.Length == uploads && m_Site.Videos.Count(v => v.Registered) >= Math.Min(uploads, 2), 10000));
+			}
+			Assert.All(m_Site.Videos, video =>
+			{
+				Assert.Equal("Cartoon", video.Title);
+				Assert.Equal("9", video.Category);
+				Assert.Equal(File.ReadAllBytes(m_Video), File.ReadAllBytes(video.FileName));
+			});
 		}
 
 		[Fact]

@@ -521,9 +521,9 @@ namespace Garvelix.UI.View
 
         IDialog IDialogService.CreateUploadVideoDialog(object data)
         {
-            // The upload target is chosen from the view-model's IsChinese, the same value that
-            // chose which upload data was made, and both dialogs are created through the same helper.
-            if (GarvelixViewModel.Instance.IsChinese)
+            // The upload target is chosen from Config.IsChinese, and both dialogs are created
+            // through the same helper.
+            if (Config.IsChinese)
             {
                 return CreateDialog<UploadToTudouDialog>(data);
             }

@@ -42,11 +42,9 @@ namespace Garvelix
             Engine.RegisterFileService(GenericFileService.Create());
             Engine.RegisterDataService(XmlDataService.Create());
             Engine.RegisterImageService(GenericImageService.Create());
+            Engine.RegisterVideoUploadService(Config.IsChinese ? TudouService.Create() : YouTubeService.Create());
 
             Engine.Initialise(Marshal.GetHINSTANCE(typeof(Program).Module));
-            // Chosen as the view-model chooses its upload dialog, from the engine's options, which
-            // can be read once Initialise has registered the API.
-            Engine.RegisterVideoUploadService(GarvelixViewModel.Instance.IsChinese ? TudouService.Create() : YouTubeService.Create());
             Engine.Run();
         }
     }

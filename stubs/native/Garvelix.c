@@ -8,7 +8,7 @@
  *   query, which answers Error (1), since its zero would mean a free pack.
  * - Register{Data,File,Image,VideoUpload}Service take the callback tables they are handed and use none of them.
  * - Launch / LaunchWithParent call OnInitialise, OnPostInitialise("") and OnExit, as an engine starts and stops.
- * - appLog writes its text to standard error; PIBLaunch, PIBTick and ConsoleCommand do nothing.
+ * - appLog writes its text to standard error.
  * The API tables start with their size in bytes and a marker and end with a marker, the slots between them.
  */
 #include <stdint.h>
@@ -81,9 +81,6 @@ void Launch(void *hInstance)
 }
 
 void LaunchWithParent(void *hInstance, void *hWnd) { Launch(hInstance); }
-void PIBLaunch(void *hInstance, void *hParentWindow, const uint16_t *commandLine) {}
-void PIBTick(void) {}
-void ConsoleCommand(const uint16_t *command) {}
 
 /* The version strings are handed out as UTF-16, as the program reads them (Marshal.PtrToStringUni). */
 static const uint16_t *Version(const char *name, uint16_t **cache)

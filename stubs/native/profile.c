@@ -10,7 +10,7 @@
 #include <strings.h>
 
 typedef struct {
-	char *section, *sectionEnd;	/* the section's header line, and where the next one starts */
+	char *section;			/* the section's header line */
 	char *last;			/* the end of the section's last line that is not blank */
 	char *line, *lineEnd;		/* the key's line, up to and with its line break */
 	char *value, *valueEnd;
@@ -62,7 +62,7 @@ static PLACE find(char *text, const char *section, const char *key)
 		} else if (p.section && s < end) {
 			char *equals = memchr(s, '=', end - s);
 			p.last = end;
-			if (key && equals && !p.line && same(s, equals, key)) {
+			if (equals && !p.line && same(s, equals, key)) {
 				p.line = line, p.lineEnd = end;
 				p.value = equals + 1, p.valueEnd = end;
 				while (p.value < p.valueEnd && blank(*p.value))
@@ -71,10 +71,7 @@ static PLACE find(char *text, const char *section, const char *key)
 					p.valueEnd--;
 			}
 		}
-		p.sectionEnd = end;
 	}
-	if (!p.section)
-		p.sectionEnd = NULL;
 	return p;
 }
 
@@ -98,8 +95,8 @@ int GetPrivateProfileString(const char *section, const char *key, const char *de
 	return n;
 }
 
-/* Sets key=value in the section, adding either where missing; a null value removes the key and a
- * null key the whole section. Returns nonzero on success (a BOOL). */
+/* Sets key=value in the section, adding either where missing; a null value removes the key.
+ * Returns nonzero on success (a BOOL). */
 int WritePrivateProfileString(const char *section, const char *key, const char *value, const char *fileName)
 {
 	if (!section)
@@ -107,12 +104,9 @@ int WritePrivateProfileString(const char *section, const char *key, const char *
 	char *text = read_all(fileName);
 	PLACE p = find(text, section, key);
 	char *cut = text + strlen(text), *resume = cut;	/* text in [cut, resume) gives way to the new lines */
-	char *add = malloc(strlen(section) + (key ? strlen(key) : 0) + (value ? strlen(value) : 0) + 16);
+	char *add = malloc(strlen(section) + strlen(key) + (value ? strlen(value) : 0) + 16);
 	add[0] = 0;
-	if (!key) {
-		if (p.section)
-			cut = p.section, resume = p.sectionEnd;
-	} else if (p.line) {
+	if (p.line) {
 		cut = p.line, resume = p.lineEnd;
 		if (value)
 			sprintf(add, "%s=%s\r\n", key, value);

@@ -121,7 +121,7 @@ namespace Garvelix.UI.ViewModel.State
                 case UIModes.PrepareCameraCuts:
                 case UIModes.DirectSoundEffects:
                 case UIModes.DirectCameraCuts:
-                    return Api.DirectAction.Sequence;
+                    return Api.DirectAction.Standard;
 
                 case UIModes.PrepareCharacterActions:
                 case UIModes.DirectCharacterActions:
@@ -132,7 +132,7 @@ namespace Garvelix.UI.ViewModel.State
                     return Api.DirectAction.Dialogue;
 
                 case UIModes.DirectCharacterEyesAndHead:
-                    return Api.DirectAction.Properties;
+                    return Api.DirectAction.Eyes;
 
                 case UIModes.PrepareCameraMovement:
                 case UIModes.PrepareObjectMovement:
@@ -145,7 +145,7 @@ namespace Garvelix.UI.ViewModel.State
                 case UIModes.PrepareObjectProperties:
                 case UIModes.DirectCharacterProperties:
                 case UIModes.DirectObjectProperties:
-                    return Api.DirectAction.Material;
+                    return Api.DirectAction.Property;
 
                 default:
                     return Api.DirectAction.None;

@@ -6,8 +6,8 @@ namespace Garvelix.Services.Api
 	{
 		/// <summary>
 		/// The functions the Engine fills in for Garvelix to call (see RegisterApiService). Laid out
-		/// like FromGarvelix. The native order of the slots cannot be read from this code: they
-		/// follow the order in which their delegate types are declared.
+		/// like FromGarvelix. The slots are in the alphabetical order of their names; the native
+		/// order cannot be read from this code.
 		/// </summary>
 		[StructLayout(LayoutKind.Sequential, Pack = 4)]
 		class ToGarvelix

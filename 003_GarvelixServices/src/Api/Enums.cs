@@ -115,10 +115,7 @@ namespace Garvelix.Services.Api
         Property = 3,
         Action = 4,
         Dialogue = 5,
-        Eyes = 6,
-        Sequence = 7,
-        Material = 8,
-        Properties = 9
+        Eyes = 6
 	};
 
 	public enum DirectLevel

@@ -13,14 +13,16 @@
 //   Tudou
 //     GET  oauth2/authorize              a sign-in form; posted with a right user and password it goes on to
 //                                        redirect_uri?code=CODE (hex, good once)
-//     GET  tudouAuthorised.php?code=     the page whose title the program reads the code from
 //     POST oauth2/access_token           form code: JSON access_token, expires_in (an hour)
 //     GET  v6/video/upload_url           access_token, title, tags, channelId: JSON uploadUrl, itemCode
 //     POST upload/ITEMCODE               multipart/form-data with the file: JSON itemCode
+//   the studio site, on an address of its own (the real one is another host than the video site)
+//     GET  tudouAuthorised.php?code=     the page whose title the program reads the code from
 //     GET  RegisterVideo?ItemID=         marks the uploaded item registered
 //   Tudou's refusals are JSON error_code and error_info; an unknown address or item is 404.
 //
-//   mono VideoSiteServer.exe [folder] [user:password ...]        (listens on http://127.0.0.1:8088/)
+//   mono VideoSiteServer.exe [folder] [user:password ...]
+//     (listens on http://127.0.0.1:8088/, the studio site's pages on http://127.0.0.1:8089/)
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -60,6 +62,7 @@ namespace VideoSiteServer
 		}
 
 		const string ms_Prefix = "http://127.0.0.1:8088/";
+		const string ms_SitePrefix = "http://127.0.0.1:8089/";
 		const string ms_CategoryScheme = "http://gdata.youtube.com/schemas/2007/categories.cat";
 		const int ms_InvalidCode = 1;
 		const int ms_InvalidToken = 2;
@@ -69,6 +72,7 @@ namespace VideoSiteServer
 		static readonly TimeSpan ms_TokenLife = TimeSpan.FromHours(1);
 
 		readonly HttpListener m_Listener = new HttpListener();
+		readonly int m_SitePort;
 		readonly string m_Folder;
 		readonly IDictionary<string, string> m_Accounts;
 		readonly Dictionary<string, Grant> m_Sessions = new Dictionary<string, Grant>();
@@ -81,21 +85,24 @@ namespace VideoSiteServer
 			string folder = args.Length > 0 ? args[0] : "Videos";
 			Dictionary<string, string> accounts = args.Skip(1).Select(a => a.Split(new[] { ':' }, 2))
 				.ToDictionary(a => a[0], a => a.Length > 1 ? a[1] : "");
-			new VideoSiteServer(ms_Prefix, folder, accounts);
-			Console.WriteLine("Video sites stand-in listening on " + ms_Prefix + ", storing uploads in " + Path.GetFullPath(folder));
+			new VideoSiteServer(ms_Prefix, ms_SitePrefix, folder, accounts);
+			Console.WriteLine("Video sites stand-in listening on " + ms_Prefix + " and " + ms_SitePrefix + ", storing uploads in " + Path.GetFullPath(folder));
 			Thread.Sleep(Timeout.Infinite);
 		}
 
 		/// <summary>
-		/// Starts answering on the prefix (e.g. "http://127.0.0.1:8088/"), storing uploads in the folder and
+		/// Starts answering on the prefix (e.g. "http://127.0.0.1:8088/") and the studio site's pages on the
+		/// site's prefix, on another port (e.g. "http://127.0.0.1:8089/"), storing uploads in the folder and
 		/// signing in the accounts (user name, password).
 		/// </summary>
-		public VideoSiteServer(string prefix, string folder, IDictionary<string, string> accounts)
+		public VideoSiteServer(string prefix, string sitePrefix, string folder, IDictionary<string, string> accounts)
 		{
+			m_SitePort = new Uri(sitePrefix).Port;
 			m_Folder = folder;
 			m_Accounts = accounts;
 			Directory.CreateDirectory(folder);
 			m_Listener.Prefixes.Add(prefix);
+			m_Listener.Prefixes.Add(sitePrefix);
 			m_Listener.Start();
 			new Thread(Serve) { IsBackground = true }.Start();
 		}
@@ -145,23 +152,26 @@ namespace VideoSiteServer
 		{
 			string path = context.Request.Url.AbsolutePath.Trim('/');
 			string[] parts = path.Split('/');
-			if (path == "accounts/ClientLogin")
+			bool site = context.Request.Url.Port == m_SitePort;
+			if (site && path == "tudouAuthorised.php")
+				Reply(context, 200, "text/html", "<html><head><title>Garvelix Tudou Code=" + HttpUtility.HtmlEncode(context.Request.QueryString["code"]) +
+					"</title></head><body>Authorised.</body></html>");
+			else if (site && path == "RegisterVideo")
+				Register(context);
+			else if (site)
+				Reply(context, 404, "text/plain", "Not found");
+			else if (path == "accounts/ClientLogin")
 				ClientLogin(context);
 			else if (parts.Length == 5 && path.StartsWith("feeds/api/users/") && parts[4] == "uploads")
 				Uploads(context, parts[3]);
 			else if (path == "oauth2/authorize")
 				Authorise(context);
-			else if (path == "tudouAuthorised.php")
-				Reply(context, 200, "text/html", "<html><head><title>Garvelix Tudou Code=" + HttpUtility.HtmlEncode(context.Request.QueryString["code"]) +
-					"</title></head><body>Authorised.</body></html>");
 			else if (path == "oauth2/access_token")
 				AccessToken(context);
 			else if (path == "v6/video/upload_url")
 				UploadUrl(context);
 			else if (parts.Length == 2 && parts[0] == "upload")
 				ReceiveItem(context, parts[1]);
-			else if (path == "RegisterVideo")
-				Register(context);
 			else
 				Reply(context, 404, "text/plain", "Not found");
 		}

@@ -43,7 +43,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Editor
 
             Categories = GarvelixViewModel.Instance.Database.GetCharacterItemCategories(character.Style.ID);
             // Without the UnknownCharacter feature, every item in categories 58 and 59 under
-            // category 104, except the first item of each, is marked with the Normal licence. The
+            // category 104, except the first item of each, is marked RequiresPlayPlus. The
             // first item is left as it is.
             if (!ApiManager.IsFeatureLicenced(FeatureTypeID.UnknownCharacter))
             {
@@ -89,7 +89,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Editor
                 Label = "[UIEditCharacterDialog]LABEL_IMPORT",
                 Icon = "/Resources/ActorTypes/ImportedAttachment.png",
             };
-            // On a Play licence the import entry is marked Normal, as the locked morph items are.
+            // On a Play licence the import entry is marked RequiresPlayPlus, as the locked morph items are.
             if (GarvelixViewModel.Instance.Licence.IsPlay)
             {
                 m_ImportItem.NotifyLicenceType(ContentPackLicence.RequiresPlayPlus);
