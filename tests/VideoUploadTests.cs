@@ -109,9 +109,8 @@ namespace Garvelix.Tests
 		}
 
 		/// <summary>
-		/// Each upload is registered with the studio site once its file has come. The RegisterVideo
-		/// responses, which TudouService never closes, hold the studio site's two connections, so the
-		/// third registration waits; they hold none of the video site's, so the third upload still comes.
+		/// Each upload is registered with the studio site once its file has come, the third as well:
+		/// each RegisterVideo response is closed, so none keeps one of the studio site's two connections.
 		/// </summary>
 		[Fact]
 		public void TudouAccessTokenIsKeptThroughConfigAndUploadsThreeTimes()
@@ -123,7 +122,7 @@ namespace Garvelix.Tests
 			for (int uploads = 1; uploads <= 3; uploads++)
 			{
 				Assert.True(service.UploadVideo(service.GetCategory(3), "Cartoon", "", "fun", m_Video, false));
-				Assert.True(SpinWait.SpinUntil(() => m_Site.Videos.Length == uploads && m_Site.Videos.Count(v => v.Registered) >= Math.Min(uploads, 2), 10000));
+				Assert.True(SpinWait.SpinUntil(() => m_Site.Videos.Length == uploads && m_Site.Videos.Count(v => v.Registered) == uploads, 10000));
 			}
 			Assert.All(m_Site.Videos, video =>
 			{

@@ -694,6 +694,7 @@ namespace Garvelix.UI.ViewModel.Actors
          var actor = GetActor(actorID) as PhysicalActor;
          if (actor != null)
          {
+            actor.IsDrivable = true;
             actor.DrivingMovementSpeed = movementSpeed;
             actor.DrivingRotationSpeed = rotationSpeed;
             actor.DrivingAccelTime = accelTime;

@@ -294,7 +294,7 @@ namespace Garvelix.Services.VideoUpload
                 {
                     string completeUrl = Config.GetString(ms_ConfigSection, ms_ConfigSiteServer, "http://studio-site.example") + String.Format("/RegisterVideo?ItemID={0}", itemID);
                     WebRequest request = WebRequest.Create(completeUrl);
-                    request.GetResponse();
+                    request.GetResponse().Close();
                     // Don't actually bother reading the response, no need.
                 }
                 catch (Exception)
