@@ -341,8 +341,8 @@ namespace Garvelix.UI.ViewModel.Animation
             {
                 var state = GetAnimationState(detail.StateID);
                 // Skips repeats, since many details can share one state. An unknown StateID gives
-                // null, which is kept once and would then break the sort and the Name reads below.
-                if (!states.Contains(state))
+                // null, which is skipped.
+                if ((state != null) && !states.Contains(state))
                 {
                     states.Add(state);
                 }
