@@ -122,7 +122,8 @@ namespace Garvelix.UI.ViewModel.Dialogs.Direct
         {
             // PagedAnimButtons is null when no character is directed; the page only changes
             // through the page commands, which need a character, or through numpad input.
-            PagedAnimButtons.CurrentPageID = AnimationPage;
+            if (PagedAnimButtons != null)
+                PagedAnimButtons.CurrentPageID = AnimationPage;
 
             PreviousPageCommand.RaiseCanExecuteChanged();
             NextPageCommand.RaiseCanExecuteChanged();
@@ -190,7 +191,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Direct
 
             // Numpad digits address buttons on the current page only; a negative index means a
             // paging key was pressed.
-            if (index >= 0 && index < PagedAnimButtons.Count)
+            if (index >= 0 && PagedAnimButtons != null && index < PagedAnimButtons.Count)
             {
                 AnimButton button = PagedAnimButtons[index];
 
