@@ -136,8 +136,12 @@ namespace Garvelix.UI.ViewModel.Dialogs.Direct
         /// Get or set whether animation is enabled
         /// </summary>
         public bool IsAnimated {
-            get { return m_IsAnimated.Value; }
-            set { m_IsAnimated.Value = value; }
+            get { return Track != null ? Track.IsAnimated : m_IsAnimated.Value; }
+            set {
+                if ( Track != null ) { Track.IsAnimated = value; }
+                m_IsAnimated.Value = value;
+                NotifyChanged( "IsAnimated" );
+            }
         }
 
         /// <summary>
