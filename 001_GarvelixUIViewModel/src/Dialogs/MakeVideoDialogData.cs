@@ -415,14 +415,13 @@ namespace Garvelix.UI.ViewModel.Dialogs
                                                            {
                                                                new ButtonCommand
                                                                {
-                                                                   // Abort is the cancel button and Cancel is the
-                                                                   // default, so pressing Enter keeps the render going.
+                                                                   // Cancel is both the default and the cancel button,
+                                                                   // so pressing Enter or Escape keeps the render going.
                                                                    Label = "[UIMakeVideoDialog]BUTTON_ABORT",
-                                                                   IsCancel = true,
                                                                    Command = new DelegateCommand(OnConfirmAbort)
                                                                },
 
-                                                               new ButtonCommand { Label = "[UIMakeVideoDialog]BUTTON_CANCEL", IsDefault = true }
+                                                               new ButtonCommand { Label = "[UIMakeVideoDialog]BUTTON_CANCEL", IsDefault = true, IsCancel = true }
                                                            }
                                             };
             dialog.ShowDialog(true);
