@@ -173,9 +173,10 @@ namespace Garvelix.UI.ViewModel.Dialogs
 					};
 					// The icon arrives through a callback and is set on the item after it has been
 					// added, so the list can show it without an icon at first.
-					ApiManager.GetSetTextureID(scene.FileName, 96, 96, (texture) =>
+					PresetSceneItem item = scene;
+					ApiManager.GetSetTextureID(item.FileName, 96, 96, (texture) =>
 					{
-						scene.Icon = texture;
+						item.Icon = texture;
 					});
 
 					RecentScenes.Add(scene);
