@@ -206,7 +206,10 @@ namespace Garvelix.UI.ViewModel.Dialogs.Picker
     private void IsTexture_PropertyChanged (Object sender, ChangedEventArgs<Boolean> e)
       {
       if (IsTexture)
-        TexturePicked (this, new EventArgs<String> (Texture.Location));
+        {
+        if (Texture != null)
+          TexturePicked (this, new EventArgs<String> (Texture.Location));
+        }
       else
         ColourPicked (this, new EventArgs<Colour> (Colour));
       }
