@@ -315,6 +315,7 @@ namespace Garvelix.UI.ViewModel.Dialogs
             RecordCommand.RaiseCanExecuteChanged();
             PlayCommand.RaiseCanExecuteChanged();
             StopCommand.RaiseCanExecuteChanged();
+            ((DelegateCommand)OKCommand).RaiseCanExecuteChanged();
         }
 
         private void Sound_Changed(object sender, ChangedEventArgs<Sound> e)
