@@ -110,7 +110,14 @@ namespace Garvelix.UI.ViewModel.Dialogs
 		public RenderLayer RenderLayer
 		{
 			get { return m_RenderLayer.Value; }
-			set { m_RenderLayer.Value = value; }
+			set
+			{
+				m_RenderLayer.Value = value;
+
+				// re-apply the filter to the existing actor list
+				if (m_Actors != null)
+					m_Actors.Refresh();
+			}
 		}
 
 		/// <summary>
