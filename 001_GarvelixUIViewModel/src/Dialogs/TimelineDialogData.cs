@@ -973,10 +973,7 @@ namespace Garvelix.UI.ViewModel.Dialogs
 		{
 			base.OnDialogClosed();
 
-			if (GetVM().Transport.State == RecordingTypeID.Stop)
-			{
-				GetVM().SceneState.UnregisterIsPosed(this);
-			}
+			GetVM().SceneState.UnregisterIsPosed(this);
 
 			ApiManager.OnTick -= Api_Tick;
 			ApiManager.OnInput -= Api_OnInput;
