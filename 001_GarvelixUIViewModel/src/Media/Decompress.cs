@@ -13,9 +13,18 @@ namespace Garvelix.UI.ViewModel.Media
             uint blockCountY = (height + 3) / 4;
             for (uint y = 0; y < blockCountY; ++y)
             {
-                for (uint x = 0; x < blockCountX; ++x)
+                // The last row of blocks may reach past the bottom edge; it goes to a scratch
+                // buffer and only the real rows are copied.
+                uint rows = height - y * 4;
+                uint[] tail = rows < 4 ? new uint[width * 4] : null;
+                fixed (uint* t = tail)
                 {
-                    DecompressBlockDXT1(x * 4, y * 4, width, blockStorage + x * 8, image);
+                    for (uint x = 0; x < blockCountX; ++x)
+                    {
+                        DecompressBlockDXT1(x * 4, tail != null ? 0 : y * 4, width, blockStorage + x * 8, tail != null ? t : image);
+                    }
+                    for (uint k = 0; tail != null && k < rows * width; ++k)
+                        image[y * 4 * width + k] = t[k];
                 }
                 // Moves to the next row of blocks; inside a row the block is found by the offset
                 // x*8.
@@ -31,8 +40,15 @@ namespace Garvelix.UI.ViewModel.Media
             uint blockCountY = (height + 3) / 4;
             for (uint y = 0; y < blockCountY; ++y)
             {
-                for (uint x = 0; x < blockCountX; ++x)
-                    DecompressBlockDXT5(x * 4, y * 4, width, blockStorage + x * 16, image);
+                uint rows = height - y * 4;
+                uint[] tail = rows < 4 ? new uint[width * 4] : null;
+                fixed (uint* t = tail)
+                {
+                    for (uint x = 0; x < blockCountX; ++x)
+                        DecompressBlockDXT5(x * 4, tail != null ? 0 : y * 4, width, blockStorage + x * 16, tail != null ? t : image);
+                    for (uint k = 0; tail != null && k < rows * width; ++k)
+                        image[y * 4 * width + k] = t[k];
+                }
                 blockStorage += blockCountX * 16;
             }
         }
@@ -115,8 +131,8 @@ namespace Garvelix.UI.ViewModel.Media
                         }
                     }
 
-                    // Pixels past the right edge are skipped. There is no matching check for rows
-                    // past the bottom edge, so the image needs room for every row of whole blocks.
+                    // Pixels past the right edge are skipped. Rows past the bottom edge are kept
+                    // out by the caller, which sends the last row of blocks to a scratch buffer.
                     if (x + i < width)
                     {
                         image[((y + j) * width + (x + i))] = finalColor;
