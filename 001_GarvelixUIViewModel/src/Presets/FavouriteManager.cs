@@ -47,8 +47,9 @@ namespace Garvelix.UI.ViewModel.Presets
 
             var favourites = new List<Favourite>();
 
-            // Items arrive one per callback, and the flagged last one triggers the rebuild. If no
-            // item arrives, the collection is never cleared.
+            // Items arrive one per callback, and the flagged last one triggers the rebuild. The
+            // collection is cleared first so that an empty list leaves it empty.
+            m_Favourites.Clear();
             ApiManager.GetFavourites((typeID, favouriteID, itemID, label, isEditable, isLast) =>
                 {
                     var icon = ActorManager.GetActorIcon(typeID, itemID);
