@@ -71,7 +71,7 @@ namespace Garvelix.UI.ViewModel.Props
 
 					NotifyChanged("Value");
 
-					if (!IsEngineSyncSuspended && ApiManager.IsInitialised)
+					if (!IsEngineSyncSuspended && ApiManager.IsInitialised && m_Value.HasValue)
 					{
 						// Reaching the engine with null would throw, because .Value is read on a
 						// null bool?.
