@@ -60,9 +60,8 @@ namespace Garvelix.UI.ViewModel.Props
                 if (m_SelectedIndex != value)
                 {
                     m_SelectedIndex = value;
+                    NotifyChanged("SelectedIndex");
 
-                    // No change notice is raised for SelectedIndex, so bound views do not see the
-                    // new value through this setter.
                     if (!IsEngineSyncSuspended)
                     {
                         if (ApiManager.IsInitialised)
