@@ -46,7 +46,7 @@ namespace Garvelix.UI.ViewModel.Props
                     m_SelectedLayer = value;
                     // When engine sync is suspended or the API is not initialised, only the local
                     // selection changes and the engine is never told.
-                    if (!IsEngineSyncSuspended && ApiManager.IsInitialised)
+                    if (!IsEngineSyncSuspended && ApiManager.IsInitialised && m_SelectedLayer != null)
                     {
                        ApiManager.SetRenderLayerProperty(ID, m_SelectedLayer.ID);
                     }
