@@ -61,7 +61,8 @@ namespace Garvelix.UI.ViewModel.Props
                         // Reading Texture here loads the cache, so the Texture read inside the
                         // colour branch yields the looked-up texture; non-colour textures send 0
                         // as the colour.
-                        ApiManager.SetTextureProperty(ID, IsColour, m_TextureID, (uint)((IsColour) ? Texture.Colour.Argb : 0));
+                        bool isColour = Texture != null && Texture.IsColour;
+                        ApiManager.SetTextureProperty(ID, isColour, m_TextureID, (uint)((isColour) ? Texture.Colour.Argb : 0));
                     }
                 }
             }
