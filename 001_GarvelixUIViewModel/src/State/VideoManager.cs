@@ -379,9 +379,9 @@ namespace Garvelix.UI.ViewModel.State
                             }
                         }
 
-                        // This compares the loop index with the remembered format ID. The format
-                        // is matched by its position in the list, not by its ID field.
-                        if (i == this.m_InitialFormatID)
+                        // This compares the format's ID field with the remembered format ID. The
+                        // format is matched by its ID, not by its position in the list.
+                        if (format.ID == this.m_InitialFormatID)
                         {
                             this.VideoFormat = format;
                             // This uses m_InitialCodecGuid.Value, which assumes that the initial
