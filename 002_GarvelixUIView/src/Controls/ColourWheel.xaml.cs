@@ -91,7 +91,7 @@ namespace Garvelix.UI.View.Controls
 
                 // A right-button press on the ring also sets S and V to 100 before the hue is
                 // applied.
-                if (e.ChangedButton == MouseButton.Right)
+                if (e.ChangedButton == MouseButton.Right && this.Colour != null)
                 {
                     this.Colour.S = 100;
                     this.Colour.V = 100;
