@@ -78,6 +78,7 @@ namespace Garvelix.UI.View.Controls
 				if (Double.TryParse(this.Text, out value))
 				{
 					this.Value = value;
+					m_IsUpdating = false;
 					this.UpdateTextFromValue();
 				}
 
@@ -166,7 +167,7 @@ namespace Garvelix.UI.View.Controls
 		private static int GetNumDigits(int number, int numberBase)
 		{
 			int result = 0;
-			for (int i = 1; i <= number; i *= numberBase)
+			for (long i = 1; i <= number; i *= numberBase)
 			{
 				result++;
 			}
