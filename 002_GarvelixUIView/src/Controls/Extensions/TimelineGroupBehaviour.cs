@@ -103,6 +103,7 @@ namespace Garvelix.UI.View.Controls.Extensions
                     item.AllowDrop = true;
                     item.DragEnter += Control_DragEnter;
                     item.DragLeave += Control_DragLeave;
+                    item.Drop += Control_DragLeave;
                 }
             }
         }
