@@ -170,7 +170,7 @@ namespace Garvelix.UI.View.Controls
 		private static int GetNumDigits(int number, int numberBase)
 		{
 			int value = 0;
-			for (int i = 1; i <= number; i *= numberBase)
+			for (long i = 1; i <= number; i *= numberBase)
 			{
 				value++;
 			}
