@@ -41,7 +41,7 @@ namespace Garvelix.UI.View.Controls
 		{
             // The paths are relative to the container's DataContext, which is the item, so each
             // item needs Label and HasLabel members. Label also passes through LocalisationConverter.
-            if(element is LabelledControl)
+            if(element is LabelledControl && element != item)
             {
                 LabelledControl container = element as LabelledControl;
 
