@@ -131,8 +131,12 @@ namespace Garvelix.UI.View.Controls
 
 					if (child == null)
 					{
-						// If every left child has already been added and overflow still remains,
-						// the widths stay as they were.
+						// If there is no left child to shrink, every child keeps its natural width
+						// plus 1.
+						foreach (FrameworkElement rightChild in Children.OfType<FrameworkElement>())
+						{
+							rightChild.Width = GetDesiredWidth(rightChild).Value + 1;
+						}
 						return;
 					}
 
@@ -151,7 +155,7 @@ namespace Garvelix.UI.View.Controls
 					double? firstDesiredWidth = firstChild != null ? GetDesiredWidth(firstChild) : null;
 					double totalAddedDesiredWidth = addedChildren.Sum(x => GetDesiredWidth(x).Value);
 					double overflowRemainder = (totalAddedDesiredWidth - overflow);
-					double newExpectedWidth = overflowRemainder/addedChildren.Count;
+					double newExpectedWidth = Math.Max(overflowRemainder/addedChildren.Count, 0);
 					if (newExpectedWidth < firstDesiredWidth)
 					{
 						SetChildWidths(overflow, addedChildren);
