@@ -64,8 +64,8 @@ namespace Garvelix.UI.View.Controls
             string text = e.DataObject.GetData(typeof(string)) as string;
 
             // Unlike typing, this check runs even when AllowedCharacters is empty; a null text
-            // throws inside IsMatch.
-            if (!IsAllowedCharacters(text))
+            // cancels the paste.
+            if (text == null || !IsAllowedCharacters(text))
             {
                 e.CancelCommand();
                 e.Handled = true;
