@@ -12,7 +12,7 @@ namespace Garvelix.UI.View.Controls.Timeline
     {
         #region Dependency Objects/Properties
 
-        public static readonly DependencyProperty MaxTimeProperty = DependencyProperty.Register("MaxTime", typeof(TimeSpan), typeof(TimelineCameraPanel), new FrameworkPropertyMetadata(TimeSpan.FromSeconds(60), FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+        public static readonly DependencyProperty MaxTimeProperty = DependencyProperty.Register("MaxTime", typeof(TimeSpan), typeof(TimelineCameraPanel), new FrameworkPropertyMetadata(TimeSpan.FromSeconds(60), FrameworkPropertyMetadataOptions.BindsTwoWayByDefault | FrameworkPropertyMetadataOptions.AffectsArrange));
         public TimeSpan MaxTime
         {
             get { return (TimeSpan)GetValue(MaxTimeProperty); }
