@@ -79,7 +79,7 @@ namespace Garvelix.UI.View.Controls.Timeline
 				"ForegroundBrush", 
 				typeof(Brush), 
 				typeof(TimelineRuler),
-				new UIPropertyMetadata(Brushes.Black)
+				new UIPropertyMetadata(Brushes.Black, Measure_Changed)
 			);
 			
 		public static readonly DependencyProperty FontWeightProperty = 
@@ -88,7 +88,7 @@ namespace Garvelix.UI.View.Controls.Timeline
 				"FontWeight", 
 				typeof(FontWeight), 
 				typeof(TimelineRuler),
-				new UIPropertyMetadata(FontWeights.Normal)
+				new UIPropertyMetadata(FontWeights.Normal, Measure_Changed)
 			);
 			
 		public static readonly DependencyProperty FontSizeProperty = 
@@ -97,7 +97,7 @@ namespace Garvelix.UI.View.Controls.Timeline
 				"FontSize", 
 				typeof(double), 
 				typeof(TimelineRuler),
-				new UIPropertyMetadata(11.0)
+				new UIPropertyMetadata(11.0, Measure_Changed)
 			);
 			
 		public static readonly DependencyProperty CurrentIncrementProperty = 
@@ -170,7 +170,8 @@ namespace Garvelix.UI.View.Controls.Timeline
 		}
 
 		/// <summary>
-		/// Shared by PixelsPerTick and Offset so scrolling or zooming rebuilds the visible ticks.
+		/// Shared by PixelsPerTick, Offset, the brush and the font so scrolling, zooming or a new
+		/// look rebuilds the visible ticks.
 		/// </summary>
 		private static void Measure_Changed(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
@@ -220,10 +221,9 @@ namespace Garvelix.UI.View.Controls.Timeline
 				// 80,000,000 + 100,000,000 ticks.
 				double size = (ActualWidth / PixelsPerTick) + TimeSpan.FromSeconds(10).Ticks;
 
-				// Increments are cast to int, so each must stay below int.MaxValue ticks (about
-				// 214 seconds).
-				int minorIncrement = (int) CurrentIncrement.MinorIncrement.Ticks;
-				int majorIncrement = (int) CurrentIncrement.MajorIncrement.Ticks;
+				// Increments are kept as long ticks so long spans don't overflow.
+				long minorIncrement = CurrentIncrement.MinorIncrement.Ticks;
+				long majorIncrement = CurrentIncrement.MajorIncrement.Ticks;
 
 				// Also divides by these; an increment of 0 ticks would give an infinite count
 				// here.
@@ -261,6 +261,13 @@ namespace Garvelix.UI.View.Controls.Timeline
 				// UpdateStoredTicks guarantees via ticksRequired + m_Buffer.
 				FrameworkElement child = m_Ticks[tick];
 
+				Shape shape = child as Shape;
+				if (shape != null)
+				{
+					shape.Fill = ForegroundBrush;
+					shape.Stroke = ForegroundBrush;
+				}
+
 				TimeSpan startTime = TimeSpan.FromTicks((long)i);
 				
 				// Check we haven't added a negative tick.
@@ -279,6 +286,10 @@ namespace Garvelix.UI.View.Controls.Timeline
 					child.Height = ActualHeight;
 					
 					TextBlock lbl = m_Labels[label];
+
+					lbl.Foreground = ForegroundBrush;
+					lbl.FontSize = FontSize;
+					lbl.FontWeight = FontWeight;
 
 					Children.Add(lbl);
 
@@ -351,8 +362,8 @@ namespace Garvelix.UI.View.Controls.Timeline
 			Rectangle tick = new Rectangle();
 
 			tick.Width = 1;
-			// Brush, font size and weight are copied when the element is created, so later
-			// property changes don't reach pooled elements.
+			// Brush, font size and weight are copied when the element is created and copied
+			// again in AddTicks on each redraw.
 			tick.Fill = ForegroundBrush;
 			tick.Stroke = ForegroundBrush;
 			tick.StrokeThickness = 1;
