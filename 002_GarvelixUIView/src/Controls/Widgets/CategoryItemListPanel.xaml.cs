@@ -346,7 +346,7 @@ namespace Garvelix.UI.View.Controls.Widgets
             // check.
             if ((e.OriginalSource is FrameworkElement))
             {
-                var item = (e.OriginalSource as FrameworkElement).DataContext;
+                var item = ItemsControl.ContainerFromElement(this.CategoriesTreeView, e.OriginalSource as FrameworkElement) == null ? null : (e.OriginalSource as FrameworkElement).DataContext;
                 if (item != null)
                 {
                     // The mouse arguments are passed on with the category.
@@ -406,7 +406,7 @@ namespace Garvelix.UI.View.Controls.Widgets
             // Clicks on empty space, or on elements with no data context, raise nothing.
             var result = VisualTreeHelper.HitTest(this.ItemsListView, Mouse.GetPosition(this.ItemsListView));
             var elem = result == null ? null : result.VisualHit as FrameworkElement;
-            var item = elem == null ? null : elem.DataContext;
+            var item = elem == null || ItemsControl.ContainerFromElement(this.ItemsListView, elem) == null ? null : elem.DataContext;
 
             // Disabled elements are ignored so that clicks on them run no command.
             if (elem != null && elem.IsEnabled && item != null)
@@ -428,7 +428,7 @@ namespace Garvelix.UI.View.Controls.Widgets
             {
                 // As with categories, the item comes from the clicked element's data context. The
                 // event is raised first, then the command, without a CanExecute check.
-                var item = (e.OriginalSource as FrameworkElement).DataContext;
+                var item = ItemsControl.ContainerFromElement(this.ItemsListView, e.OriginalSource as FrameworkElement) == null ? null : (e.OriginalSource as FrameworkElement).DataContext;
                 if (item != null)
                 {
                     ItemMouseDoubleClick(this, new ItemMouseEventArgs(item, e));
