@@ -35,7 +35,7 @@ namespace Garvelix.UI.View.Converters
             var path = value.ToString();
 
             // Web addresses are handed back as plain text, so WPF's own conversion loads them.
-            if (path.StartsWith("http:/"))
+            if (path.StartsWith("http:/") || path.StartsWith("https:/"))
             {
                 return path;
             }
