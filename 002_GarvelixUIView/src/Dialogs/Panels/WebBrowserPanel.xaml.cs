@@ -115,8 +115,10 @@ namespace Garvelix.UI.View.Dialogs.Panels
 			SWFWebBrowser browser = sender as SWFWebBrowser;
 			if (browser != null)
 			{
-                // Links are hooked again on every completed document, because each load replaces
-                // the old elements.
+                // Links are hooked again when each top document completes, because each load replaces
+                // the old elements; frame completions are skipped.
+                if (e.Url == browser.Url)
+                {
                 HtmlElementCollection links = browser.Document.Links;
 	            foreach (HtmlElement link in links)
                 {
@@ -125,6 +127,7 @@ namespace Garvelix.UI.View.Dialogs.Panels
                     {
                         link.AttachEventHandler("onclick", new EventHandler(Link_Clicked));
                     }
+                }
                 }
 
 				ICommand cmd = NavigatedCommand;
