@@ -98,6 +98,7 @@ namespace Garvelix.UI.View.Helpers
 				m_IsDragging = false;
                 DataObject data = new DataObject(m_ColourID, colour);
                 DragDrop.DoDragDrop(m_Control, data, DragDropEffects.Copy);
+                m_Control.ReleaseMouseCapture();
             }
         }
 
