@@ -151,8 +151,7 @@ namespace Garvelix.UI.View.Helpers
         }
 
         /// <summary>
-        /// A manager is created only when none exists yet, so setting a second list while one is
-        /// attached leaves the first sync in place.
+        /// Setting a new list disposes any existing manager and creates a new one for that list.
         /// </summary>
         static void SelectedItems_Changed(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -165,8 +164,9 @@ namespace Garvelix.UI.View.Helpers
 
                 if (newItems != null)
                 {
-                    if (sm == null)
-                        SetSyncManager(selector, new SyncManager(GetSelectedItems(selector), newItems));
+                    if (sm != null)
+                        sm.Dispose();
+                    SetSyncManager(selector, new SyncManager(GetSelectedItems(selector), newItems));
                 }
                 else
                 {
