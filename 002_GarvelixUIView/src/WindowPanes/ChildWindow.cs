@@ -615,6 +615,12 @@ namespace Garvelix.UI.View.WindowPanes
                     // Calculate bounds
                     Rect bounds = GetPinnableBounds();
 
+                    // Nothing to place against while the main window is minimised or hidden
+                    if (bounds.IsEmpty)
+                    {
+                        return;
+                    }
+
                     // Center these
                     double x = bounds.X + ActualWidth / 2.0;
                     // compWidth and compHeight are the room left for travel. When the window is
