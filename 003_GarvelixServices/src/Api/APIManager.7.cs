@@ -1004,6 +1004,7 @@ namespace Garvelix.Services.Api
         /// </summary>
         private static void RunEventQueue()
         {
+            var wasInToGarvelix = IsInToGarvelix;
             IsInToGarvelix = true;
 
             // TryEnter rather than lock, so a drain that finds the queue already held, by this
@@ -1021,20 +1022,21 @@ namespace Garvelix.Services.Api
                     {
                         var eventDelegate = ms_EventQueue.Dequeue();
                         // If a delegate throws, the finally still releases the lock, but the rest
-                        // of the queue stays for the next drain. IsInToGarvelix is not cleared on
-                        // that path and stays true until a later drain finishes normally.
+                        // of the queue stays for the next drain. IsInToGarvelix is put back to its
+                        // value from before this drain on that path too.
                         eventDelegate.Invoke();
                     }
                 }
                 finally
                 {
                     Monitor.Exit(ms_EventQueue);
+                    IsInToGarvelix = wasInToGarvelix;
                 }
             }
 
-            // Cleared even when TryEnter failed. A nested call therefore clears the flag while the
-            // outer drain is still running.
-            IsInToGarvelix = false;
+            // Put back to its value from before this call, even when TryEnter failed. A nested call
+            // therefore leaves the flag set while the outer drain is still running.
+            IsInToGarvelix = wasInToGarvelix;
         }
     }
 }
