@@ -22,8 +22,8 @@ namespace Garvelix.Services.Api
         [DllImport("Garvelix.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
 
         static extern void RegisterApiService(
-            [MarshalAs(UnmanagedType.LPStruct)] ref FromGarvelix fromGarvelix,
-            [MarshalAs(UnmanagedType.LPStruct)] ref ToGarvelix toGarvelix);
+            ref FromGarvelix fromGarvelix,
+            ref ToGarvelix toGarvelix);
 
         #endregion
 
