@@ -39,6 +39,10 @@ namespace Garvelix.Tests
 				<States><State ID='40' SkeletonID='3'><Name>Standing</Name></State></States>
 				<ItemDetails><ItemDetail ID='50' AnimationID='30' StateID='40' NumLoops='2'><InternalName>jig_01</InternalName></ItemDetail></ItemDetails>
 			</Data>");
+			Write("1/Assets.xml", @"<Data>
+				<SoundCategories><SoundCategory ID='7' Type='2'><Name>Music</Name></SoundCategory></SoundCategories>
+				<SoundItems><SoundItem ID='60' CategoryID='7'><Name>Tune</Name></SoundItem></SoundItems>
+			</Data>");
 			m_Service = XmlDataService.Create(m_Directory);
 		}
 
@@ -89,6 +93,10 @@ namespace Garvelix.Tests
 			Assert.True(m_Service.GetAnimationItemDetail(m_Service.FindAnimationItemDetailByItemID(30, 0), ref nativeDetail));
 			Assert.Equal("jig_01", nativeDetail.InternalName);
 			Assert.Equal(0, m_Service.FindAnimationState(nativeDetail.StateID));
+
+			// A sound's category is found by its ID, not by its place in the list.
+			Assert.True(m_Service.IsSoundAvailable(2));
+			Assert.False(m_Service.IsSoundAvailable(1));
 		}
 
 		[Fact]
@@ -102,6 +110,7 @@ namespace Garvelix.Tests
 			Assert.False(m_Service.GetPropItem(-1, ref nativeItem, IntPtr.Zero, 0));
 			Assert.False(m_Service.GetCharacterStyle(m_Service.GetNumCharacterStyles(), ref nativeStyle));
 			Assert.Equal(0, m_Service.GetContentPackIDByPropItemID(999));
+			Assert.False(m_Service.IsContentPackUpdateCompatible(999));
 		}
 
 		[Fact]

@@ -130,6 +130,10 @@ namespace Garvelix.Services.Data
         public bool IsContentPackUpdateCompatible(int packID)
         {
             Pack availablePack = AllContentPacks.Find(p => p.ID == packID);
+            if (availablePack == null)
+            {
+                return false;
+            }
 
             // Matching strings are accepted before any parsing. This means two identical strings
             // pass even when they could not be parsed.
@@ -932,7 +936,8 @@ namespace Garvelix.Services.Data
         {
             foreach (SoundItem soundItem in SoundItems)
             {
-                if (SoundCategories[soundItem.CategoryID].Type == audioTypeID)
+                int categoryIndex = FindSoundCategory(soundItem.CategoryID);
+                if (categoryIndex >= 0 && SoundCategories[categoryIndex].Type == audioTypeID)
                 {
                     return true;
                 }
