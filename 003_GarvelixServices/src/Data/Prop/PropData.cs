@@ -19,6 +19,7 @@ namespace Garvelix.Services.Data.Prop
 			ID = -1;
 			CanBeStoodOn = true;
 			FloatsInAir = false;
+			IsVisible = true;
 			SortOrder = -1;
 			LegalRotator = 6;
 			DefaultProfile = new XString();
