@@ -7,7 +7,7 @@ namespace Garvelix.UI.Library.Extensions
     /// </summary>
     public static class ColorExtensions
     {
-        public static void SetARGB(this Color colour, uint argb)
+        public static void SetARGB(this ref Color colour, uint argb)
         {
             colour.A = (byte)(argb >> 24);
             colour.R = (byte)(argb >> 16);
