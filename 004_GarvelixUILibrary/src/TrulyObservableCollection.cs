@@ -46,6 +46,16 @@ namespace Garvelix.UI.Library
             }
         }
 
+        protected override void ClearItems()
+        {
+            CheckReentrancy();
+            foreach (T item in this)
+            {
+                item.PropertyChanged -= new PropertyChangedEventHandler(Item_PropertyChanged);
+            }
+            base.ClearItems();
+        }
+
         private void Item_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // The event's sender is the collection; the changed item is carried in the event data.
