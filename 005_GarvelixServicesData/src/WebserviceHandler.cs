@@ -1364,13 +1364,6 @@ namespace Garvelix.Services.Data
         if (pTxtMatch.Success)
         {
           ResponsePlainText = pTxtMatch.Groups[1].ToString();
-          // A new generator is created on every parse.
-          Random rand = new Random();
-          if (rand.NextDouble() > 0.8)
-          {
-            ResponsePlainText += "MODIFIED";
-          }
-
         }
         if (sigMatch.Success)
         {
