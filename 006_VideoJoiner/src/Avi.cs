@@ -349,7 +349,10 @@ namespace VideoJoiner
             // The frame decoder is closed before the compressed stream it reads from is released.
             if (m_pUncompressedVideoStream != 0)
             {
-                avifil32.AVIStreamGetFrameClose(m_pUncompressedVideoStream);
+                if (m_Writing)
+                    avifil32.AVIStreamRelease(m_pUncompressedVideoStream);
+                else
+                    avifil32.AVIStreamGetFrameClose(m_pUncompressedVideoStream);
                 m_pUncompressedVideoStream = 0;
             }
             if (m_pCompressedVideoStream != 0)
@@ -579,7 +582,7 @@ namespace VideoJoiner
                 double duration = Math.Max(videoDuration, audioDuration);
                 // A null source pads with black frames. Otherwise the last source frame is
                 // repeated to fill the gap.
-                PadVideoData((int)(duration * Framerate) - FrameIndex, VideoAvi);
+                PadVideoData(Math.Max(0, (int)(duration * Framerate) - FrameIndex), VideoAvi);
                 // Truncation to whole frames and samples keeps each pad at zero or more. E.g. 3.25
                 // s at 25 fps is 81 frames, and 81 at 25 fps is 3.24 s.
                 PadAudioData((int)(duration * SampleRate) - AudioIndex, AudioAvi);
@@ -998,7 +1001,7 @@ namespace VideoJoiner
             // 4 gives 44100.
             m_AudioInfo.dwScale = m_AudioFormat.nBlockAlign;
             m_AudioInfo.dwRate = m_AudioFormat.nAvgBytesPerSec;
-            m_AudioInfo.dwSampleSize = m_AudioFormat.nSamplesPerSec;
+            m_AudioInfo.dwSampleSize = m_AudioFormat.nBlockAlign;
 
             // Open the stream.
             if (0 != avifil32.AVIFileCreateStream(m_pFile, ref m_pAudioStream, ref m_AudioInfo))
@@ -1103,10 +1106,17 @@ namespace VideoJoiner
             {
                 if (0 != m_pAudioStream)
                     avifil32.AVIStreamRelease(m_pAudioStream);
-                // Releases the writable stream handle, which can be the decoder handle or the
-                // compressed wrapper.
-                if (0 != m_pVideoStream)
-                    avifil32.AVIStreamRelease(m_pVideoStream);
+                // Closes the frame decoder when reading, or releases the created stream when
+                // writing, then releases the compressed stream.
+                if (0 != m_pUncompressedVideoStream)
+                {
+                    if (m_Writing)
+                        avifil32.AVIStreamRelease(m_pUncompressedVideoStream);
+                    else
+                        avifil32.AVIStreamGetFrameClose(m_pUncompressedVideoStream);
+                }
+                if (0 != m_pCompressedVideoStream)
+                    avifil32.AVIStreamRelease(m_pCompressedVideoStream);
                 if (0 != m_pFile)
                 {
                     avifil32.AVIFileRelease(m_pFile);
@@ -1114,6 +1124,8 @@ namespace VideoJoiner
                     avifil32.AVIFileExit();
                 }
                 m_pAudioStream = 0;
+                m_pUncompressedVideoStream = 0;
+                m_pCompressedVideoStream = 0;
                 m_pVideoStream = 0;
                 m_pFile = 0;
             }
