@@ -72,6 +72,14 @@ namespace Garvelix.Tests
 				Assert.Equal(Color.Red.ToArgb(), frame.GetPixel(5, 0).ToArgb());
 				Assert.Equal(Color.Blue.ToArgb(), frame.GetPixel(5, 23).ToArgb());
 			}
+
+			// Stereo 16-bit sound mixes down to the mean of its two channels, read and written
+			// little-endian as in the file: 0x0001 and 0x0100 give 0x0080.
+			avifil32.PCMWAVEFORMAT stereo = new avifil32.PCMWAVEFORMAT { wFormatTag = avifil32.WAVE_FORMAT_PCM, SampleRate = 8000, BitsPerSample = 16, NumberOfChannels = 2 };
+			Pcm pcm = new Pcm(stereo, 4);
+			pcm.Data[0] = 0x01;
+			pcm.Data[3] = 0x01;
+			Assert.Equal(new byte[] { 0x80, 0x00 }, pcm.ConvertNumberOfChannels(1).Data);
 		}
 
 		[Fact]

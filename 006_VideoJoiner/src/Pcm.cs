@@ -273,18 +273,18 @@ namespace VideoJoiner
 					{
 						srcIndex= 2 * dstIndex * 2;
 						srcValue=
-							( ( (sbyte) Data[srcIndex] ) << 8 )
-							+ ( Data[srcIndex + 1] )
-							+ ( (sbyte) Data[srcIndex + 2] << 8 )
-							+ ( Data[srcIndex + 3] )
+							( ( (sbyte) Data[srcIndex + 1] ) << 8 )
+							+ ( Data[srcIndex] )
+							+ ( (sbyte) Data[srcIndex + 3] << 8 )
+							+ ( Data[srcIndex + 2] )
 							;
 						// Halving the sum of two channel values keeps the mean inside the 16-bit
 						// range, so the clamp below is only a guard.
 						srcValue/= 2;
 						srcValue= Math.Max( -0x8000, Math.Min(0x7fff,srcValue) );
 						dstOffset= dstIndex * 2;
-						dstPcm.Data[dstOffset]= (byte) ( ( srcValue >> 8 ) & 0xff );
-						dstPcm.Data[dstOffset + 1]= (byte) ( srcValue & 0xff );
+						dstPcm.Data[dstOffset]= (byte) ( srcValue & 0xff );
+						dstPcm.Data[dstOffset + 1]= (byte) ( ( srcValue >> 8 ) & 0xff );
 					}
 				}
 			}
