@@ -66,18 +66,32 @@ namespace VideoJoiner
 		/// </summary>
 		~Callback()
 		{
-			if (this.m_tbBytes.InvokeRequired)
+			if (this.m_tbBytes.IsDisposed)
 			{
-				this.m_tbBytes.BeginInvoke((MethodInvoker)(() => SetFinalValues()));
+				return;
 			}
-			else
+			try
 			{
-				SetFinalValues();
+				if (this.m_tbBytes.InvokeRequired)
+				{
+					this.m_tbBytes.BeginInvoke((MethodInvoker)(() => SetFinalValues()));
+				}
+				else
+				{
+					SetFinalValues();
+				}
+			}
+			catch (InvalidOperationException)
+			{
 			}
 		}
 
 		private void SetFinalValues()
 		{
+			if (this.m_tbBytes.IsDisposed)
+			{
+				return;
+			}
 			this.m_tbBytes.Text = this.m_TotBytes.ToString();
 			if (this.m_MediaTime != null)
 			{
@@ -104,12 +118,6 @@ namespace VideoJoiner
 			// to enable such things, we would post in a sleep message and give the capability
 			// to the main thread rather than the data thread.
 
-			if (this.m_MediaTime != null && this.m_MediaTime.InvokeRequired)
-			{
-				this.m_tbBytes.BeginInvoke((MethodInvoker)(() => BufferCB(sFilename, SampleTime, pBuffer, BufferLen)));
-				return 0;
-			}
-			else
 			{
 				// The clock starts at the first processed sample, so elapsed time excludes graph
 				// setup.
@@ -137,17 +145,29 @@ namespace VideoJoiner
 				// Controls refresh every 15th sample only, to keep UI updates infrequent.
 				if (this.m_FrameCount % 15 == 0)
 				{
-					this.m_tbBytes.Text = this.m_TotBytes.ToString();
-
-					if (this.m_MediaTime != null)
+					Int64 totBytes = this.m_TotBytes;
+					MethodInvoker update = () =>
 					{
-						// Tenths of a second, matching the Maximum set from MediaLength /
-						// 1,000,000 in the panel.
-						this.m_pb.Value = (int)(SampleTime * 10);
+						this.m_tbBytes.Text = totBytes.ToString();
 
-						this.m_MediaTime.Text = SampleTime.ToString("0.00");
-						this.m_ElapsedTime.Text = (DateTime.Now - this.m_StartTime).ToString();
+						if (this.m_MediaTime != null)
+						{
+							// Tenths of a second, matching the Maximum set from MediaLength /
+							// 1,000,000 in the panel.
+							this.m_pb.Value = (int)(SampleTime * 10);
 
+							this.m_MediaTime.Text = SampleTime.ToString("0.00");
+							this.m_ElapsedTime.Text = (DateTime.Now - this.m_StartTime).ToString();
+
+						}
+					};
+					if (this.m_tbBytes.InvokeRequired)
+					{
+						this.m_tbBytes.BeginInvoke(update);
+					}
+					else
+					{
+						update();
 					}
 				}
 				m_LastSampleTime = SampleTime;
