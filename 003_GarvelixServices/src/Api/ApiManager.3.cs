@@ -9,34 +9,34 @@ namespace Garvelix.Services.Api {
 			// Delegate += builds a new combined delegate, so handlers already snapshotted by a
 			// raise are unaffected by a later add; this accessor takes no lock, so concurrent adds
 			// from other threads can lose one another.
-			add { je += value; }
+			add { ms_OnActorLabelChanged += value; }
 			// Removing a handler that was never added leaves the field unchanged. With duplicates,
 			// only the last matching registration is removed.
-			remove { je -= value; }
+			remove { ms_OnActorLabelChanged -= value; }
 		}
 		public static event OnActorChoosableStateChangedDelegate OnActorChoosableStateChanged {
-			add { jf += value; }
-			remove { jf -= value; }
+			add { ms_OnActorChoosableStateChanged += value; }
+			remove { ms_OnActorChoosableStateChanged -= value; }
 		}
 		public static event OnActorClipboardStateChangedDelegate OnActorClipboardStateChanged {
-			add { jg += value; }
-			remove { jg -= value; }
+			add { ms_OnActorClipboardStateChanged += value; }
+			remove { ms_OnActorClipboardStateChanged -= value; }
 		}
 		public static event OnActorGroupStateChangedDelegate OnActorGroupStateChanged {
-			add { jh += value; }
-			remove { jh -= value; }
+			add { ms_OnActorGroupStateChanged += value; }
+			remove { ms_OnActorGroupStateChanged -= value; }
 		}
 		public static event OnActorLockStateChangedDelegate OnActorLockStateChanged {
-			add { ji += value; }
-			remove { ji -= value; }
+			add { ms_OnActorLockStateChanged += value; }
+			remove { ms_OnActorLockStateChanged -= value; }
 		}
 		public static event OnActorRenderLayerChangedDelegate OnActorRenderLayerChanged {
-			add { jj += value; }
-			remove { jj -= value; }
+			add { ms_OnActorRenderLayerChanged += value; }
+			remove { ms_OnActorRenderLayerChanged -= value; }
 		}
 		public static event OnActorCanResetChangedDelegate OnActorCanResetChanged {
-			add { jk += value; }
-			remove { jk -= value; }
+			add { ms_OnActorCanResetChanged += value; }
+			remove { ms_OnActorCanResetChanged -= value; }
 		}
 
 		/// <summary>
@@ -44,109 +44,83 @@ namespace Garvelix.Services.Api {
 		/// objects that subscribe here stay alive until they remove their handler.
 		/// </summary>
 		public static event OnChosenActorChangedDelegate OnChosenActorChanged {
-			add { jl += value; }
-			remove { jl -= value; }
+			add { ms_OnChosenActorChanged += value; }
+			remove { ms_OnChosenActorChanged -= value; }
 		}
 		/// <summary>
 		/// This event uses its own delegate type and backing field, separate from the single-choice
 		/// event above, so subscribing to one does not deliver the other.
 		/// </summary>
 		public static event OnChosenActorsChangedExDelegate OnChosenActorsChanged {
-			add { jm += value; }
-			remove { jm -= value; }
+			add { ms_OnChosenActorsChangedEx += value; }
+			remove { ms_OnChosenActorsChangedEx -= value; }
 		}
 		public static event OnActorDrivingChangedDelegate OnActorDrivingChanged {
-			add { jn += value; }
-			remove { jn -= value; }
+			add { ms_OnActorDrivingChanged += value; }
+			remove { ms_OnActorDrivingChanged -= value; }
 		}
 		public static event OnActorFavouritesChangedDelegate OnActorFavouritesChanged {
-			add { jo += value; }
-			remove { jo -= value; }
+			add { ms_OnActorFavouritesChanged += value; }
+			remove { ms_OnActorFavouritesChanged -= value; }
 		}
 
 		public static event OnGroupStateChangedExDelegate OnGroupStateChanged {
-			add { jp += value; }
-			remove { jp -= value; }
+			add { ms_OnGroupStateChangedEx += value; }
+			remove { ms_OnGroupStateChangedEx -= value; }
 		}
 
 		public static event OnCameraTrackChangedDelegate OnCameraTrackChanged {
-			add { jq += value; }
-			remove { jq -= value; }
+			add { ms_OnCameraTrackChanged += value; }
+			remove { ms_OnCameraTrackChanged -= value; }
 		}
 		public static event OnCameraTextureChangedDelegate OnCameraTextureChanged {
-			add { jr += value; }
-			remove { jr -= value; }
+			add { ms_OnCameraTextureChanged += value; }
+			remove { ms_OnCameraTextureChanged -= value; }
 		}
 		public static event OnCameraRollChangedDelegate OnCameraRollChanged {
-			add { js += value; }
-			remove { js -= value; }
+			add { ms_OnCameraRollChanged += value; }
+			remove { ms_OnCameraRollChanged -= value; }
 		}
 
 		public static event OnCharacterInitialTalkingChangedDelegate OnCharacterInitialTalkingChanged {
-			add { jt += value; }
-			remove { jt -= value; }
+			add { ms_OnCharacterInitialTalkingChanged += value; }
+			remove { ms_OnCharacterInitialTalkingChanged -= value; }
 		}
 		public static event OnCharacterEyePositionChangedDelegate OnCharacterEyePositionChanged {
-			add { ju += value; }
-			remove { ju -= value; }
+			add { ms_OnCharacterEyePositionChanged += value; }
+			remove { ms_OnCharacterEyePositionChanged -= value; }
 		}
 		public static event OnCharacterEyeSizeChangedDelegate OnCharacterEyeSizeChanged {
-			add { jv += value; }
-			remove { jv -= value; }
+			add { ms_OnCharacterEyeSizeChanged += value; }
+			remove { ms_OnCharacterEyeSizeChanged -= value; }
 		}
 		public static event OnCharacterHeadPositionChangedDelegate OnCharacterHeadPositionChanged {
-			add { jw += value; }
-			remove { jw -= value; }
+			add { ms_OnCharacterHeadPositionChanged += value; }
+			remove { ms_OnCharacterHeadPositionChanged -= value; }
 		}
 		public static event OnCharacterHeadSpeedChangedDelegate OnCharacterHeadSpeedChanged {
-			add { jx += value; }
-			remove { jx -= value; }
+			add { ms_OnCharacterHeadSpeedChanged += value; }
+			remove { ms_OnCharacterHeadSpeedChanged -= value; }
 		}
 		public static event OnCharacterHeadIsLockedChangedDelegate OnCharacterHeadIsLockedChanged {
-			add { jy += value; }
-			remove { jy -= value; }
+			add { ms_OnCharacterHeadIsLockedChanged += value; }
+			remove { ms_OnCharacterHeadIsLockedChanged -= value; }
 		}
 		public static event OnCharacterAnimationStateChangedDelegate OnCharacterAnimationStateChanged {
-			add { jz += value; }
-			remove { jz -= value; }
+			add { ms_OnCharacterAnimationStateChanged += value; }
+			remove { ms_OnCharacterAnimationStateChanged -= value; }
 		}
 		public static event OnCharacterActionStateChangedDelegate OnCharacterActionStateChanged {
-			add { ka += value; }
-			remove { ka -= value; }
+			add { ms_OnCharacterActionStateChanged += value; }
+			remove { ms_OnCharacterActionStateChanged -= value; }
 		}
 		public static event OnCharacterDialogueChangedDelegate OnCharacterDialogueChanged {
-			add { kb += value; }
-			remove { kb -= value; }
+			add { ms_OnCharacterDialogueChanged += value; }
+			remove { ms_OnCharacterDialogueChanged -= value; }
 		}
 		public static event OnCharacterLocomotionChangedDelegate OnCharacterLocomotionChanged {
-			add { kc += value; }
-			remove { kc -= value; }
+			add { ms_OnCharacterLocomotionChanged += value; }
+			remove { ms_OnCharacterLocomotionChanged -= value; }
 		}
-
-		static OnActorLabelChangedDelegate je;
-		static OnActorChoosableStateChangedDelegate jf;
-		static OnActorClipboardStateChangedDelegate jg;
-		static OnActorGroupStateChangedDelegate jh;
-		static OnActorLockStateChangedDelegate ji;
-		static OnActorRenderLayerChangedDelegate jj;
-		static OnActorCanResetChangedDelegate jk;
-		static OnChosenActorChangedDelegate jl;
-		static OnChosenActorsChangedExDelegate jm;
-		static OnActorDrivingChangedDelegate jn;
-		static OnActorFavouritesChangedDelegate jo;
-		static OnGroupStateChangedExDelegate jp;
-		static OnCameraTrackChangedDelegate jq;
-		static OnCameraTextureChangedDelegate jr;
-		static OnCameraRollChangedDelegate js;
-		static OnCharacterInitialTalkingChangedDelegate jt;
-		static OnCharacterEyePositionChangedDelegate ju;
-		static OnCharacterEyeSizeChangedDelegate jv;
-		static OnCharacterHeadPositionChangedDelegate jw;
-		static OnCharacterHeadSpeedChangedDelegate jx;
-		static OnCharacterHeadIsLockedChangedDelegate jy;
-		static OnCharacterAnimationStateChangedDelegate jz;
-		static OnCharacterActionStateChangedDelegate ka;
-		static OnCharacterDialogueChangedDelegate kb;
-		static OnCharacterLocomotionChangedDelegate kc;
 	}
 }

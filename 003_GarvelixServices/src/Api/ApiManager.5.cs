@@ -10,106 +10,106 @@ namespace Garvelix.Services.Api
         {
             // "+=" on a delegate field builds a new combined delegate and assigns it back, so two
             // threads subscribing at once can lose one handler; there is no lock here.
-            add { ld += value; }
+            add { ms_OnBoolPropertyChanged += value; }
             // Removing a handler that was never added leaves the field unchanged and throws
-            // nothing; removing the last one sets the field back to null.
-            remove { ld -= value; }
+            // nothing; removing the last one leaves the field's empty default.
+            remove { ms_OnBoolPropertyChanged -= value; }
         }
 
         public static event OnChoicePropertyChangedDelegate OnChoicePropertyChanged
         {
-            add { le += value; }
-            remove { le -= value; }
+            add { ms_OnChoicePropertyChanged += value; }
+            remove { ms_OnChoicePropertyChanged -= value; }
         }
 
         public static event OnColourPropertyChangedDelegate OnColourPropertyChanged
         {
-            add { lf += value; }
-            remove { lf -= value; }
+            add { ms_OnColourPropertyChanged += value; }
+            remove { ms_OnColourPropertyChanged -= value; }
         }
 
         public static event OnFloatPropertyChangedDelegate OnFloatPropertyChanged
         {
-            add { lg += value; }
-            remove { lg -= value; }
+            add { ms_OnFloatPropertyChanged += value; }
+            remove { ms_OnFloatPropertyChanged -= value; }
         }
 
         public static event OnRenderLayerPropertyChangedDelegate OnRenderLayerPropertyChanged
         {
-            add { lh += value; }
-            remove { lh -= value; }
+            add { ms_OnRenderLayerPropertyChanged += value; }
+            remove { ms_OnRenderLayerPropertyChanged -= value; }
         }
 
         public static event OnSoundPropertyChangedDelegate OnSoundPropertyChanged
         {
-            add { li += value; }
-            remove { li -= value; }
+            add { ms_OnSoundPropertyChanged += value; }
+            remove { ms_OnSoundPropertyChanged -= value; }
         }
 
         public static event OnStringPropertyChangedDelegate OnStringPropertyChanged
         {
-            add { lj += value; }
-            remove { lj -= value; }
+            add { ms_OnStringPropertyChanged += value; }
+            remove { ms_OnStringPropertyChanged -= value; }
         }
 
         public static event OnTexturePropertyChangedDelegate OnTexturePropertyChanged
         {
-            add { lk += value; }
-            remove { lk -= value; }
+            add { ms_OnTexturePropertyChanged += value; }
+            remove { ms_OnTexturePropertyChanged -= value; }
         }
 
         public static event OnTimePropertyChangedDelegate OnTimePropertyChanged
         {
-            add { ll += value; }
-            remove { ll -= value; }
+            add { ms_OnTimePropertyChanged += value; }
+            remove { ms_OnTimePropertyChanged -= value; }
         }
 
         public static event OnVectorPropertyChangedDelegate OnVectorPropertyChanged
         {
-            add { lm += value; }
-            remove { lm -= value; }
+            add { ms_OnVectorPropertyChanged += value; }
+            remove { ms_OnVectorPropertyChanged -= value; }
         }
 
         public static event OnScenePaletteChangedDelegate OnScenePaletteChanged
         {
-            add { ln += value; }
-            remove { ln -= value; }
+            add { ms_OnScenePaletteChanged += value; }
+            remove { ms_OnScenePaletteChanged -= value; }
         }
 
         public static event OnDirectColourPaletteChangedDelegate OnDirectColourPaletteChanged
         {
-            add { lo += value; }
-            remove { lo -= value; }
+            add { ms_OnDirectColourPaletteChanged += value; }
+            remove { ms_OnDirectColourPaletteChanged -= value; }
         }
 
         public static event OnDirectTexturePaletteChangedDelegate OnDirectTexturePaletteChanged
         {
-            add { lp += value; }
-            remove { lp -= value; }
+            add { ms_OnDirectTexturePaletteChanged += value; }
+            remove { ms_OnDirectTexturePaletteChanged -= value; }
         }
 
         public static event OnFavouritesChangedDelegate OnFavouritesChanged
         {
-            add { lq += value; }
-            remove { lq -= value; }
+            add { ms_OnFavouritesChanged += value; }
+            remove { ms_OnFavouritesChanged -= value; }
         }
 
         public static event OnSoundStartedDelegate OnSoundStarted
         {
-            add { lr += value; }
-            remove { lr -= value; }
+            add { ms_OnSoundStarted += value; }
+            remove { ms_OnSoundStarted -= value; }
         }
 
         public static event OnSoundStoppedDelegate OnSoundStopped
         {
-            add { ls += value; }
-            remove { ls -= value; }
+            add { ms_OnSoundStopped += value; }
+            remove { ms_OnSoundStopped -= value; }
         }
 
         public static event OnPlayingSoundChangedDelegate OnPlayingSoundChanged
         {
-            add { lt += value; }
-            remove { lt -= value; }
+            add { ms_OnPlayingSoundChanged += value; }
+            remove { ms_OnPlayingSoundChanged -= value; }
         }
 
         /// <summary>
@@ -118,83 +118,56 @@ namespace Garvelix.Services.Api
         /// </summary>
         public static event SetSoundWaveDataDelegate SetSoundWaveData
         {
-            add { lu += value; }
-            remove { lu -= value; }
+            add { ms_SetSoundWaveData += value; }
+            remove { ms_SetSoundWaveData -= value; }
         }
 
         public static event OnSoundRecordingStartedDelegate OnSoundRecordingStarted
         {
-            add { lv += value; }
-            remove { lv -= value; }
+            add { ms_OnSoundRecordingStarted += value; }
+            remove { ms_OnSoundRecordingStarted -= value; }
         }
 
         public static event OnSoundRecordingProgressDelegate OnSoundRecordingProgress
         {
-            add { lw += value; }
-            remove { lw -= value; }
+            add { ms_OnSoundRecordingProgress += value; }
+            remove { ms_OnSoundRecordingProgress -= value; }
         }
 
         public static event OnSoundRecordingStoppedDelegate OnSoundRecordingStopped
         {
-            add { lx += value; }
-            remove { lx -= value; }
+            add { ms_OnSoundRecordingStopped += value; }
+            remove { ms_OnSoundRecordingStopped -= value; }
         }
 
         public static event OnClipboardChangedDelegate OnClipboardChanged
         {
-            add { ly += value; }
-            remove { ly -= value; }
+            add { ms_OnClipboardChanged += value; }
+            remove { ms_OnClipboardChanged -= value; }
         }
 
         public static event OnUndoBufferChangedDelegate OnUndoBufferChanged
         {
-            add { lz += value; }
-            remove { lz -= value; }
+            add { ms_OnUndoBufferChanged += value; }
+            remove { ms_OnUndoBufferChanged -= value; }
         }
 
         public static event OnEditActorRequestDelegate OnEditActorRequest
         {
-            add { ma += value; }
-            remove { ma -= value; }
+            add { ms_OnEditActorRequest += value; }
+            remove { ms_OnEditActorRequest -= value; }
         }
 
         public static event OnActorRightClickedDelegate OnActorRightClicked
         {
-            add { mb += value; }
-            remove { mb -= value; }
+            add { ms_OnActorRightClicked += value; }
+            remove { ms_OnActorRightClicked -= value; }
         }
 
         public static event OnActorDoubleClickedDelegate OnActorDoubleClicked
         {
-            add { mc += value; }
-            remove { mc -= value; }
+            add { ms_OnActorDoubleClicked += value; }
+            remove { ms_OnActorDoubleClicked -= value; }
         }
-
-        static OnBoolPropertyChangedDelegate ld;
-        static OnChoicePropertyChangedDelegate le;
-        static OnColourPropertyChangedDelegate lf;
-        static OnFloatPropertyChangedDelegate lg;
-        static OnRenderLayerPropertyChangedDelegate lh;
-        static OnSoundPropertyChangedDelegate li;
-        static OnStringPropertyChangedDelegate lj;
-        static OnTexturePropertyChangedDelegate lk;
-        static OnTimePropertyChangedDelegate ll;
-        static OnVectorPropertyChangedDelegate lm;
-        static OnScenePaletteChangedDelegate ln;
-        static OnDirectColourPaletteChangedDelegate lo;
-        static OnDirectTexturePaletteChangedDelegate lp;
-        static OnFavouritesChangedDelegate lq;
-        static OnSoundStartedDelegate lr;
-        static OnSoundStoppedDelegate ls;
-        static OnPlayingSoundChangedDelegate lt;
-        static SetSoundWaveDataDelegate lu;
-        static OnSoundRecordingStartedDelegate lv;
-        static OnSoundRecordingProgressDelegate lw;
-        static OnSoundRecordingStoppedDelegate lx;
-        static OnClipboardChangedDelegate ly;
-        static OnUndoBufferChangedDelegate lz;
-        static OnEditActorRequestDelegate ma;
-        static OnActorRightClickedDelegate mb;
-        static OnActorDoubleClickedDelegate mc;
     }
 }

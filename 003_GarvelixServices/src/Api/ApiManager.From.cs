@@ -46,7 +46,7 @@ namespace Garvelix.Services.Api
 			                                             {
 															EnterFrom();
 			                                             	ApiManager_OnInitialise();
-			                                             	hn?.Invoke();
+			                                             	ms_OnInitialise?.Invoke();
 			                                             	ExitFrom();
 			                                             };
 			/// <summary>
@@ -56,7 +56,7 @@ namespace Garvelix.Services.Api
 			public OnPostInitialiseDelegate m_OnPostInitialise = delegate(string fileName)
 			                                                     {
 																	EnterFrom();
-			                                                     	ho?.Invoke(fileName);
+			                                                     	ms_OnPostInitialise?.Invoke(fileName);
 			                                                     	ExitFrom();
 			                                                     };
 			
@@ -68,7 +68,7 @@ namespace Garvelix.Services.Api
 			public OnExitDelegate m_OnExit = delegate
 			                                 {
 												EnterFrom();
-			                                 	hp?.Invoke();
+			                                 	ms_OnExit?.Invoke();
 												ApiManager_OnExit();
 												ExitFrom();
 			                                 };
@@ -81,7 +81,7 @@ namespace Garvelix.Services.Api
 			                                 {
 												EnterFrom();
 			                                 	ApiManager_OnTick();
-			                                 	hq?.Invoke();
+			                                 	ms_OnTick?.Invoke();
 			                                 	ExitFrom();
 			                                 };
 			
@@ -92,7 +92,7 @@ namespace Garvelix.Services.Api
 			public OnTickDispatcherDelegate m_OnTickDispatcher = delegate
 			                                                     {
 																	EnterFrom();
-			                                                     	hr?.Invoke();
+			                                                     	ms_OnTickDispatcher?.Invoke();
 			                                                     	ExitFrom();
 			                                                     };
 
@@ -103,7 +103,7 @@ namespace Garvelix.Services.Api
 			public OnRequestExitDelegate m_OnRequestExit = delegate
 			                                               {
 																EnterFrom();
-																hs?.Invoke();
+																ms_OnRequestExit?.Invoke();
 																ExitFrom();
 			                                               };
 
@@ -114,7 +114,7 @@ namespace Garvelix.Services.Api
 			public OnInputDelegate m_OnInput = delegate(string input)
 			                                   {
 													EnterFrom(true);
-			                                   		ht?.Invoke(input);
+			                                   		ms_OnInput?.Invoke(input);
 													ExitFrom(true);
 			                                   };
 			
@@ -126,7 +126,7 @@ namespace Garvelix.Services.Api
 			public SetEmptyTextureIDDelegate m_SetEmptyTextureID = delegate(string textureID)
 			                                                       {
 																		EnterFrom();
-			                                                       	hu?.Invoke(textureID);
+			                                                       	ms_SetEmptyTextureID?.Invoke(textureID);
 			                                                       	ExitFrom();
 			                                                       };
 			
@@ -137,7 +137,7 @@ namespace Garvelix.Services.Api
 			public SetTextureDataDelegate m_SetTextureData = delegate(string textureID, Garvelix3D.TextureFormat format, int width, int height, IntPtr pData, bool isColour, uint colour)
 			                                                 {
 																EnterFrom();
-			                                                 	hv?.Invoke(textureID, format, width, height, pData, isColour, colour);
+			                                                 	ms_SetTextureData?.Invoke(textureID, format, width, height, pData, isColour, colour);
 			                                                 	ExitFrom();
 			                                                 }; 
 			
@@ -148,7 +148,7 @@ namespace Garvelix.Services.Api
 			public OnErrorDelegate m_OnError = delegate(string message, Garvelix3D.ErrorID errorID, string userString, string fileName, int line, string developerString)
 			                                   {								
 													EnterFrom();
-													hw?.Invoke(message, errorID, userString, fileName, line, developerString);
+													ms_OnError?.Invoke(message, errorID, userString, fileName, line, developerString);
 													ExitFrom();
 			                                   };
 			
@@ -159,7 +159,7 @@ namespace Garvelix.Services.Api
 			public OnMemoryChangedDelegate m_OnMemoryChangedD = delegate(bool isLowMemory)
 			                                                    {
 																	EnterFrom();
-			                                                    	hx?.Invoke(isLowMemory);
+			                                                    	ms_OnMemoryChanged?.Invoke(isLowMemory);
 			                                                    	ExitFrom();
 			                                                    };
 			
@@ -167,7 +167,7 @@ namespace Garvelix.Services.Api
 			public OnVideoFormatChangedDelegate m_OnVideoFormatChanged = delegate(int formatID, uint codecGuid, bool isWatermarked)
 			                                                             {
 																			EnterFrom();
-			                                                             	hy?.Invoke(formatID, codecGuid, isWatermarked);
+			                                                             	ms_OnVideoFormatChanged?.Invoke(formatID, codecGuid, isWatermarked);
 			                                                             	ExitFrom();
 			                                                             };
 			/// <summary>
@@ -449,7 +449,7 @@ namespace Garvelix.Services.Api
 			public OnActorLabelChangedDelegate m_OnActorLabelChanged = delegate(string actorID, string defaultLabel, string userLabel, bool isEditable)
 			                                                           {
 																			EnterFrom();
-			                                                           	je?.Invoke(actorID, defaultLabel, userLabel, isEditable);
+			                                                           	ms_OnActorLabelChanged?.Invoke(actorID, defaultLabel, userLabel, isEditable);
 			                                                           	ExitFrom();
 			                                                           };
 			
@@ -459,7 +459,7 @@ namespace Garvelix.Services.Api
 			public OnActorChoosableStateChangedDelegate m_OnActorChoosableStateChanged = delegate(string actorID, bool isChoosable)
 			                                                                             {
 																							EnterFrom();
-			                                                                             	jf?.Invoke(actorID, isChoosable);
+			                                                                             	ms_OnActorChoosableStateChanged?.Invoke(actorID, isChoosable);
 			                                                                             	ExitFrom();
 			                                                                             };
 			/// <summary>
@@ -469,7 +469,7 @@ namespace Garvelix.Services.Api
 			public OnActorClipboardStateChangedDelegate m_OnActorClipboardStateChanged = delegate(string actorID, bool canCut, bool canCopy, bool canDelete)
 			                                                                             {
 																							EnterFrom();
-			                                                                             	jg?.Invoke(actorID, canCut, canCopy, canDelete);
+			                                                                             	ms_OnActorClipboardStateChanged?.Invoke(actorID, canCut, canCopy, canDelete);
 			                                                                             	ExitFrom();
 																							
 			                                                                             };
@@ -480,7 +480,7 @@ namespace Garvelix.Services.Api
 			public OnActorGroupStateChangedDelegate m_OnActorGroupStateChanged = delegate(string actorID, bool isGroupable, bool canGroup, bool canUngroup)
 			                                                                     {
 																					EnterFrom();
-			                                                                     	jh?.Invoke(actorID, isGroupable, canGroup, canUngroup);
+			                                                                     	ms_OnActorGroupStateChanged?.Invoke(actorID, isGroupable, canGroup, canUngroup);
 			                                                                     	ExitFrom();
 			                                                                     };
 			
@@ -490,7 +490,7 @@ namespace Garvelix.Services.Api
 			public OnActorLockStateChangedDelegate m_OnActorLockStateChanged = delegate(string actorID, bool isLockable, bool isLocked)
 			                                                                   {
 																					EnterFrom();
-			                                                                   	ji?.Invoke(actorID, isLockable, isLocked);
+			                                                                   	ms_OnActorLockStateChanged?.Invoke(actorID, isLockable, isLocked);
 			                                                                   	ExitFrom();
 			                                                                   };
 			
@@ -500,7 +500,7 @@ namespace Garvelix.Services.Api
 			public OnActorRenderLayerChangedDelegate m_OnActorRenderLayerChanged = delegate(string actorID, string renderLayerID)
 			                                                                       {
 																						EnterFrom();
-			                                                                       	jj?.Invoke(actorID, renderLayerID);
+			                                                                       	ms_OnActorRenderLayerChanged?.Invoke(actorID, renderLayerID);
 			                                                                       	ExitFrom();
 			                                                                       };
 			
@@ -510,7 +510,7 @@ namespace Garvelix.Services.Api
 			public OnActorCanResetChangedDelegate m_OnActorCanResetChanged = delegate(string actorID, bool canReset)
 			                                                                 {
 																				EnterFrom();
-			                                                                 	jk?.Invoke(actorID, canReset);
+			                                                                 	ms_OnActorCanResetChanged?.Invoke(actorID, canReset);
 			                                                                 	ExitFrom();
 			                                                                 };
 			
@@ -522,7 +522,7 @@ namespace Garvelix.Services.Api
 			public OnChosenActorChangedDelegate m_OnChosenActorChanged = delegate(string actorID)
 			                                                             {
 																			EnterFrom();
-			                                                             	jm?.Invoke(new string[] { actorID });
+			                                                             	ms_OnChosenActorsChangedEx?.Invoke(new string[] { actorID });
 			                                                             	ExitFrom();
 			                                                             };
 			
@@ -533,7 +533,7 @@ namespace Garvelix.Services.Api
 			public OnChosenActorsChangedDelegate m_OnChosenActorsChanged = delegate(string varActorIDs)
 			                                                               {
 																				EnterFrom();
-			                                                               	jm?.Invoke(ArrayManager.GetStringArray(varActorIDs));
+			                                                               	ms_OnChosenActorsChangedEx?.Invoke(ArrayManager.GetStringArray(varActorIDs));
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -543,7 +543,7 @@ namespace Garvelix.Services.Api
 			public OnActorDrivingChangedDelegate m_OnActorDrivingChanged = delegate(string actorID, float movementSpeed, float rotationSpeed, float accelTime, float gravityScale)
 			                                                               {
 																				EnterFrom();
-			                                                               	jn?.Invoke(actorID, movementSpeed, rotationSpeed, accelTime, gravityScale);
+			                                                               	ms_OnActorDrivingChanged?.Invoke(actorID, movementSpeed, rotationSpeed, accelTime, gravityScale);
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -553,7 +553,7 @@ namespace Garvelix.Services.Api
 			public OnActorFavouritesChangedDelegate m_OnActorFavouritesChanged = delegate(string actorID, bool canSaveFavourite, bool canApplyFavourite)
 			                                                                     {
 																					EnterFrom();
-			                                                                     	jo?.Invoke(actorID, canSaveFavourite, canApplyFavourite);
+			                                                                     	ms_OnActorFavouritesChanged?.Invoke(actorID, canSaveFavourite, canApplyFavourite);
 			                                                                     	ExitFrom();
 			                                                                     };
 			
@@ -564,7 +564,7 @@ namespace Garvelix.Services.Api
 			public OnGroupStateChangedDelegate m_OnGroupStateChanged = delegate(string actorID, bool isPermanent, string varChildrenIDs)
 			                                                           {
 																			EnterFrom();
-			                                                           	jp?.Invoke(actorID, isPermanent, ArrayManager.GetStringArray(varChildrenIDs));
+			                                                           	ms_OnGroupStateChangedEx?.Invoke(actorID, isPermanent, ArrayManager.GetStringArray(varChildrenIDs));
 			                                                           	ExitFrom();
 			                                                           };
 			
@@ -574,7 +574,7 @@ namespace Garvelix.Services.Api
 			public OnCameraTrackChangedDelegate m_OnCameraTrackChanged = delegate(string initialID, string activeID)
 			                                                             {
 																			EnterFrom();
-			                                                             	jq?.Invoke(initialID, activeID);
+			                                                             	ms_OnCameraTrackChanged?.Invoke(initialID, activeID);
 			                                                             	ExitFrom();
 			                                                             };
 			
@@ -584,7 +584,7 @@ namespace Garvelix.Services.Api
 			public OnCameraTextureChangedDelegate m_OnCameraTextureChanged = delegate(string cameraID, string textureID, int width, int height)
 			                                                                 {
 																				EnterFrom();
-			                                                                 	jr?.Invoke(cameraID, textureID, width, height);
+			                                                                 	ms_OnCameraTextureChanged?.Invoke(cameraID, textureID, width, height);
 			                                                                 	ExitFrom();
 			                                                                 };
 			
@@ -594,7 +594,7 @@ namespace Garvelix.Services.Api
 			public OnCameraRollChangedDelegate m_OnCameraRollChanged = delegate(string cameraID, int roll)
 			                                                           {
 																			EnterFrom();
-			                                                           	js?.Invoke(cameraID, roll);
+			                                                           	ms_OnCameraRollChanged?.Invoke(cameraID, roll);
 			                                                           	ExitFrom();
 			                                                           };
 			
@@ -604,7 +604,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterInitialTalkingChangedDelegate m_OnCharacterInitialTalkingChanged = delegate(string actorID, bool isTalking)
 			                                                                                     {
 																									EnterFrom();
-			                                                                                     	jt?.Invoke(actorID, isTalking);
+			                                                                                     	ms_OnCharacterInitialTalkingChanged?.Invoke(actorID, isTalking);
 			                                                                                     	ExitFrom();
 			                                                                                     };
 			
@@ -614,7 +614,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterEyePositionChangedDelegate m_OnCharacterEyePositionChanged = delegate(string actorID, float x, float y)
 			                                                                               {
 																							EnterFrom();
-			                                                                               	ju?.Invoke(actorID, x, y);
+			                                                                               	ms_OnCharacterEyePositionChanged?.Invoke(actorID, x, y);
 			                                                                               	ExitFrom();
 			                                                                               };
 			
@@ -624,7 +624,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterEyeSizeChangedDelegate m_OnCharacterEyeSizeChanged = delegate(string actorID, float size)
 			                                                                       {
 																						EnterFrom();
-			                                                                       	jv?.Invoke(actorID, size);
+			                                                                       	ms_OnCharacterEyeSizeChanged?.Invoke(actorID, size);
 			                                                                       	ExitFrom();
 			                                                                       };
 			
@@ -634,7 +634,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterHeadPositionChangedDelegate m_OnCharacterHeadPositionChanged = delegate(string actorID, float x, float y)
 			                                                                                 {
 																								EnterFrom();
-			                                                                                 	jw?.Invoke(actorID, x, y);
+			                                                                                 	ms_OnCharacterHeadPositionChanged?.Invoke(actorID, x, y);
 			                                                                                 	ExitFrom();
 			                                                                                 };
 			
@@ -644,7 +644,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterHeadSpeedChangedDelegate m_OnCharacterHeadSpeedChanged = delegate(string actorID, float speed)
 			                                                                           {
 																							EnterFrom();
-			                                                                           	jx?.Invoke(actorID, speed);
+			                                                                           	ms_OnCharacterHeadSpeedChanged?.Invoke(actorID, speed);
 			                                                                           	ExitFrom();
 			                                                                           };
 			
@@ -654,7 +654,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterHeadIsLockedChangedDelegate m_OnCharacterHeadIsLockedChanged = delegate(string actorID, bool isLocked)
 			                                                                                 {
 																								EnterFrom();
-			                                                                                 	jy?.Invoke(actorID, isLocked);
+			                                                                                 	ms_OnCharacterHeadIsLockedChanged?.Invoke(actorID, isLocked);
 			                                                                                 	ExitFrom();
 			                                                                                 };
 			
@@ -664,7 +664,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterAnimationStateChangedDelegate m_OnCharacterAnimationStateChanged = delegate(string actorID, int initialMoodID, int initialStateID, int currentAnimID)
 			                                                                                     {
 																									EnterFrom();
-			                                                                                     	jz?.Invoke(actorID, initialMoodID, initialStateID, currentAnimID);
+			                                                                                     	ms_OnCharacterAnimationStateChanged?.Invoke(actorID, initialMoodID, initialStateID, currentAnimID);
 			                                                                                     	ExitFrom();
 			                                                                                     };
 			
@@ -674,7 +674,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterActionStateChangedDelegate m_OnCharacterActionStateChanged = delegate(string actorID, int index, string actionID)
 			                                                                               {
 																							EnterFrom();
-			                                                                               	ka?.Invoke(actorID, index, actionID);
+			                                                                               	ms_OnCharacterActionStateChanged?.Invoke(actorID, index, actionID);
 			                                                                               	ExitFrom();
 			                                                                               };
 			
@@ -684,7 +684,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterDialogueChangedDelegate m_OnCharacterDialogueChanged = delegate(string actorID, string dialogueTrackID, bool isTalking)
 			                                                                         {
 																						EnterFrom();
-			                                                                         	kb?.Invoke(actorID, dialogueTrackID, isTalking);
+			                                                                         	ms_OnCharacterDialogueChanged?.Invoke(actorID, dialogueTrackID, isTalking);
 			                                                                         	ExitFrom();
 			                                                                         };
 			
@@ -694,7 +694,7 @@ namespace Garvelix.Services.Api
 			public OnCharacterLocomotionChangedDelegate m_OnCharacterLocomotionChanged = delegate(string actorID, Garvelix3D.LocomotionMode locomotionMode, bool isOnTheSpot)
 			                                                                             {
 																							EnterFrom();
-			                                                                             	kc?.Invoke(actorID, locomotionMode, isOnTheSpot);
+			                                                                             	ms_OnCharacterLocomotionChanged?.Invoke(actorID, locomotionMode, isOnTheSpot);
 			                                                                             	ExitFrom();
 			                                                                             };
 			
@@ -969,14 +969,14 @@ namespace Garvelix.Services.Api
 			public OnBoolPropertyChangedDelegate m_OnBoolPropertyChanged = delegate(string propertyID, bool hasValue, bool value)
 			                                                               {
 																				EnterFrom();
-			                                                               	ld?.Invoke(propertyID, hasValue, value);
+			                                                               	ms_OnBoolPropertyChanged?.Invoke(propertyID, hasValue, value);
 			                                                               	ExitFrom();
 			                                                               };
 			
 			public OnChoicePropertyChangedDelegate m_OnChoicePropertyChanged = delegate(string propertyID, bool hasValue, int selectedIndex)
 			                                                                   {
 																					EnterFrom();
-			                                                                   	le?.Invoke(propertyID, hasValue, selectedIndex);
+			                                                                   	ms_OnChoicePropertyChanged?.Invoke(propertyID, hasValue, selectedIndex);
 			                                                                   	ExitFrom();
 			                                                                   };
 			
@@ -986,7 +986,7 @@ namespace Garvelix.Services.Api
 			public OnColourPropertyChangedDelegate m_OnColourPropertyChanged = delegate(string propertyID, bool hasValue, uint selectedIndex)
 			                                                                   {
 																					EnterFrom();
-			                                                                   	lf?.Invoke(propertyID, hasValue, selectedIndex);
+			                                                                   	ms_OnColourPropertyChanged?.Invoke(propertyID, hasValue, selectedIndex);
 			                                                                   	ExitFrom();
 			                                                                   };
 			
@@ -996,7 +996,7 @@ namespace Garvelix.Services.Api
 			public OnFloatPropertyChangedDelegate m_OnFloatPropertyChanged = delegate(string propertyID, bool hasValue, float value)
 			                                                                 {
 																				EnterFrom();
-			                                                                 	lg?.Invoke(propertyID, hasValue, value);
+			                                                                 	ms_OnFloatPropertyChanged?.Invoke(propertyID, hasValue, value);
 			                                                                 	ExitFrom();
 			                                                                 };
 			
@@ -1006,7 +1006,7 @@ namespace Garvelix.Services.Api
 			public OnRenderLayerPropertyChangedDelegate m_OnRenderLayerPropertyChanged = delegate(string propertyID, bool hasValue, string layerID)
 			                                                                             {
 																							EnterFrom();
-			                                                                             	lh?.Invoke(propertyID, hasValue, layerID);
+			                                                                             	ms_OnRenderLayerPropertyChanged?.Invoke(propertyID, hasValue, layerID);
 			                                                                             	ExitFrom();
 			                                                                             };
 			
@@ -1016,7 +1016,7 @@ namespace Garvelix.Services.Api
 			public OnSoundPropertyChangedDelegate m_OnSoundPropertyChanged = delegate(string propertyID, bool hasValue, string value)
 			                                                                 {
 																				EnterFrom();
-			                                                                 	li?.Invoke(propertyID, hasValue, value);
+			                                                                 	ms_OnSoundPropertyChanged?.Invoke(propertyID, hasValue, value);
 			                                                                 	ExitFrom();
 			                                                                 };
 			
@@ -1026,7 +1026,7 @@ namespace Garvelix.Services.Api
 			public OnStringPropertyChangedDelegate m_OnStringPropertyChanged = delegate(string propertyID, bool hasValue, string value)
 			                                                                 {
 																				EnterFrom();
-			                                                                 	lj?.Invoke(propertyID, hasValue, value);
+			                                                                 	ms_OnStringPropertyChanged?.Invoke(propertyID, hasValue, value);
 			                                                                 	ExitFrom();
 			                                                                 };
 			
@@ -1036,7 +1036,7 @@ namespace Garvelix.Services.Api
 			public OnTexturePropertyChangedDelegate m_OnTexturePropertyChanged = delegate(string propertyID, bool hasValue, string value)
 			                                                                   {
 																					EnterFrom();
-			                                                                   	lk?.Invoke(propertyID, hasValue, value);
+			                                                                   	ms_OnTexturePropertyChanged?.Invoke(propertyID, hasValue, value);
 			                                                                   	ExitFrom();
 			                                                                   };
 			
@@ -1046,7 +1046,7 @@ namespace Garvelix.Services.Api
 			public OnTimePropertyChangedDelegate m_OnTimePropertyChanged = delegate(string propertyID, bool hasValue, int value)
 			                                                               {
 																				EnterFrom();
-			                                                               	ll?.Invoke(propertyID, hasValue, value);
+			                                                               	ms_OnTimePropertyChanged?.Invoke(propertyID, hasValue, value);
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -1056,7 +1056,7 @@ namespace Garvelix.Services.Api
 			public OnVectorPropertyChangedDelegate m_OnVectorPropertyChanged = delegate(string propertyID, bool hasValue, float valueX, float valueY, float valueZ)
 			                                                                   {
 																					EnterFrom();
-			                                                                   	lm?.Invoke(propertyID, hasValue, valueX, valueY, valueZ);
+			                                                                   	ms_OnVectorPropertyChanged?.Invoke(propertyID, hasValue, valueX, valueY, valueZ);
 			                                                                   	ExitFrom();
 			                                                                   };
 			
@@ -1066,7 +1066,7 @@ namespace Garvelix.Services.Api
 			public OnScenePaletteChangedDelegate m_OnScenePaletteChanged = delegate(int index, uint colour)
 			                                                               {
 																				EnterFrom();
-			                                                               	ln?.Invoke(index, colour);
+			                                                               	ms_OnScenePaletteChanged?.Invoke(index, colour);
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -1076,7 +1076,7 @@ namespace Garvelix.Services.Api
 			public OnDirectColourPaletteChangedDelegate m_OnDirectColourPaletteChanged = delegate(int index, uint colour)
 			                                                                             {
 																							EnterFrom();
-			                                                                             	lo?.Invoke(index, colour);
+			                                                                             	ms_OnDirectColourPaletteChanged?.Invoke(index, colour);
 			                                                                             	ExitFrom();
 			                                                                             };
 			/// <summary>
@@ -1085,7 +1085,7 @@ namespace Garvelix.Services.Api
 			public OnDirectTexturePaletteChangedDelegate m_OnDirectTexturePaletteChanged = delegate(int index, string textureID)
 			                                                                               {
 																							EnterFrom();
-			                                                                               	lp?.Invoke(index, textureID);
+			                                                                               	ms_OnDirectTexturePaletteChanged?.Invoke(index, textureID);
 			                                                                               	ExitFrom();
 			                                                                               };
 			
@@ -1095,7 +1095,7 @@ namespace Garvelix.Services.Api
 			public OnFavouritesChangedDelegate m_OnFavouritesChanged = delegate
 			                                                     	{
 																		EnterFrom();
-			                                                     		lq?.Invoke();
+			                                                     		ms_OnFavouritesChanged?.Invoke();
 			                                                     		ExitFrom();
 			                                                     	};
 			
@@ -1105,7 +1105,7 @@ namespace Garvelix.Services.Api
 			public OnSoundStartedDelegate m_OnSoundStarted = delegate(string soundID)
 			                                                 {
 																EnterFrom();
-			                                                 	lr?.Invoke(soundID);
+			                                                 	ms_OnSoundStarted?.Invoke(soundID);
 			                                                 	ExitFrom();
 			                                                 };
 			
@@ -1115,7 +1115,7 @@ namespace Garvelix.Services.Api
 			public OnSoundStoppedDelegate m_OnSoundStopped = delegate(string soundID)
 			                                                 {
 																EnterFrom();
-			                                                 	ls?.Invoke(soundID);
+			                                                 	ms_OnSoundStopped?.Invoke(soundID);
 			                                                 	ExitFrom();
 			                                                 };
 			
@@ -1125,7 +1125,7 @@ namespace Garvelix.Services.Api
 			public OnPlayingSoundChangedDelegate m_OnPlayingSoundChanged = delegate(string soundID, int time, float volume)
 			                                                               {
 																				EnterFrom();
-			                                                               	lt?.Invoke(soundID, time, volume);
+			                                                               	ms_OnPlayingSoundChanged?.Invoke(soundID, time, volume);
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -1136,7 +1136,7 @@ namespace Garvelix.Services.Api
 			public SetSoundWaveDataDelegate m_SetSoundWaveData = delegate(string soundID, int numChannels, int sampleRate, IntPtr pData, int dataSize)
 			                                                     {
 																	EnterFrom();
-			                                                     	lu?.Invoke(soundID, numChannels, sampleRate, pData, dataSize);
+			                                                     	ms_SetSoundWaveData?.Invoke(soundID, numChannels, sampleRate, pData, dataSize);
 			                                                     	ExitFrom();
 			                                                     };
 			
@@ -1147,7 +1147,7 @@ namespace Garvelix.Services.Api
 			public OnSoundRecordingStartedDelegate m_OnSoundRecordingStarted = delegate
 			                                                      		{
 																			EnterFrom();
-			                                                      			lv?.Invoke();
+			                                                      			ms_OnSoundRecordingStarted?.Invoke();
 			                                                      			ExitFrom();
 			                                                      		};
 			
@@ -1157,7 +1157,7 @@ namespace Garvelix.Services.Api
 			public OnSoundRecordingProgressDelegate m_OnSoundRecordingProgress = delegate(bool isRecording, float volume, int duration)
 			                                                                  	{
 																					EnterFrom();
-			                                                                  		lw?.Invoke(isRecording, volume, duration);
+			                                                                  		ms_OnSoundRecordingProgress?.Invoke(isRecording, volume, duration);
 			                                                                  		ExitFrom();
 			                                                                  	};
 			
@@ -1167,7 +1167,7 @@ namespace Garvelix.Services.Api
 			public OnSoundRecordingStoppedDelegate m_OnSoundRecordingStopped = delegate
 			                                                   	{
 																	EnterFrom();
-			                                                   		lx?.Invoke();
+			                                                   		ms_OnSoundRecordingStopped?.Invoke();
 			                                                   		ExitFrom();
 			                                                   	};
 			
@@ -1177,7 +1177,7 @@ namespace Garvelix.Services.Api
 			public OnClipboardChangedDelegate m_OnClipboardChanged = delegate(bool canCut, bool canCopy, bool canPaste)
 			                                                         {
 																		EnterFrom();
-			                                                         	ly?.Invoke(canCut, canCopy, canPaste);
+			                                                         	ms_OnClipboardChanged?.Invoke(canCut, canCopy, canPaste);
 			                                                         	ExitFrom();
 			                                                         };
 			
@@ -1187,7 +1187,7 @@ namespace Garvelix.Services.Api
 			public OnUndoBufferChangedDelegate m_OnUndoBufferChanged = delegate(bool canUndo, bool canRedo)
 			                                                           {
 																			EnterFrom();
-			                                                           	lz?.Invoke(canUndo, canRedo);
+			                                                           	ms_OnUndoBufferChanged?.Invoke(canUndo, canRedo);
 			                                                           	ExitFrom();
 			                                                           };
 			
@@ -1197,7 +1197,7 @@ namespace Garvelix.Services.Api
 			public OnEditActorRequestDelegate m_OnEditActorRequest = delegate(string actorID)
 			                                                         {
 																		EnterFrom();
-			                                                         	ma?.Invoke(actorID);
+			                                                         	ms_OnEditActorRequest?.Invoke(actorID);
 			                                                         	ExitFrom();
 			                                                         };
 			
@@ -1205,7 +1205,7 @@ namespace Garvelix.Services.Api
 			public OnActorRightClickedDelegate m_OnActorRightClickedRequest = delegate(string actorID)
 			                                                                  {
 																				EnterFrom();
-			                                                                  	mb?.Invoke(actorID);
+			                                                                  	ms_OnActorRightClicked?.Invoke(actorID);
 			                                                                  	ExitFrom();
 			                                                                  };
 			
@@ -1215,7 +1215,7 @@ namespace Garvelix.Services.Api
 			public OnActorDoubleClickedDelegate m_OnActorDoubleClickedRequest = delegate(string actorID)
 			                                                                    {
 																					EnterFrom();
-			                                                                    	mc?.Invoke(actorID);
+			                                                                    	ms_OnActorDoubleClicked?.Invoke(actorID);
 			                                                                    	ExitFrom();
 			                                                                    };
 			// END TOUCH
@@ -1225,7 +1225,7 @@ namespace Garvelix.Services.Api
 			public OnFoleySoundChangedDelegate m_OnFoleySoundChanged = delegate(int index, string soundID, string label, float volume, int duration)
 			                                                          {
 																		EnterFrom();
-			                                                          	md?.Invoke(index, soundID, label, volume, duration);
+			                                                          	ms_OnFoleySoundChanged?.Invoke(index, soundID, label, volume, duration);
 			                                                          	ExitFrom();
 			                                                          };
 
@@ -1235,7 +1235,7 @@ namespace Garvelix.Services.Api
 			public OnProgressStartedDelegate m_OnProgressStarted = delegate(string title, string text, string cancelText)
 			                                                       {
 																		EnterFrom();
-			                                                       	me?.Invoke(title, text, cancelText);
+			                                                       	ms_OnProgressStarted?.Invoke(title, text, cancelText);
 			                                                       	ExitFrom();
 			                                                       };
 			
@@ -1245,7 +1245,7 @@ namespace Garvelix.Services.Api
 			public OnProgressStoppedDelegate m_OnProgressStopped = delegate
 			                                                       {
 																		EnterFrom();
-			                                                       	mf?.Invoke();
+			                                                       	ms_OnProgressStopped?.Invoke();
 			                                                       	ExitFrom();
 			                                                       };
 			
@@ -1255,7 +1255,7 @@ namespace Garvelix.Services.Api
 			public OnCountdownTickDelegate m_OnCountdownTick = delegate(int seconds)
 			                                                   {
 																	EnterFrom();
-			                                                   	mg?.Invoke(seconds);
+			                                                   	ms_OnCountdownTick?.Invoke(seconds);
 			                                                   	ExitFrom();
 			                                                   };
 			
@@ -1284,7 +1284,7 @@ namespace Garvelix.Services.Api
 			                                                               	// The handler receives every call, with or without a
 			                                                               	// texture ID. The collection step above only decides
 			                                                               	// whether memory is reclaimed first.
-			                                                               	mh?.Invoke(isCapturing, textureID);
+			                                                               	ms_OnVideoCaptureChanged?.Invoke(isCapturing, textureID);
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -1294,7 +1294,7 @@ namespace Garvelix.Services.Api
 			public OnVideoUploadCompletedDelegate m_OnVideoUploadCompleted = delegate(bool success)
 			                                                               {
 																				EnterFrom();
-			                                                               	mi?.Invoke(success);
+			                                                               	ms_OnVideoUploadCompleted?.Invoke(success);
 			                                                               	ExitFrom();
 			                                                               };
 			
@@ -1305,7 +1305,7 @@ namespace Garvelix.Services.Api
 			public DeclareContentPackDelegate m_DeclareContentPack = delegate(int packID, string label, string iconUrl)
 			                                                         {
 																		EnterFrom();
-			                                                         	mj?.Invoke(packID, label, iconUrl);
+			                                                         	ms_DeclareContentPack?.Invoke(packID, label, iconUrl);
 			                                                         	ExitFrom();
 			                                                         };
 			
@@ -1315,7 +1315,7 @@ namespace Garvelix.Services.Api
 			public OnContentPackStateChangedDelegate m_OnContentPackStateChanged = delegate(int packID, Garvelix3D.ContentPackInstalledState installedStatus, Garvelix3D.ContentPackUpdateState updateStatus, string version)
 			                                                                       {
 																						EnterFrom();
-			                                                                       	mk?.Invoke(packID, installedStatus, updateStatus, version);
+			                                                                       	ms_OnContentPackStateChanged?.Invoke(packID, installedStatus, updateStatus, version);
 			                                                                       	ExitFrom();
 			                                                                       };
 
@@ -1326,7 +1326,7 @@ namespace Garvelix.Services.Api
 			public OnLicenceChangedDelegate m_OnLicenceChanged = delegate(bool initial, Garvelix3D.LicenceTypeID typeID, string userName, string startDate, string issuedDate, string endDate, string licenceType, string comment)
 			                                                     {
 			                                                        EnterFrom();
-			                                                      		ml?.Invoke(initial, typeID, userName, startDate, issuedDate, endDate, licenceType, comment);
+			                                                      		ms_OnLicenceChanged?.Invoke(initial, typeID, userName, startDate, issuedDate, endDate, licenceType, comment);
 			                                                      		ExitFrom();
 			                                                     	};
 

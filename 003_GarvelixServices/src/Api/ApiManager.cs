@@ -207,10 +207,10 @@ namespace Garvelix.Services.Api
             do
             {
                 previous = current;
-                // Combine with a null list returns the new handler alone. Remove of a handler that
-                // is not in the list returns the list unchanged. Removing the last handler returns
-                // null, which leaves the event with no subscribers. Example: starting from A,
-                // adding B gives A+B, and removing A from that leaves B.
+                // Remove of a handler that is not in the list returns the list unchanged. Removing
+                // the last handler leaves the field's empty default, so the event has no
+                // subscribers. Example: starting from A, adding B gives A+B, and removing A from
+                // that leaves B.
                 Delegate updated = add
                     ? Delegate.Combine(previous as Delegate, value as Delegate)
                     : Delegate.Remove(previous as Delegate, value as Delegate);
@@ -231,22 +231,22 @@ namespace Garvelix.Services.Api
         {
             // Adding null leaves the list as it was, because combining with null returns the other
             // operand.
-            add { UpdateHandler(ref hn, value, true); }
+            add { UpdateHandler(ref ms_OnInitialise, value, true); }
             // Removing a handler takes out its last occurrence only. A handler added twice needs
             // two removes.
-            remove { UpdateHandler(ref hn, value, false); }
+            remove { UpdateHandler(ref ms_OnInitialise, value, false); }
         }
 
         public static event OnPostInitialiseDelegate OnPostInitialise
         {
-            add { UpdateHandler(ref ho, value, true); }
-            remove { UpdateHandler(ref ho, value, false); }
+            add { UpdateHandler(ref ms_OnPostInitialise, value, true); }
+            remove { UpdateHandler(ref ms_OnPostInitialise, value, false); }
         }
 
         public static event OnExitDelegate OnExit
         {
-            add { UpdateHandler(ref hp, value, true); }
-            remove { UpdateHandler(ref hp, value, false); }
+            add { UpdateHandler(ref ms_OnExit, value, true); }
+            remove { UpdateHandler(ref ms_OnExit, value, false); }
         }
 
         /// <summary>
@@ -256,20 +256,20 @@ namespace Garvelix.Services.Api
         /// </summary>
         public static event OnTickDelegate OnTick
         {
-            add { UpdateHandler(ref hq, value, true); }
-            remove { UpdateHandler(ref hq, value, false); }
+            add { UpdateHandler(ref ms_OnTick, value, true); }
+            remove { UpdateHandler(ref ms_OnTick, value, false); }
         }
 
         public static event OnTickDispatcherDelegate OnTickDispatcher
         {
-            add { UpdateHandler(ref hr, value, true); }
-            remove { UpdateHandler(ref hr, value, false); }
+            add { UpdateHandler(ref ms_OnTickDispatcher, value, true); }
+            remove { UpdateHandler(ref ms_OnTickDispatcher, value, false); }
         }
 
         public static event OnRequestExitDelegate OnRequestExit
         {
-            add { UpdateHandler(ref hs, value, true); }
-            remove { UpdateHandler(ref hs, value, false); }
+            add { UpdateHandler(ref ms_OnRequestExit, value, true); }
+            remove { UpdateHandler(ref ms_OnRequestExit, value, false); }
         }
 
         /// <summary>
@@ -279,14 +279,14 @@ namespace Garvelix.Services.Api
         /// </summary>
         public static event OnInputDelegate OnInput
         {
-            add { UpdateHandler(ref ht, value, true); }
-            remove { UpdateHandler(ref ht, value, false); }
+            add { UpdateHandler(ref ms_OnInput, value, true); }
+            remove { UpdateHandler(ref ms_OnInput, value, false); }
         }
 
         public static event SetEmptyTextureIDDelegate SetEmptyTextureID
         {
-            add { UpdateHandler(ref hu, value, true); }
-            remove { UpdateHandler(ref hu, value, false); }
+            add { UpdateHandler(ref ms_SetEmptyTextureID, value, true); }
+            remove { UpdateHandler(ref ms_SetEmptyTextureID, value, false); }
         }
 
         /// <summary>
@@ -295,40 +295,27 @@ namespace Garvelix.Services.Api
         /// </summary>
         public static event SetTextureDataDelegate SetTextureData
         {
-            add { UpdateHandler(ref hv, value, true); }
-            remove { UpdateHandler(ref hv, value, false); }
+            add { UpdateHandler(ref ms_SetTextureData, value, true); }
+            remove { UpdateHandler(ref ms_SetTextureData, value, false); }
         }
 
         public static event OnErrorDelegate OnError
         {
-            add { UpdateHandler(ref hw, value, true); }
-            remove { UpdateHandler(ref hw, value, false); }
+            add { UpdateHandler(ref ms_OnError, value, true); }
+            remove { UpdateHandler(ref ms_OnError, value, false); }
         }
 
         public static event OnMemoryChangedDelegate OnMemoryChanged
         {
-            add { UpdateHandler(ref hx, value, true); }
-            remove { UpdateHandler(ref hx, value, false); }
+            add { UpdateHandler(ref ms_OnMemoryChanged, value, true); }
+            remove { UpdateHandler(ref ms_OnMemoryChanged, value, false); }
         }
 
         public static event OnVideoFormatChangedDelegate OnVideoFormatChanged
         {
-            add { UpdateHandler(ref hy, value, true); }
-            remove { UpdateHandler(ref hy, value, false); }
+            add { UpdateHandler(ref ms_OnVideoFormatChanged, value, true); }
+            remove { UpdateHandler(ref ms_OnVideoFormatChanged, value, false); }
         }
-
-        static OnInitialiseDelegate hn;
-        static OnPostInitialiseDelegate ho;
-        static OnExitDelegate hp;
-        static OnTickDelegate hq;
-        static OnTickDispatcherDelegate hr;
-        static OnRequestExitDelegate hs;
-        static OnInputDelegate ht;
-        static SetEmptyTextureIDDelegate hu;
-        static SetTextureDataDelegate hv;
-        static OnErrorDelegate hw;
-        static OnMemoryChangedDelegate hx;
-        static OnVideoFormatChangedDelegate hy;
 
         #endregion
     }
