@@ -389,7 +389,7 @@ namespace Garvelix.UI.View.WindowPanes
                 // The chosen command goes back as WM_SYSCOMMAND so the window runs its own
                 // handling for moving, sizing, closing and the like.
                 if (cmd != IntPtr.Zero)
-                    Win32.PostMessage(hWnd, /*WM_SYSCOMMAND*/0x0112, cmd, IntPtr.Zero);
+                    Win32.PostMessage(hWnd, (uint)Win32.WM.SYSCOMMAND, cmd, IntPtr.Zero);
             }
         }
 

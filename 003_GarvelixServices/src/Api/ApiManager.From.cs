@@ -1271,7 +1271,7 @@ namespace Garvelix.Services.Api
 																				{
 																					// Workaround found for what is anomolous behaviour of some GC.
 																					// Forcing GC every 6 frames to mitigate the issue
-																					if (++m_gcCounter > 5)
+																					if (++m_gcCounter > MaxTimesBeforeGC)
 																					{
 																						// The collection runs before OnVideoCaptureChanged,
 																						// on the same call. The handler for that sixth frame

@@ -612,7 +612,7 @@ namespace Garvelix.Services.Data
             /// Sentinel written before the first callback. Native code can compare it with the same
             /// value in Footer to detect a misaligned or truncated table.
             /// </summary>
-            public uint Header = 1145132097;
+            public uint Header = ms_MagicNumber;
 
             public GetNumContentPacksDelegate GetNumContentPacks;
             public GetContentPackDelegate GetContentPack;
@@ -752,7 +752,7 @@ namespace Garvelix.Services.Data
             /// Closing sentinel with the same value as Header. A field added or dropped without a
             /// matching native change shifts this value out of place.
             /// </summary>
-            public uint Footer = 1145132097;
+            public uint Footer = ms_MagicNumber;
         }
     }
 }

@@ -153,7 +153,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Direct
 
                 // Padding to 45 gives a fixed grid of 5 pages x 9 buttons; for example 12 actions
                 // leave 33 empty buttons.
-                while (AnimButtons.Count < 45)
+                while (AnimButtons.Count < ms_NumPages * ms_ItemsPerPage)
                     AnimButtons.Add(new AnimButton());
 
                 // Create a paginated collection based on AnimButtons
@@ -298,9 +298,9 @@ namespace Garvelix.UI.ViewModel.Dialogs.Direct
             {
                 // Keeps exactly 45 slots; new empty slots are null here, unlike the empty
                 // AnimButton instances created in OnDirectedActorChanged.
-                while (AnimButtons.Count > 45)
+                while (AnimButtons.Count > ms_NumPages * ms_ItemsPerPage)
                     AnimButtons.RemoveAt(AnimButtons.Count - 1);
-                while (AnimButtons.Count < 45)
+                while (AnimButtons.Count < ms_NumPages * ms_ItemsPerPage)
                     AnimButtons.Add(null);
 
                 for (int i = 0; i < character.Actions.Count; i++)
