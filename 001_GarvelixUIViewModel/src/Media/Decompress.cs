@@ -145,8 +145,8 @@ namespace Garvelix.UI.ViewModel.Media
         {
             // Two reference alphas, then a 48-bit table of 3-bit codes in bytes 2..7, split into a
             // low 16-bit part and a high 32-bit part.
-            byte alpha0 = *(byte*)blockStorage;
-            byte alpha1 = *(byte*)(blockStorage + 1);
+            byte alpha0 = *blockStorage;
+            byte alpha1 = *(blockStorage + 1);
             byte* bits = blockStorage + 2;
 
             uint alphaCode1 = (uint)(bits[2] | (bits[3] << 8) | (bits[4] << 16) | (bits[5] << 24));

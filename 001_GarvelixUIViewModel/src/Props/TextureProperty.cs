@@ -62,7 +62,7 @@ namespace Garvelix.UI.ViewModel.Props
                         // colour branch yields the looked-up texture; non-colour textures send 0
                         // as the colour.
                         bool isColour = Texture != null && Texture.IsColour;
-                        ApiManager.SetTextureProperty(ID, isColour, m_TextureID, (uint)((isColour) ? Texture.Colour.Argb : 0));
+                        ApiManager.SetTextureProperty(ID, isColour, m_TextureID, (isColour) ? Texture.Colour.Argb : 0);
                     }
                 }
             }
@@ -153,7 +153,7 @@ namespace Garvelix.UI.ViewModel.Props
         {
             if (Texture != null)
             {
-                TexturePickerDialogData pickerDialogData = new TexturePickerDialogData(Texture.TextureID, Texture.IsColour, (uint)((Texture.IsColour) ? Texture.Colour.Argb : 0));
+                TexturePickerDialogData pickerDialogData = new TexturePickerDialogData(Texture.TextureID, Texture.IsColour, (Texture.IsColour) ? Texture.Colour.Argb : 0);
                 // Picks go directly to the engine, not through TextureID; the local value changes
                 // only if the engine reports the change back.
                 pickerDialogData.TexturePicked += (object sender, Library.EventArgs<string> e) => ApiManager.SetTextureProperty(ID, false, e.Value, 0u);

@@ -84,7 +84,7 @@ namespace Garvelix.UI.View.Controls
         /// </summary>
         public object PopupContent
         {
-            get { return (object)GetValue(PopupContentProperty); }
+            get { return GetValue(PopupContentProperty); }
             set { SetValue(PopupContentProperty, value); }
         }
 
@@ -120,7 +120,7 @@ namespace Garvelix.UI.View.Controls
         /// </summary>
         public object CommandParameter
         {
-            get { return (object)GetValue(CommandParameterProperty); }
+            get { return GetValue(CommandParameterProperty); }
             set { SetValue(CommandParameterProperty, value); }
         }
 

@@ -80,7 +80,7 @@ namespace Garvelix.UI.View.WindowPanes
         /// </summary>
         public object Title
         {
-            get { return (object)GetValue(TitleProperty); }
+            get { return GetValue(TitleProperty); }
             set { SetValue(TitleProperty, value); }
         }
 

@@ -9,8 +9,8 @@ namespace Garvelix.UI.Library.Math
 	{
 		public Vector2(Double x, Double y)
 		{
-			this.X = (Double)x;
-			this.Y = (Double)y;
+			this.X = x;
+			this.Y = y;
 		}
 		
 		public Double X;

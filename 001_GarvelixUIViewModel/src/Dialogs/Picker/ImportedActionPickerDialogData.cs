@@ -94,7 +94,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Picker
             m_Timer.Stop();
             // This runs on a thread-pool thread, not the UI thread. It reads the current Action
             // rather than the item that started the timer.
-            AnimButton action = this.Action as AnimButton;
+            AnimButton action = this.Action;
             if (action != null && Services.Api.ApiManager.IsInitialised)
             {
                 // This previews the bound Action at the moment the timer fires. The action found

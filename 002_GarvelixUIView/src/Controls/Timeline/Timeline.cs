@@ -19,7 +19,7 @@ namespace Garvelix.UI.View.Controls.Timeline {
             DependencyProperty.RegisterReadOnly("PixelsPerTick",
                                                 typeof(Double),
                                                 typeof(Timeline),
-                                                new FrameworkPropertyMetadata((Double)0d,
+                                                new FrameworkPropertyMetadata(0d,
                                                                               FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
         public static readonly DependencyProperty PixelsPerTickProperty = PixelsPerTickPropertyKey.DependencyProperty;
 
@@ -27,7 +27,7 @@ namespace Garvelix.UI.View.Controls.Timeline {
             DependencyProperty.Register("PixelIncrement",
                                         typeof(Double),
                                         typeof(Timeline),
-                                        new FrameworkPropertyMetadata((Double)8d,
+                                        new FrameworkPropertyMetadata(8d,
                                                                       FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                                                                       PixelIncrement_Changed));
 
@@ -35,7 +35,7 @@ namespace Garvelix.UI.View.Controls.Timeline {
             DependencyProperty.Register("Zoom",
                                         typeof(Double),
                                         typeof(Timeline),
-                                        new FrameworkPropertyMetadata((Double)1d,
+                                        new FrameworkPropertyMetadata(1d,
                                                                       FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                                                                       Zoom_Changed,
                                                                       Zoom_CoerceValue));
@@ -44,14 +44,14 @@ namespace Garvelix.UI.View.Controls.Timeline {
             DependencyProperty.RegisterReadOnly("ZoomMax",
                                                 typeof(Double),
                                                 typeof(Timeline),
-                                                new FrameworkPropertyMetadata((Double)20d));
+                                                new FrameworkPropertyMetadata(20d));
         public static readonly DependencyProperty ZoomMaxProperty = ZoomMaxPropertyKey.DependencyProperty;
 
         public static readonly DependencyProperty OffsetProperty =
             DependencyProperty.Register("Offset",
                                         typeof(Double),
                                         typeof(Timeline),
-                                        new FrameworkPropertyMetadata((Double)0d,
+                                        new FrameworkPropertyMetadata(0d,
                                                                       FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
                                                                       Offset_Changed,
                                                                       Offset_CoerceValue));
@@ -118,21 +118,21 @@ namespace Garvelix.UI.View.Controls.Timeline {
             DependencyProperty.RegisterReadOnly("ScrollSmallChange",
                                                 typeof(Double),
                                                 typeof(Timeline),
-                                                new FrameworkPropertyMetadata((Double)0d));
+                                                new FrameworkPropertyMetadata(0d));
         public static readonly DependencyProperty ScrollSmallChangeProperty = ScrollSmallChangePropertyKey.DependencyProperty;
 
         public static readonly DependencyPropertyKey ScrollLargeChangePropertyKey =
             DependencyProperty.RegisterReadOnly("ScrollLargeChange",
                                                 typeof(Double),
                                                 typeof(Timeline),
-                                                new FrameworkPropertyMetadata((Double)0d));
+                                                new FrameworkPropertyMetadata(0d));
         public static readonly DependencyProperty ScrollLargeChangeProperty = ScrollLargeChangePropertyKey.DependencyProperty;
 
         public static readonly DependencyPropertyKey ScrollMaximumPropertyKey =
             DependencyProperty.RegisterReadOnly("ScrollMaximum",
                                                 typeof(Double),
                                                 typeof(Timeline),
-                                                new FrameworkPropertyMetadata((Double)0d));
+                                                new FrameworkPropertyMetadata(0d));
         public static readonly DependencyProperty ScrollMaximumProperty = ScrollMaximumPropertyKey.DependencyProperty;
 
         public static readonly DependencyProperty IncrementsProperty =

@@ -61,7 +61,7 @@ namespace Garvelix.UI.View.Controls.Widgets
 
         public object CategoriesSource
         {
-            get { return (object)GetValue(CategoriesSourceProperty); }
+            get { return GetValue(CategoriesSourceProperty); }
             set { SetValue(CategoriesSourceProperty, value); }
         }
         public static readonly DependencyProperty CategoriesSourceProperty = DependencyProperty.Register("CategoriesSource", typeof(object), typeof(CategoryItemListPanel), new FrameworkPropertyMetadata(null, CategoriesSourceChanged));
@@ -75,7 +75,7 @@ namespace Garvelix.UI.View.Controls.Widgets
 
         public object SelectedCategory
         {
-            get { return (object)GetValue(SelectedCategoryProperty); }
+            get { return GetValue(SelectedCategoryProperty); }
             set { SetValue(SelectedCategoryProperty, value); }
         }
         public static readonly DependencyProperty SelectedCategoryProperty = DependencyProperty.Register("SelectedCategory", typeof(object), typeof(CategoryItemListPanel), (PropertyMetadata)null);
@@ -89,7 +89,7 @@ namespace Garvelix.UI.View.Controls.Widgets
 
         public object SelectedCategoryValue
         {
-            get { return (object)GetValue(SelectedCategoryValueProperty); }
+            get { return GetValue(SelectedCategoryValueProperty); }
             set { SetValue(SelectedCategoryValueProperty, value); }
         }
         public static readonly DependencyProperty SelectedCategoryValueProperty = DependencyProperty.Register("SelectedCategoryValue", typeof(object), typeof(CategoryItemListPanel), (PropertyMetadata)null);
@@ -104,14 +104,14 @@ namespace Garvelix.UI.View.Controls.Widgets
 
         public object ItemsSource
         {
-            get { return (object)GetValue(ItemsSourceProperty); }
+            get { return GetValue(ItemsSourceProperty); }
             set { SetValue(ItemsSourceProperty, value); }
         }
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register("ItemsSource", typeof(object), typeof(CategoryItemListPanel), new PropertyMetadata(null));
 
         public object SelectedItem
         {
-            get { return (object)GetValue(SelectedItemProperty); }
+            get { return GetValue(SelectedItemProperty); }
             set { SetValue(SelectedItemProperty, value); }
         }
         /// <summary>
@@ -129,14 +129,14 @@ namespace Garvelix.UI.View.Controls.Widgets
 
         public object SelectedValue
         {
-            get { return (object)GetValue(SelectedValueProperty); }
+            get { return GetValue(SelectedValueProperty); }
             set { SetValue(SelectedValueProperty, value); }
         }
         public static readonly DependencyProperty SelectedValueProperty = DependencyProperty.Register("SelectedValue", typeof(object), typeof(CategoryItemListPanel), new PropertyMetadata(null));
 
         public object SelectedValuePath
         {
-            get { return (object)GetValue(SelectedValuePathProperty); }
+            get { return GetValue(SelectedValuePathProperty); }
             set { SetValue(SelectedValuePathProperty, value); }
         }
         /// <summary>
