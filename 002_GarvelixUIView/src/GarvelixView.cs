@@ -293,9 +293,7 @@ namespace Garvelix.UI.View
         {
             // The predicate matches on the view model, so asking to edit the same object again
             // reuses its open dialog. A different object gets its own dialog.
-            var dialog = CreateDialog<EditActorDialog>(data, w => w.DataContext == data);
-
-            return dialog;
+            return CreateDialog<EditActorDialog>(data, w => w.DataContext == data);
         }
 
         IDialog IDialogService.CreateEditCharacterDialog(object data)

@@ -438,8 +438,7 @@ namespace Garvelix.UI.ViewModel.Actors
 		/// <returns>An instance of <see cref="IMenuItem"/>.</returns>
 		protected static IMenuItem CreateTogglableContextMenuItem(IMenuItem item1, IMenuItem item2)
 		{
-			var newItem = new TogglableMenuItem(item1, item2);
-			return (newItem);
+			return new TogglableMenuItem(item1, item2);
 		}
 	}
 }

@@ -26,8 +26,7 @@ namespace Garvelix.UI.ViewModel.Actors
         public static CharacterItem Create(string actorID, Api.ActorTypeID typeID, int itemID)
         {
             var item = GarvelixViewModel.Instance.Database.CharacterItems.FirstOrDefault(i => i.ID == itemID);
-            var actor = new CharacterItem(actorID, typeID, itemID, item);
-            return actor;
+            return new CharacterItem(actorID, typeID, itemID, item);
         }
 
 

@@ -1487,8 +1487,7 @@ namespace Garvelix.UI.ViewModel.Commands
         /// </summary>
         private static bool ValidateParameter<T>(object parameter, bool assert = true)
         {
-            T value = GetParameter<T>(parameter, assert);
-            return value != null;
+            return GetParameter<T>(parameter, assert) != null;
         }
     }
 }

@@ -326,8 +326,7 @@ namespace Garvelix.UI.ViewModel.Dialogs
                             (char)((languageID >> 8) & 0xff),
                             (char)((languageID & 0xff))};
 
-            string strLanguage = new string(chars);
-            return strLanguage;
+            return new string(chars);
         }
 
         /// <summary>

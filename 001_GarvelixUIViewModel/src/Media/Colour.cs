@@ -42,9 +42,7 @@ namespace Garvelix.UI.ViewModel.Media
             get
             {
                 // Alpha is always forced to opaque, e.g. Rgb 0x00FF00 gives Argb 0xFF00FF00.
-                uint argb = 0xFF000000 | Rgb;
-
-                return argb;
+                return 0xFF000000 | Rgb;
             }
         }
 
@@ -74,9 +72,7 @@ namespace Garvelix.UI.ViewModel.Media
             get
             {
                 // Packs as 0xRRGGBB, e.g. R=0x12, G=0x34, B=0x56 gives 0x123456.
-                uint rgb = ((uint)m_R << 16) | ((uint)m_G << 8) | ((uint)m_B << 0);
-
-                return rgb;
+                return ((uint)m_R << 16) | ((uint)m_G << 8) | ((uint)m_B << 0);
             }
         }
         private byte m_R;

@@ -174,8 +174,7 @@ namespace Garvelix.UI.ViewModel.Media
             ImageSource bitmap = ResourceManager.LoadBitmap(textureID);
             if (bitmap != null)
             {
-                Texture texture = new Texture(textureID, (int)bitmap.Width, (int)bitmap.Height, bitmap, null);
-                return texture;
+                return new Texture(textureID, (int)bitmap.Width, (int)bitmap.Height, bitmap, null);
             }
             return null;
         }

@@ -89,8 +89,7 @@ namespace Garvelix.UI.ViewModel.State
 
         public IDirectable GetDirectedActor(UIModes mode)
         {
-            DirectedActorTypeID actorType = GetDirectedActorTypeID(mode);
-            return GetDirectedActor(actorType);
+            return GetDirectedActor(GetDirectedActorTypeID(mode));
         }
 
         public IDirectable DirectedActor

@@ -281,9 +281,7 @@ namespace Garvelix.UI.ViewModel.State
             while (index >= this.DirectTexturePalette.Count)
             {
                 // Each padding slot gets its own Texture built from the empty texture.
-                Texture temp = TextureManager.GetTexture(TextureManager.EmptyTextureID);
-                Texture emptyTexture = new Texture(temp);
-                this.DirectTexturePalette.Add(emptyTexture);
+                this.DirectTexturePalette.Add(new Texture(TextureManager.GetTexture(TextureManager.EmptyTextureID)));
             }
 
             this.DirectTexturePalette[index] = new Texture(TextureManager.GetTexture(textureID));

@@ -129,8 +129,7 @@ namespace Garvelix.UI.View.Controls
             Double width = (maxChildDesiredWidth * m_ComputedColumns) + (InternalHorizontalMargin * (m_ComputedColumns - 1));
             Double height = (maxChildDesiredHeight * m_ComputedRows) + (InternalVerticalMargin * (m_ComputedRows - 1));
 
-            Size desiredSize = new Size(Math.Max(0, width), Math.Max(0, height));
-            return desiredSize;
+            return new Size(Math.Max(0, width), Math.Max(0, height));
         }
 
         /// <summary>

@@ -78,8 +78,7 @@ namespace Garvelix.UI.Library.Extensions
             }
             if (parent != null)
             {
-                ListBoxItem result = (ListBoxItem)parent;
-                return result;
+                return (ListBoxItem)parent;
             }
             return null;
         }
@@ -120,8 +119,7 @@ namespace Garvelix.UI.Library.Extensions
             }
             if (parent != null)
             {
-                TreeViewItem result = (TreeViewItem)parent;
-                return result;
+                return (TreeViewItem)parent;
             }
             return null;
         }

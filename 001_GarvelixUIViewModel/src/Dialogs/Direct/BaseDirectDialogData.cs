@@ -225,8 +225,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Direct
 		protected virtual int GetNumPadIndex(String input)
 		{
 			const String keys = "789456123";
-			var ix = keys.IndexOf(input);
-			return ix;
+			return keys.IndexOf(input);
 		}
 
 		private void Transport_StateChanged(object sender, EventArgs e)

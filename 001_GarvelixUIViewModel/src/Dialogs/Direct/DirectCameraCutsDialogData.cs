@@ -131,8 +131,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.Direct
             if (Cameras.Count < 5)
             {
                 string map = "7845";
-                int index = map.IndexOf(input);
-                return index;
+                return map.IndexOf(input);
             }
 
             return base.GetNumPadIndex(input);

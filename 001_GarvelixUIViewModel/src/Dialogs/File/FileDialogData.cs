@@ -72,9 +72,7 @@ namespace Garvelix.UI.ViewModel.Dialogs.File
             var description =
                 Garvelix.Services.Api.ApiManager.Localise(sectionID, descriptionID, 4096);
 
-            var filter = new FileFilter(description, extensions);
-
-            return filter;
+            return new FileFilter(description, extensions);
         }
     }
 }

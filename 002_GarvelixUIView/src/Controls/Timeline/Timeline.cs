@@ -1247,9 +1247,7 @@ namespace Garvelix.UI.View.Controls.Timeline {
         /// </summary>
         private TimeSpan CalculateOffsetTime() {
             Double offsetDecimal = Offset / PixelsPerTick;
-            TimeSpan newOffsetTime = TimeSpan.FromTicks((long)offsetDecimal);
-                
-            return newOffsetTime;
+            return TimeSpan.FromTicks((long)offsetDecimal);
         }
 
         private TimeSpan CalculateViewEndTime() {
@@ -1257,9 +1255,7 @@ namespace Garvelix.UI.View.Controls.Timeline {
             Double widthDecimal = GetTimespanWidth() / PixelsPerTick;
 
             Double valueDecimal = offsetDecimal + widthDecimal;
-            TimeSpan newEndTime = TimeSpan.FromTicks((long)valueDecimal);
-
-            return newEndTime;
+            return TimeSpan.FromTicks((long)valueDecimal);
         }
 
         /// <summary>
@@ -1337,8 +1333,7 @@ namespace Garvelix.UI.View.Controls.Timeline {
         private TimeSpan GetCurrentMouseTime(MouseEventArgs e) {
             Point mousePos = e.GetPosition(m_Timescale);
             Double mousePosX = Math.Max(0, mousePos.X);
-            TimeSpan curMouseTime = TimeSpan.FromTicks((Int64)((mousePosX + Offset) / PixelsPerTick));
-            return curMouseTime;
+            return TimeSpan.FromTicks((Int64)((mousePosX + Offset) / PixelsPerTick));
         }
 
         /// <summary>
