@@ -25,8 +25,8 @@ namespace Garvelix.UI.View.Dialogs
                     return true;
                 }
 
-                // The label is upper-cased but the filter is not, so a match needs the filter
-                // already in upper case.
+                // The label is upper-cased here and the list panel hands the filter in upper
+                // case, so a match ignores case.
                 if (item.Label.ToUpper().Contains(filter))
                 {
                     return true;

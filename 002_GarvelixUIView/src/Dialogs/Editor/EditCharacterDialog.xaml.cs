@@ -13,7 +13,7 @@ namespace Garvelix.UI.View.Dialogs.Editor
 
         /// <summary>
         /// An empty filter shows every database item, and other objects are always hidden. Contains
-        /// is ordinal against the upper-cased label, so only an upper-case filter matches.
+        /// is ordinal against the upper-cased label; the list panel hands the filter in upper case.
         /// </summary>
         private bool AppearanceListPanel_Filter(object obj, string filter)
         {

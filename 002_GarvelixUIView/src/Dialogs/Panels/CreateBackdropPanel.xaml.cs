@@ -77,9 +77,9 @@ namespace Garvelix.UI.View.Dialogs.Panels
 					return true;
 				}
 
-				// Only the label is upper-cased, so the match ignores case only when the filter
-				// text is already upper case. For example, the filter "SKY" matches the label
-				// "Night sky", but the filter "sky" does not.
+				// The label is upper-cased here and the list panel hands the filter in upper case,
+				// so the match ignores case. For example, the search "sky" matches the label
+				// "Night sky".
 				if (item.Label.ToUpper().Contains(filter))
 				{
 					return true;
