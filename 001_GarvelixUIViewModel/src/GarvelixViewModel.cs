@@ -292,16 +292,16 @@ namespace Garvelix.UI.ViewModel
         {
             get
             {
-                bool isServerConnected;
-                bool isFileConnected;
-                float gain;
-                bool isEnabled;
-                uint lcid;
-                ApiManager.GetOptions(out isServerConnected, out isFileConnected, out gain, out isEnabled, out lcid);
+                bool canDirectX11;
+                bool isDirectX11;
+                float volume;
+                bool isMouseInverted;
+                uint languageID;
+                ApiManager.GetOptions(out canDirectX11, out isDirectX11, out volume, out isMouseInverted, out languageID);
 
                 // The product is treated as Chinese only when the locale id from the engine
                 // options equals this value; no other option read here affects the result.
-                return lcid == 4409422u;
+                return languageID == 4409422u;
             }
         }
         #endregion

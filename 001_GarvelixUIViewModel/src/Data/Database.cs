@@ -19,7 +19,7 @@ namespace Garvelix.UI.ViewModel.Data
 		/// Starts as an empty handler so raising it never needs a null check, even with no
 		/// subscribers.
 		/// </summary>
-		EventHandler en = new EventHandler((a, b) => { });
+		EventHandler m_Changed = new EventHandler((sender, e) => { });
 
 		ObservableCollection<ContentPack> m_ContentPacks = new ObservableCollection<ContentPack>();
 
@@ -191,7 +191,7 @@ namespace Garvelix.UI.ViewModel.Data
 					m_AnimationMoods = new ObservableCollection<AnimationMood>();
 					foreach (DbServices.Animation.Mood dbMood in DbServices.ServiceManager.Service.AnimationMoods)
 					{
-						AnimationMood vmmood = new AnimationMood()
+						AnimationMood vmMood = new AnimationMood()
 						{
 							ID = dbMood.ID,
 							Label = dbMood.Name,
@@ -203,9 +203,9 @@ namespace Garvelix.UI.ViewModel.Data
 						// MoodID.
 						foreach (var vmCategory in AnimationCategories.Where(c => c.MoodID == dbMood.ID))
 						{
-							vmmood.Categories.Add(vmCategory);
+							vmMood.Categories.Add(vmCategory);
 						}
-						m_AnimationMoods.Add(vmmood);
+						m_AnimationMoods.Add(vmMood);
 					}
 				}
 				return m_AnimationMoods;
@@ -1070,10 +1070,10 @@ namespace Garvelix.UI.ViewModel.Data
 			// Lock-free subscribe. Read the current delegate, build the combined one, and swap it
 			// in only if no other thread changed it meanwhile; otherwise retry with the newer
 			// value.
-			add { EventHandler prev; EventHandler current = en; do { prev = current; EventHandler next = (EventHandler)System.Delegate.Combine(prev, value); current = System.Threading.Interlocked.CompareExchange(ref en, next, prev); } while (current != prev); }
+			add { EventHandler prev; EventHandler current = m_Changed; do { prev = current; EventHandler next = (EventHandler)System.Delegate.Combine(prev, value); current = System.Threading.Interlocked.CompareExchange(ref m_Changed, next, prev); } while (current != prev); }
 			// Same compare-and-swap retry as add, using Delegate.Remove. Removing a handler that
 			// was never added leaves the delegate unchanged.
-			remove { EventHandler prev; EventHandler current = en; do { prev = current; EventHandler next = (EventHandler)System.Delegate.Remove(prev, value); current = System.Threading.Interlocked.CompareExchange(ref en, next, prev); } while (current != prev); }
+			remove { EventHandler prev; EventHandler current = m_Changed; do { prev = current; EventHandler next = (EventHandler)System.Delegate.Remove(prev, value); current = System.Threading.Interlocked.CompareExchange(ref m_Changed, next, prev); } while (current != prev); }
 		}
 
 		#endregion
@@ -1129,7 +1129,7 @@ namespace Garvelix.UI.ViewModel.Data
 
 				// The collections already handed out are not updated. Listeners must read the
 				// properties again after Changed to get the rebuilt lists.
-				en(this, EventArgs.Empty);
+				m_Changed(this, EventArgs.Empty);
 			}
 		}
 
@@ -1160,7 +1160,7 @@ namespace Garvelix.UI.ViewModel.Data
             m_SoundItems = null;
             m_TextureItems = null;
 
-            en(this, EventArgs.Empty);
+            m_Changed(this, EventArgs.Empty);
         }
         #endregion
 

@@ -117,14 +117,14 @@ namespace Garvelix.UI.ViewModel.Dialogs
           // Options info
           // ------------
           bool canDX11, isDX11;
-          float fps;
-          bool spareCores;
+          float volume;
+          bool isMouseInverted;
           uint language;
-          ApiManager.GetOptions(out canDX11, out isDX11, out fps, out spareCores, out language);
+          ApiManager.GetOptions(out canDX11, out isDX11, out volume, out isMouseInverted, out language);
 
           // Unpacks the low three bytes of the language value into three characters, high byte
           // first.
-          string bytes = new string(new char[]{(char)((language & 0xff0000) >> 16),
+          string languageCode = new string(new char[]{(char)((language & 0xff0000) >> 16),
                                (char)((language & 0x00ff00) >> 8),
                                (char)((language & 0x0000ff) >> 0)});
           garvelixInfo.Append("-------\r\n");
@@ -132,7 +132,7 @@ namespace Garvelix.UI.ViewModel.Dialogs
           garvelixInfo.Append("-------\r\n");
           garvelixInfo.AppendFormat("Can DX11: {0}\r\n", canDX11 ? "Yes" : "No");
           garvelixInfo.AppendFormat(" Is DX11: {0}\r\n", isDX11 ? "Yes" : "No");
-          garvelixInfo.AppendFormat("Language: {0}\r\n", bytes);
+          garvelixInfo.AppendFormat("Language: {0}\r\n", languageCode);
           garvelixInfo.AppendLine();
 
           // --------------

@@ -48,11 +48,11 @@ namespace Garvelix.UI.ViewModel.Dialogs
 
         public MakeVideoDialogData()
         {
-            Boolean aa, cr, hdp;
+            Boolean isAntiAliased, isCompositeRenderingSupported, hasDepthPass;
             // The rendering options are read before the members that take them as initial values.
             // The Changed handlers are attached afterwards, so these initial values are not
             // written back to the engine.
-            ApiManager.GetRenderingOptions(out aa, out cr, out hdp);
+            ApiManager.GetRenderingOptions(out isAntiAliased, out isCompositeRenderingSupported, out hasDepthPass);
 
             m_TextureID = new NotifyMember<String>(this, "TextureID");
             m_FileName = new NotifyMember<String>(this, "FileName");
@@ -68,10 +68,10 @@ namespace Garvelix.UI.ViewModel.Dialogs
             // The extra name means a change here also raises a notification for IsPaymentRequired.
             m_IsPremiumFormat = new NotifyMember<Boolean>(this, "IsPremiumFormat", false, "IsPaymentRequired");
             m_IsTargaSequence = new NotifyMember<Boolean>(this, "IsTargaSequence");
-            m_IsAntiAliased = new NotifyMember<Boolean>(this, "IsAntiAliased", aa);
+            m_IsAntiAliased = new NotifyMember<Boolean>(this, "IsAntiAliased", isAntiAliased);
 
-            m_IsCompositeRenderingSupported = new NotifyMember<Boolean>(this, "IsCompositeRenderingSupported", cr);
-            m_HasDepthPass = new NotifyMember<Boolean>(this, "HasDepthPass", hdp);
+            m_IsCompositeRenderingSupported = new NotifyMember<Boolean>(this, "IsCompositeRenderingSupported", isCompositeRenderingSupported);
+            m_HasDepthPass = new NotifyMember<Boolean>(this, "HasDepthPass", hasDepthPass);
 
             m_IsTargaSequence.Changed += IsTargaSequence_Changed;
             m_IsAntiAliased.Changed += IsAntiAliased_Changed;

@@ -280,14 +280,14 @@ namespace Garvelix.UI.ViewModel.NavBar
 
         private bool IsDirectX11()
         {
-            bool smooth, directx11;
-            float lightsStrength;
-            bool aasw;
-            uint stage;
+            bool canDirectX11, isDirectX11;
+            float volume;
+            bool isMouseInverted;
+            uint languageID;
             // GetOptions returns every engine option at once; only the DirectX 11 flag is used
             // here and the other values are discarded.
-            ApiManager.GetOptions(out smooth, out directx11, out lightsStrength, out aasw, out stage);
-            return directx11;
+            ApiManager.GetOptions(out canDirectX11, out isDirectX11, out volume, out isMouseInverted, out languageID);
+            return isDirectX11;
         }
 
         #endregion

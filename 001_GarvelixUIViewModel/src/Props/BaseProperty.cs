@@ -184,7 +184,7 @@ namespace Garvelix.UI.ViewModel.Props
         /// Counter rather than a flag so suspensions can nest; sync resumes only when every Suspend
         /// call has been matched by a Resume.
         /// </summary>
-        private int m_IsEngineSyncSuspended;
+        private int m_EngineSyncSuspendCount;
 
         public bool IsDragging
         {
@@ -266,19 +266,19 @@ namespace Garvelix.UI.ViewModel.Props
         /// </summary>
         public void SuspendEngineSync()
         {
-            ++m_IsEngineSyncSuspended;
+            ++m_EngineSyncSuspendCount;
         }
 
         public void ResumeEngineSync()
         {
-            --m_IsEngineSyncSuspended;
+            --m_EngineSyncSuspendCount;
         }
 
         public bool IsEngineSyncSuspended
         {
             // True for any positive depth; for example two Suspend calls followed by one Resume
             // still leave sync suspended.
-            get { return (m_IsEngineSyncSuspended > 0); }
+            get { return (m_EngineSyncSuspendCount > 0); }
         }
 
         public override string ToString()

@@ -147,9 +147,9 @@ namespace Garvelix.UI.ViewModel.RenderLayers
 
         private void ApiManager_OnRenderLayerAdded(string layerID, string id, int sortOrder)
         {
-            // The first layer added gets separate shadows off and every later one gets it on.
-            bool hasSeparateShadows = m_AllLayers.Count > 0;
-            var layer = new RenderLayer(layerID, id, hasSeparateShadows, sortOrder);
+            // The first layer added can't be deleted and every later one can.
+            bool canDelete = m_AllLayers.Count > 0;
+            var layer = new RenderLayer(layerID, id, canDelete, sortOrder);
             m_AllLayers.Add(layer);
 
             LayerAdded(this, new EventArgs<RenderLayer>(layer));

@@ -214,12 +214,12 @@ namespace Garvelix.UI.ViewModel.State
 		/// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
 		private void Timer_Tick(object sender, EventArgs e)
 		{
-			int value, mask;
+			int value, fade;
 			// The engine reports integers; value is used as the percentage (0–100 is assumed by
-			// TimeRemaining) and mask as the fade.
-			ApiManager.GetProgress(out value, out mask);
+			// TimeRemaining).
+			ApiManager.GetProgress(out value, out fade);
 			this.Percentage = value;
-			this.Fade = mask;
+			this.Fade = fade;
 
 			// The time properties are computed, so a change has to be raised on each tick for
 			// bindings to refresh.

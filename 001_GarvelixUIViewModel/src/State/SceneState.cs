@@ -145,16 +145,16 @@ namespace Garvelix.UI.ViewModel.State
         /// </summary>
         public void RegisterIsPosed(BaseDialogData dialog)
         {
-            if (!m_IsPosedRegistrations.Contains(dialog))
+            if (!m_PosedRegistrations.Contains(dialog))
             {
-                m_IsPosedRegistrations.Add(dialog);
+                m_PosedRegistrations.Add(dialog);
             }
 
             // Registration is kept even before the engine is initialised. The posed flag is only
             // sent on a later register or unregister call.
             if (ApiManager.IsInitialised)
             {
-                ApiManager.SetIsPosed(!m_IsPosedRegistrations.IsEmpty());
+                ApiManager.SetIsPosed(!m_PosedRegistrations.IsEmpty());
             }
         }
 
@@ -164,11 +164,11 @@ namespace Garvelix.UI.ViewModel.State
         /// </summary>
         public void UnregisterIsPosed(BaseDialogData dialog)
         {
-            m_IsPosedRegistrations.Remove(dialog);
+            m_PosedRegistrations.Remove(dialog);
 
             if (ApiManager.IsInitialised)
             {
-                ApiManager.SetIsPosed(!m_IsPosedRegistrations.IsEmpty());
+                ApiManager.SetIsPosed(!m_PosedRegistrations.IsEmpty());
             }
         }
 
@@ -300,7 +300,7 @@ namespace Garvelix.UI.ViewModel.State
 
         #region Fields
 
-        private List<BaseDialogData> m_IsPosedRegistrations = new List<BaseDialogData>();
+        private List<BaseDialogData> m_PosedRegistrations = new List<BaseDialogData>();
 
         #endregion
     }
