@@ -1245,13 +1245,13 @@ namespace Garvelix.Services.Data
                 m_PresetSceneCategories = new List<Preset.SceneCategory>();
                 foreach (ApplicationPresetSceneCategory scene in m_ApplicationData.PresetSceneCategories)
                 {
-                  Preset.SceneCategory sceneItem = new Preset.SceneCategory()
+                  Preset.SceneCategory sceneCategory = new Preset.SceneCategory()
                   {
                     ID = scene.CategoryID,
                     IsVisible = scene.IsVisible != 0,
                     Name = scene.Name
                   };
-                  m_PresetSceneCategories.Add(sceneItem);
+                  m_PresetSceneCategories.Add(sceneCategory);
                 }
               }
             }
@@ -1677,14 +1677,14 @@ namespace Garvelix.Services.Data
           {
             foreach (ApplicationPropCategory category in m_OnlineSetData.Categories)
             {
-              var prop = new Preset.SceneCategory()
+              var sceneCategory = new Preset.SceneCategory()
               {
                 ID = category.CategoryID,
                 Name = category.Name,
                 ParentCategoryID = category.ParentCategoryID,
                 IsVisible = true
               };
-              yield return prop;
+              yield return sceneCategory;
             }
           }
         }

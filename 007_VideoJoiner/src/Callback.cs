@@ -18,8 +18,8 @@ namespace VideoJoiner
 
 		// Interface
 		private TextBox m_tbBytes;
-		private TextBox m_MediaTime;
-		private TextBox m_ElapsedTime;
+		private TextBox m_tbMediaTime;
+		private TextBox m_tbElapsedTime;
 		private OwnerProgress m_pb;
 		private VideoRenderingPanel m_OutputVideo;
 
@@ -35,8 +35,8 @@ namespace VideoJoiner
 			// Keep handles so we can write output 
 
 			this.m_tbBytes = tbBytes;
-			this.m_MediaTime = null;
-			this.m_ElapsedTime = null;
+			this.m_tbMediaTime = null;
+			this.m_tbElapsedTime = null;
 			this.m_pb = null;
 			m_OutputVideo = null;
 
@@ -54,8 +54,8 @@ namespace VideoJoiner
 
 
 			this.m_tbBytes = tbBytes;
-			this.m_MediaTime = tbMediaTime;
-			this.m_ElapsedTime = tbElapsedTime;
+			this.m_tbMediaTime = tbMediaTime;
+			this.m_tbElapsedTime = tbElapsedTime;
 			this.m_pb = pb;
 			this.m_OutputVideo = outputVideo;
 		}
@@ -93,10 +93,10 @@ namespace VideoJoiner
 				return;
 			}
 			this.m_tbBytes.Text = this.m_TotBytes.ToString();
-			if (this.m_MediaTime != null)
+			if (this.m_tbMediaTime != null)
 			{
-				this.m_MediaTime.Text = this.m_LastSampleTime.ToString("0.00");
-				this.m_ElapsedTime.Text = (DateTime.Now - this.m_StartTime).ToString();
+				this.m_tbMediaTime.Text = this.m_LastSampleTime.ToString("0.00");
+				this.m_tbElapsedTime.Text = (DateTime.Now - this.m_StartTime).ToString();
 				// Ensure the progress bar is at 100%
 				this.m_pb.Value = this.m_pb.Maximum;
 			}
@@ -121,12 +121,12 @@ namespace VideoJoiner
 			{
 				// The clock starts at the first processed sample, so elapsed time excludes graph
 				// setup.
-				if (this.m_FrameCount == 0 && this.m_MediaTime != null)
+				if (this.m_FrameCount == 0 && this.m_tbMediaTime != null)
 				{
 					this.m_StartTime = DateTime.Now;
 				}
 
-				if (m_KeepTime == true && this.m_MediaTime != null)
+				if (m_KeepTime == true && this.m_tbMediaTime != null)
 				{
 					TimeSpan ElapsedTime = (DateTime.Now - this.m_StartTime);
 
@@ -150,14 +150,14 @@ namespace VideoJoiner
 					{
 						this.m_tbBytes.Text = totBytes.ToString();
 
-						if (this.m_MediaTime != null)
+						if (this.m_tbMediaTime != null)
 						{
 							// Tenths of a second, matching the Maximum set from MediaLength /
 							// 1,000,000 in the panel.
 							this.m_pb.Value = (int)(SampleTime * 10);
 
-							this.m_MediaTime.Text = SampleTime.ToString("0.00");
-							this.m_ElapsedTime.Text = (DateTime.Now - this.m_StartTime).ToString();
+							this.m_tbMediaTime.Text = SampleTime.ToString("0.00");
+							this.m_tbElapsedTime.Text = (DateTime.Now - this.m_StartTime).ToString();
 
 						}
 					};

@@ -519,18 +519,18 @@ namespace VideoJoiner
 				System.Drawing.Imaging.ImageLockMode.ReadWrite, 
 				System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 			
-			IntPtr Src = dst.Scan0;
+			IntPtr bitmapRow = dst.Scan0;
 			// The source buffer is bottom-up, so copying starts at its last row and walks
 			// backwards while the bitmap is filled top-down. Both buffers are assumed to share
 			// dst.Stride for 24 bpp rows.
-			IntPtr Dest = (IntPtr)((long)ptr + dst.Stride * (VideoHeight - 1));
+			IntPtr frameRow = (IntPtr)((long)ptr + dst.Stride * (VideoHeight - 1));
 
 			
 			for (int i = 0; i < VideoHeight; i++)
 			{
-				CopyMemory(Src, Dest, dst.Stride);
-				Dest = (IntPtr)((long)Dest - dst.Stride);
-				Src = (IntPtr)((long)Src + dst.Stride);
+				CopyMemory(bitmapRow, frameRow, dst.Stride);
+				frameRow = (IntPtr)((long)frameRow - dst.Stride);
+				bitmapRow = (IntPtr)((long)bitmapRow + dst.Stride);
 			}
 
 			bmp.UnlockBits(dst);

@@ -98,10 +98,10 @@ namespace Garvelix.UI.View.Controls
 
             if (m_DragHelper.IsTexturePresent(e.Data))
             {
-                Texture colour = m_DragHelper.GetTexture(e.Data);
+                Texture texture = m_DragHelper.GetTexture(e.Data);
                 // Setting the dependency property directly also updates the two-way binding on
                 // Texture.
-                SetValue(TextureProperty, colour);
+                SetValue(TextureProperty, texture);
             }
         }
 

@@ -31,16 +31,16 @@ namespace Garvelix.UI.View.Controls.Extensions
         /// </summary>
         private const string DataName = "DragAndDropBehaviour";
 
-        private static TimelineGroupAdorner m_Adorner;
-        private static Timeline.Timeline m_DragScope;
-        private static GroupItem m_DragItem;
-        private static bool m_DragHasLeftScope;
+        private static TimelineGroupAdorner ms_Adorner;
+        private static Timeline.Timeline ms_DragScope;
+        private static GroupItem ms_DragItem;
+        private static bool ms_DragHasLeftScope;
         /// <summary>
         /// Guards against starting a second DoDragDrop from mouse moves that arrive while one is
         /// already running.
         /// </summary>
-        private static bool m_IsDragging;
-        private static Point m_StartPoint;
+        private static bool ms_IsDragging;
+        private static Point ms_StartPoint;
 
         // Sets the AllowDrag property. This dependency property indicates whether
         // the item should be allowed to be dragged using drag and drop.
@@ -139,9 +139,9 @@ namespace Garvelix.UI.View.Controls.Extensions
             // Positions are taken relative to the window (null) so they compare with the point
             // saved on mouse down.
             Point mousePos = e.GetPosition(null);
-            Vector diff = m_StartPoint - mousePos;
+            Vector diff = ms_StartPoint - mousePos;
 
-            if (e.LeftButton == MouseButtonState.Pressed && !m_IsDragging)
+            if (e.LeftButton == MouseButtonState.Pressed && !ms_IsDragging)
             {
                 // The drag only starts once the pointer moves past the system drag threshold, so
                 // plain clicks do not start one.
@@ -154,10 +154,10 @@ namespace Garvelix.UI.View.Controls.Extensions
                     if (control != null)
                     {
                         // find the dragged GroupItem
-                        m_DragItem = UIHelper.FindVisualParent<GroupItem>((UIElement)e.OriginalSource);
-                        if (m_DragItem != null)
+                        ms_DragItem = UIHelper.FindVisualParent<GroupItem>((UIElement)e.OriginalSource);
+                        if (ms_DragItem != null)
                         {
-                            StartDrag(control, m_DragItem);
+                            StartDrag(control, ms_DragItem);
                         }
                     }
                 }
@@ -166,7 +166,7 @@ namespace Garvelix.UI.View.Controls.Extensions
 
         private static void Control_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            m_StartPoint = e.GetPosition(null);
+            ms_StartPoint = e.GetPosition(null);
         }
 
         /// <summary>
@@ -175,72 +175,72 @@ namespace Garvelix.UI.View.Controls.Extensions
         /// </summary>
         private static void StartDrag(Timeline.Timeline control, GroupItem item)
         {
-            m_DragScope = control;
-            if (m_DragScope != null)
+            ms_DragScope = control;
+            if (ms_DragScope != null)
             {
-                m_DragScope.AllowDrop = true;
-                m_DragScope.DragOver += DragScope_DragOver;
-                m_DragScope.QueryContinueDrag += DragScope_QueryContinueDrag;
-                m_DragScope.DragLeave += DragScope_DragLeave;
+                ms_DragScope.AllowDrop = true;
+                ms_DragScope.DragOver += DragScope_DragOver;
+                ms_DragScope.QueryContinueDrag += DragScope_QueryContinueDrag;
+                ms_DragScope.DragLeave += DragScope_DragLeave;
 
                 // The item's DataContext must be a CollectionViewGroup and HeaderWidth must have a
                 // value, or this throws; 30 is passed as the preview height.
-                m_Adorner = new TimelineGroupAdorner(m_DragScope, ((CollectionViewGroup)item.DataContext).Name, control.GroupDragTemplate, control.HeaderWidth.Value, 30);
+                ms_Adorner = new TimelineGroupAdorner(ms_DragScope, ((CollectionViewGroup)item.DataContext).Name, control.GroupDragTemplate, control.HeaderWidth.Value, 30);
 
-                AdornerLayer layer = AdornerLayer.GetAdornerLayer(m_DragScope);
+                AdornerLayer layer = AdornerLayer.GetAdornerLayer(ms_DragScope);
                 // GetAdornerLayer returns null when the Timeline has no adorner decorator above
                 // it, and Add would then throw.
-                layer.Add(m_Adorner);
+                layer.Add(ms_Adorner);
 
                 // Hidden rather than Collapsed, so the group keeps its slot in the layout while
                 // the adorner stands in for it.
                 item.Visibility = Visibility.Hidden;
 
-                m_IsDragging = true;
-                m_DragHasLeftScope = false;
+                ms_IsDragging = true;
+                ms_DragHasLeftScope = false;
 
                 DataObject data = new DataObject(DataName, item);
-                DragDrop.DoDragDrop(m_DragScope, data, DragDropEffects.Move);
+                DragDrop.DoDragDrop(ms_DragScope, data, DragDropEffects.Move);
 
-                // The teardown is skipped if m_Adorner was cleared elsewhere, but visibility and
+                // The teardown is skipped if ms_Adorner was cleared elsewhere, but visibility and
                 // the dragging flag are always restored.
-                if (m_Adorner != null)
+                if (ms_Adorner != null)
                 {
-                    AdornerLayer.GetAdornerLayer(m_DragScope).Remove(m_Adorner);
-                    m_Adorner = null;
+                    AdornerLayer.GetAdornerLayer(ms_DragScope).Remove(ms_Adorner);
+                    ms_Adorner = null;
 
-                    m_DragScope.DragOver -= DragScope_DragOver;
-                    m_DragScope.QueryContinueDrag -= DragScope_QueryContinueDrag;
-                    m_DragScope.DragLeave -= DragScope_DragLeave;
-                    m_DragScope.AllowDrop = false;
-                    m_DragScope = null;
+                    ms_DragScope.DragOver -= DragScope_DragOver;
+                    ms_DragScope.QueryContinueDrag -= DragScope_QueryContinueDrag;
+                    ms_DragScope.DragLeave -= DragScope_DragLeave;
+                    ms_DragScope.AllowDrop = false;
+                    ms_DragScope = null;
 
-                    m_DragItem = null;
+                    ms_DragItem = null;
                 }
 
                 item.Visibility = Visibility.Visible;
-                m_IsDragging = false;
+                ms_IsDragging = false;
             }
         }
 
         private static void DragScope_DragOver(object sender, DragEventArgs e)
         {
-            if (m_Adorner != null)
+            if (ms_Adorner != null)
             {
                 double x, y;
 
                 // Offsets are relative to the Timeline, so the preview follows the pointer inside
                 // it.
-                Point pos = e.GetPosition(m_DragScope);
+                Point pos = e.GetPosition(ms_DragScope);
 
                 x = pos.X;
-                y = e.GetPosition(m_DragScope).Y;
+                y = e.GetPosition(ms_DragScope).Y;
 
-                m_Adorner.LeftOffset = x;
-                m_Adorner.TopOffset = y;
+                ms_Adorner.LeftOffset = x;
+                ms_Adorner.TopOffset = y;
 
-                Canvas.SetLeft(m_DragItem, m_Adorner.LeftOffset);
-                Canvas.SetTop(m_DragItem, m_Adorner.TopOffset);
+                Canvas.SetLeft(ms_DragItem, ms_Adorner.LeftOffset);
+                Canvas.SetTop(ms_DragItem, ms_Adorner.TopOffset);
             }
         }
 
@@ -248,7 +248,7 @@ namespace Garvelix.UI.View.Controls.Extensions
         {
             // Once the pointer has left the Timeline, the drag is cancelled rather than allowed to
             // drop outside it.
-            if (m_DragHasLeftScope)
+            if (ms_DragHasLeftScope)
             {
                 e.Action = DragAction.Cancel;
                 e.Handled = true;
@@ -259,13 +259,13 @@ namespace Garvelix.UI.View.Controls.Extensions
         {
             // DragLeave also bubbles up from child elements; only the Timeline's own leave counts,
             // and only if the pointer is really outside its content bounds.
-            if (Equals(e.OriginalSource, m_DragScope))
+            if (Equals(e.OriginalSource, ms_DragScope))
             {
-                Point p = e.GetPosition(m_DragScope);
-                Rect r = VisualTreeHelper.GetContentBounds(m_DragScope);
+                Point p = e.GetPosition(ms_DragScope);
+                Rect r = VisualTreeHelper.GetContentBounds(ms_DragScope);
                 if (!r.Contains(p))
                 {
-                    m_DragHasLeftScope = true;
+                    ms_DragHasLeftScope = true;
                     e.Handled = true;
                 }
             }

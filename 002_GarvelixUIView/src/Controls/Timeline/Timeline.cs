@@ -970,7 +970,7 @@ namespace Garvelix.UI.View.Controls.Timeline {
                 FrameworkElement blockControl = d as FrameworkElement;
                 if ((Boolean)e.NewValue) {
                     blockControl.PreviewMouseLeftButtonDown += Block_PreviewMouseLeftButtonDown;
-                    blockControl.Cursor = m_DragCursor;
+                    blockControl.Cursor = ms_DragCursor;
                 }
                 else {
                     blockControl.PreviewMouseLeftButtonDown -= Block_PreviewMouseLeftButtonDown;
@@ -987,7 +987,7 @@ namespace Garvelix.UI.View.Controls.Timeline {
                 FrameworkElement itemControl = d as FrameworkElement;
                 if ((Boolean)e.NewValue) {
                     itemControl.PreviewMouseLeftButtonDown += DragItem_PreviewMouseLeftButtonDown;
-                    itemControl.Cursor = m_DragCursor;
+                    itemControl.Cursor = ms_DragCursor;
                     TimelinePanel.SetIsCentered(itemControl, true);
                     TimelinePanel.SetUsesWidth(itemControl, true);
                     AddEnabledBinding(itemControl);
@@ -1033,15 +1033,15 @@ namespace Garvelix.UI.View.Controls.Timeline {
         /// drag start time here, since for them the time is committed on release (UnDragCurrent).
         /// </summary>
         private static void DragItem_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
-            m_DragItem = sender as FrameworkElement;
-            var timeline = m_DragItem.FindVisualParent<Timeline>();
-            if(timeline != null && timeline.IsCurrentItem(m_DragItem)) {
-                TimelinePanel.SetDragStartTime(m_DragItem, TimelinePanel.GetStartTime(m_DragItem));
+            ms_DragItem = sender as FrameworkElement;
+            var timeline = ms_DragItem.FindVisualParent<Timeline>();
+            if(timeline != null && timeline.IsCurrentItem(ms_DragItem)) {
+                TimelinePanel.SetDragStartTime(ms_DragItem, TimelinePanel.GetStartTime(ms_DragItem));
             }
         }
 
         private static void Block_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
-            m_DragBlock = sender as FrameworkElement;
+            ms_DragBlock = sender as FrameworkElement;
         }
 
         /// <summary>
@@ -1051,8 +1051,8 @@ namespace Garvelix.UI.View.Controls.Timeline {
         private void SetCurrentDrag(MouseButtonEventArgs e) {
             if (ControlsEnabled) {
                 this.SetCurrentTime(e);
-                m_DragItem = m_CurrentLine;
-                TimelinePanel.SetDragStartTime(m_DragItem, TimelinePanel.GetStartTime(m_DragItem));
+                ms_DragItem = m_CurrentLine;
+                TimelinePanel.SetDragStartTime(ms_DragItem, TimelinePanel.GetStartTime(ms_DragItem));
             }
         }
 
@@ -1074,11 +1074,11 @@ namespace Garvelix.UI.View.Controls.Timeline {
         /// callbacks, but by then start &lt;= end, so no further swap happens.
         /// </summary>
         private void SwapStartEnd(TimeSpan newStart, TimeSpan newEnd) {
-            if (Object.Equals(m_DragItem, m_Start)) {
-                m_DragItem = m_End;
+            if (Object.Equals(ms_DragItem, m_Start)) {
+                ms_DragItem = m_End;
             }
-            else if (Object.Equals(m_DragItem, m_End)) {
-                m_DragItem = m_Start;
+            else if (Object.Equals(ms_DragItem, m_End)) {
+                ms_DragItem = m_Start;
             }
             SetValue(StartTimeProperty, newStart);
             SetValue(EndTimeProperty, newEnd);
@@ -1364,11 +1364,11 @@ namespace Garvelix.UI.View.Controls.Timeline {
         /// These are static, so a single drag is shared by all Timeline instances; press handlers
         /// set them and OnPreviewMouseUp clears them.
         /// </summary>
-        private static FrameworkElement m_DragItem;
-        private static FrameworkElement m_DragBlock;
+        private static FrameworkElement ms_DragItem;
+        private static FrameworkElement ms_DragBlock;
         private TimelineBlockDragFeedback m_BlockWindow;
 
-        private static readonly Cursor m_DragCursor = Cursors.SizeWE;
+        private static readonly Cursor ms_DragCursor = Cursors.SizeWE;
 
         private Boolean IsCurrentItem(FrameworkElement item) {
             return Object.Equals(m_CurrentArrow, item) || Object.Equals(m_CurrentLine, item);
@@ -1389,17 +1389,17 @@ namespace Garvelix.UI.View.Controls.Timeline {
                 var posX = e.GetPosition(m_Timescale).X;
                 var mouseDirection = GetCurrentMouseTime(e) >= (TimeSpan)GetValue(MouseTimeProperty);
 
-                if (m_DragItem != null) {
-                    DragItem(m_DragItem, posX, mouseDirection);
+                if (ms_DragItem != null) {
+                    DragItem(ms_DragItem, posX, mouseDirection);
                 }
 
-                if (m_DragBlock != null) {
-                    DragBlock((TimelineBlock)m_DragBlock, posX, mouseDirection);
+                if (ms_DragBlock != null) {
+                    DragBlock((TimelineBlock)ms_DragBlock, posX, mouseDirection);
                 }
 
                 // Rubber-band selection starts only when nothing else is being dragged and the
                 // header splitter is not being resized.
-                if (AllowMultiSelect && m_DragBlock == null && m_DragItem == null && m_SelectionAdornerGrid != null && !m_HeaderSplitter.IsDragging) {
+                if (AllowMultiSelect && ms_DragBlock == null && ms_DragItem == null && m_SelectionAdornerGrid != null && !m_HeaderSplitter.IsDragging) {
                     DragSelection(e.GetPosition(m_SelectionAdornerGrid));
                 }
             }
@@ -1463,8 +1463,8 @@ namespace Garvelix.UI.View.Controls.Timeline {
                 m_BlockWindow.Close();
                 m_BlockWindow = null;
             }
-            TimelineTrack.SetIsDragging(m_DragBlock, false);
-            Timeline.SetDragOffset(m_DragBlock, null);
+            TimelineTrack.SetIsDragging(ms_DragBlock, false);
+            Timeline.SetDragOffset(ms_DragBlock, null);
         }
 
         /// <summary>
@@ -1472,7 +1472,7 @@ namespace Garvelix.UI.View.Controls.Timeline {
         /// are cleared first.
         /// </summary>
         private void UnDragCurrent() {
-            TimeSpan? dragStartTime = TimelinePanel.GetDragStartTime(m_DragItem);
+            TimeSpan? dragStartTime = TimelinePanel.GetDragStartTime(ms_DragItem);
             TimelinePanel.SetDragStartTime(m_CurrentArrow, null);
             TimelinePanel.SetDragStartTime(m_CurrentLine, null);
 
@@ -1536,7 +1536,7 @@ namespace Garvelix.UI.View.Controls.Timeline {
 
             if (itemStartTime != null) {
                 Mouse.Capture(this);
-                Mouse.SetCursor(m_DragCursor);
+                Mouse.SetCursor(ms_DragCursor);
 
                 Double? itemDragOffset = GetDragOffset(item);
                 if (itemDragOffset == null) {
@@ -1565,7 +1565,7 @@ namespace Garvelix.UI.View.Controls.Timeline {
             TimeSpan? itemStartTime = TimelinePanel.GetStartTime(item);
             if (itemStartTime != null) {
                 Mouse.Capture(this);
-                Mouse.SetCursor(m_DragCursor);
+                Mouse.SetCursor(ms_DragCursor);
 
                 TimeSpan startTime = TimeSpan.FromTicks(GetStartTicks(mousePosX));
 
@@ -1837,15 +1837,15 @@ namespace Garvelix.UI.View.Controls.Timeline {
         /// </summary>
         protected override void OnPreviewMouseUp(MouseButtonEventArgs e)
         {
-            if (m_DragItem != null || m_DragBlock != null ||
+            if (ms_DragItem != null || ms_DragBlock != null ||
                 (m_SelectionRect != null && m_SelectionRect.IsEnabled)) {
                 Mouse.Capture(null);
 
-                if (m_DragBlock != null) {
+                if (ms_DragBlock != null) {
                     UnDragBlock();
                 }
 
-                if (m_DragItem != null && IsCurrentItem(m_DragItem)) {
+                if (ms_DragItem != null && IsCurrentItem(ms_DragItem)) {
                     UnDragCurrent();
                 }
 
@@ -1859,8 +1859,8 @@ namespace Garvelix.UI.View.Controls.Timeline {
                     m_TimedStartTimeUpdater.Dispose();
                     m_TimedStartTimeUpdater = null;
                 }
-                m_DragItem = null;
-                m_DragBlock = null;
+                ms_DragItem = null;
+                ms_DragBlock = null;
 
                 e.Handled = true;
                 Mouse.SetCursor(Cursors.Arrow);

@@ -14,8 +14,8 @@ namespace Garvelix.UI.View.Controls.Timeline
 		/// Extra ticks and labels pooled beyond the computed need, so small changes in width or
 		/// scale don't force new elements to be created.
 		/// </summary>
-		private const int m_Buffer    = 40;
-		private const int m_SmallSize = 4;
+		private const int ms_Buffer    = 40;
+		private const int ms_SmallSize = 4;
 
 		/// <summary>
 		/// Pooled elements reused across redraws; UpdateTicks clears Children and re-adds from
@@ -196,7 +196,7 @@ namespace Garvelix.UI.View.Controls.Timeline
 			
 			if (missingTicks > 0)
 			{
-				// Runs missingTicks - 1 times, one short of the requested count; the m_Buffer
+				// Runs missingTicks - 1 times, one short of the requested count; the ms_Buffer
 				// margin in UpdateTicks covers this.
 				for (int i = 0; i < missingTicks - 1; i++)
 				{
@@ -233,8 +233,8 @@ namespace Garvelix.UI.View.Controls.Timeline
 				double offset = Offset / PixelsPerTick;
 
 				// Add as many ticks as we need...
-				UpdateStoredTicks(ticksRequired + m_Buffer);
-				UpdateStoredLabels(labelsRequired + m_Buffer);
+				UpdateStoredTicks(ticksRequired + ms_Buffer);
+				UpdateStoredLabels(labelsRequired + ms_Buffer);
 				AddTicks(size, offset, minorIncrement, majorIncrement);
 				ArrangeTicks();
 			}
@@ -258,7 +258,7 @@ namespace Garvelix.UI.View.Controls.Timeline
 			for (double i = x; i < sizeTicks + x; i += minorIncrement)
 			{
 				// Indexes the pool directly; the count must fit the stored size, which
-				// UpdateStoredTicks guarantees via ticksRequired + m_Buffer.
+				// UpdateStoredTicks guarantees via ticksRequired + ms_Buffer.
 				FrameworkElement child = m_Ticks[tick];
 
 				Shape shape = child as Shape;
@@ -309,7 +309,7 @@ namespace Garvelix.UI.View.Controls.Timeline
 				}
 				else
 				{
-					child.Height = m_SmallSize;
+					child.Height = ms_SmallSize;
 					offsetFromLastMajorTick += minorIncrement;
 				}
 
