@@ -40,9 +40,9 @@ namespace Garvelix.UI.Library
         /// The wrapper subscribes to the collection's events and never unsubscribes, so its
         /// lifetime follows the wrapped collection's.
         /// </summary>
-        public PaginatedObservableCollection(ObservableCollection<T> collecton)
+        public PaginatedObservableCollection(ObservableCollection<T> collection)
         {
-            m_Collection = collecton;
+            m_Collection = collection;
 
             // Defaults give page 0 with one item per page.
             m_CurrentPageID = new NotifyMember<int>(this, "CurrentPageID", 0);

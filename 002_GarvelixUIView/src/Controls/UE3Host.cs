@@ -163,10 +163,10 @@ namespace Garvelix.UI.View.Controls
                 // We should set the render resolution to the rendering portion of the host window
 
                 Matrix m = PresentationSource.FromVisual(this).CompositionTarget.TransformToDevice;
-                double dpiX = m.M11;
-                double dpiY = m.M22;
+                double scaleX = m.M11;
+                double scaleY = m.M22;
 
-                ApiManager.ConsoleCommand(string.Format("setres {0}x{1}", (int)(sizeInfo.NewSize.Width * dpiX), (int)(sizeInfo.NewSize.Height * dpiY)));
+                ApiManager.ConsoleCommand(string.Format("setres {0}x{1}", (int)(sizeInfo.NewSize.Width * scaleX), (int)(sizeInfo.NewSize.Height * scaleY)));
             }
         }
 

@@ -54,10 +54,10 @@ namespace Garvelix.UI.View.Helpers
             private readonly IList m_SelectorItems = null;
             private readonly IList m_BindingItems = null;
 
-            public SyncManager(IList collection1, IList collection2)
+            public SyncManager(IList selectorItems, IList bindingItems)
             {
-                m_SelectorItems = collection1;
-                m_BindingItems = collection2;
+                m_SelectorItems = selectorItems;
+                m_BindingItems = bindingItems;
 
                 // Merges the two lists before the handlers are attached, so the initial merge
                 // fires neither handler.

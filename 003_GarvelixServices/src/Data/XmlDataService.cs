@@ -614,13 +614,13 @@ namespace Garvelix.Services.Data
 
         private void LoadPresets(ContentPack.Pack pack, Preset.Data presets, string fileName)
         {
-            var a = LoadXml<Preset.Data>(fileName);
-            if (a != null)
+            var p = LoadXml<Preset.Data>(fileName);
+            if (p != null)
             {
-                a.SceneItems.ForEach(i => i.ContentPack = pack);
-                presets.Items = MergeDistinct<Preset.Item>(presets.Items, a.Items);
-                presets.SceneCategories = MergeDistinct<Preset.SceneCategory>(presets.SceneCategories, a.SceneCategories);
-                presets.SceneItems = MergeDistinct<Preset.SceneItem>(presets.SceneItems, a.SceneItems);
+                p.SceneItems.ForEach(i => i.ContentPack = pack);
+                presets.Items = MergeDistinct<Preset.Item>(presets.Items, p.Items);
+                presets.SceneCategories = MergeDistinct<Preset.SceneCategory>(presets.SceneCategories, p.SceneCategories);
+                presets.SceneItems = MergeDistinct<Preset.SceneItem>(presets.SceneItems, p.SceneItems);
             }
         }
         #endregion

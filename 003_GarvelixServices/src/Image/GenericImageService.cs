@@ -51,10 +51,10 @@ namespace Garvelix.Services.Image
                         if (m_Bitmap.Width != textureWidth || m_Bitmap.Height != textureHeight)
                         {
                             // Create a new bitmap of size equal to power of two
-                            Size size2 = new Size(textureWidth, textureHeight);
+                            Size powerOfTwoSize = new Size(textureWidth, textureHeight);
                             // Returns null for an unknown resize type, which still reports success
                             // and leaves no texture.
-                            m_Bitmap = CreateSizedTexture(m_Bitmap, size2);
+                            m_Bitmap = CreateSizedTexture(m_Bitmap, powerOfTwoSize);
                         }
                     }
                 }
@@ -376,11 +376,11 @@ namespace Garvelix.Services.Image
             int* pDest = (int*)bitmapData.Scan0.ToPointer();
             // Stride may exceed width * 4, so each row starts at its own stride offset in the
             // bitmap.
-            int width4 = bitmapData.Stride / 4;
+            int strideInPixels = bitmapData.Stride / 4;
 
             for (int y = 0; y < bitmapData.Height; y++)
             {
-                int* pCurrentDest = pDest + y * width4;
+                int* pCurrentDest = pDest + y * strideInPixels;
 
                 for (int x = 0; x < bitmapData.Width; x++)
                 {
@@ -410,11 +410,11 @@ namespace Garvelix.Services.Image
             // Writes rows tightly packed into the destination, dropping any stride padding.
             int* pDest = (int*)destination.ToPointer();
             int* pSource = (int*)bitmapData.Scan0.ToPointer();
-            int width4 = bitmapData.Stride / 4;
+            int strideInPixels = bitmapData.Stride / 4;
 
             for (int y = 0; y < bitmapData.Height; y++)
             {
-                int* pCurrentSource = pSource + y * width4;
+                int* pCurrentSource = pSource + y * strideInPixels;
 
                 for (int x = 0; x < bitmapData.Width; x++)
                 {

@@ -355,9 +355,9 @@ namespace Garvelix.Services.VideoUpload
 
         private void ParseAccessToken(string response)
         {
-            DataContractJsonSerializer serialz = new DataContractJsonSerializer(typeof(TudouGetAcessData));
+            DataContractJsonSerializer serializer = new DataContractJsonSerializer(typeof(TudouGetAcessData));
             MemoryStream streamToDeserialize = new MemoryStream(Encoding.ASCII.GetBytes(response));
-            TudouGetAcessData data = (TudouGetAcessData) serialz.ReadObject(streamToDeserialize);
+            TudouGetAcessData data = (TudouGetAcessData) serializer.ReadObject(streamToDeserialize);
 
             if (data.error_code == 0)
             {

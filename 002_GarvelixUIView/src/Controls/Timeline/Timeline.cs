@@ -1387,14 +1387,14 @@ namespace Garvelix.UI.View.Controls.Timeline {
             if (e.LeftButton == MouseButtonState.Pressed) {
 
                 var posX = e.GetPosition(m_Timescale).X;
-                var mouseDirection = GetCurrentMouseTime(e) >= (TimeSpan)GetValue(MouseTimeProperty);
+                var isForward = GetCurrentMouseTime(e) >= (TimeSpan)GetValue(MouseTimeProperty);
 
                 if (ms_DragItem != null) {
-                    DragItem(ms_DragItem, posX, mouseDirection);
+                    DragItem(ms_DragItem, posX, isForward);
                 }
 
                 if (ms_DragBlock != null) {
-                    DragBlock((TimelineBlock)ms_DragBlock, posX, mouseDirection);
+                    DragBlock((TimelineBlock)ms_DragBlock, posX, isForward);
                 }
 
                 // Rubber-band selection starts only when nothing else is being dragged and the
