@@ -9,7 +9,7 @@ using Xunit;
 namespace Garvelix.Tests
 {
 	/// <summary>
-	/// 001's view-models that load without WPF, driven through the callbacks the engine calls.
+	/// Garvelix.UI.ViewModel's view-models that load without WPF, driven through the callbacks the engine calls.
 	/// </summary>
 	public class ViewModelTests
 	{

@@ -1,6 +1,6 @@
 /*
  * Stand-in for Windows' avifil32.dll (built as libavifil32.so, which Mono finds beside the
- * assembly for DllImport("avifil32.dll")): the AVIFile functions that 006's avifil32 class
+ * assembly for DllImport("avifil32.dll")): the AVIFile functions that VideoJoiner.Avi's avifil32 class
  * declares, working on real RIFF AVI files.
  *
  * Reading parses hdrl (avih, strl with strh and strf) and the idx1 index (or walks movi when

@@ -1,6 +1,6 @@
 /*
  * Stand-in for kernel32's GetPrivateProfileString and WritePrivateProfileString, which Mono does
- * not have (built as libprofile.so; 004's Garvelix.UI.Library.dll.config and 003's
+ * not have (built as libprofile.so; Garvelix.UI.Library's Garvelix.UI.Library.dll.config and Garvelix.Services'
  * Garvelix.Services.dll.config map kernel32's two entries to it). It reads and writes the named INI file: [section] lines, then key=value lines;
  * names match in any case, blanks around names and values are dropped, lines end in CR LF.
  */

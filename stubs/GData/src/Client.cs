@@ -1,5 +1,5 @@
 // Stand-in for Google.GData.Client, the core of the Google Data .NET client library, which no package registry
-// serves: only the members 003's VideoUpload/YouTubeService calls, written from those calls. Requests go over HTTP
+// serves: only the members Garvelix.Services' VideoUpload/YouTubeService calls, written from those calls. Requests go over HTTP
 // to the server named by the appSettings key "Google.GData.Server" (default http://127.0.0.1:8088/, this machine).
 using System;
 using System.ComponentModel;

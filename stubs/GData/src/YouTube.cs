@@ -1,5 +1,5 @@
 // Stand-in for Google.GData.YouTube, Google.YouTube and Google.GData.Extensions.MediaRss of the Google Data .NET client
-// library, which no package registry serves: only the members 003's VideoUpload/YouTubeService calls, written from
+// library, which no package registry serves: only the members Garvelix.Services' VideoUpload/YouTubeService calls, written from
 // those calls. It talks HTTP to the server of Google.GData.Client.GDataRequestFactory.Server (a setting, this machine
 // by default):
 //   sign-in   POST accounts/ClientLogin, form Email, Passwd, service=youtube, source; the answer's lines are

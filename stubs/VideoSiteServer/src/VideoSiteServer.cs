@@ -1,5 +1,5 @@
-// Stand-in for the video sites the program uploads to, which can't be had: YouTube, as 003's YouTubeService reaches
-// it through the Google Data client stand-in (stubs/GData), and Tudou with the studio site's pages that 003's
+// Stand-in for the video sites the program uploads to, which can't be had: YouTube, as Garvelix.Services' YouTubeService reaches
+// it through the Google Data client stand-in (stubs/GData), and Tudou with the studio site's pages that Garvelix.Services'
 // TudouService calls. A small HTTP server on this machine: it checks sign-ins against the accounts it is given and
 // hands out tokens, receives uploads, stores each file in its folder (as the video's ID and the file's extension) and
 // answers with the new video's ID or an error.
