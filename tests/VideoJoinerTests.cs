@@ -83,6 +83,27 @@ namespace Garvelix.Tests
 		}
 
 		[Fact]
+		public void AppendedSoundLongerThanTheVideoKeepsItsLength()
+		{
+			// 15 samples at 44100 Hz: 15 / 44100 * 44100 comes out just under 15.
+			string path = Path.Combine(ms_Folder, "short.avi");
+			Avi source = Avi.ToFile(path);
+			source.CreateAudioStream(44100, 16, 1);
+			avifil32.PCMWAVEFORMAT format = new avifil32.PCMWAVEFORMAT { wFormatTag = avifil32.WAVE_FORMAT_PCM, SampleRate = 44100, BitsPerSample = 16, NumberOfChannels = 1 };
+			source.SetAudioPcm(0, new Pcm(format, 30));
+			source.Close();
+			using (Avi sound = Avi.FromFile(path))
+			using (Avi joined = Avi.ToFile(Path.Combine(ms_Folder, "padded.avi")))
+			{
+				joined.CreateVideoStream(32, 24, 25, "", 0);
+				joined.CreateAudioStream(44100, 16, 1);
+				joined.AppendVideoAudio(null, 0, 0, sound, 0, 1);
+				Assert.Equal(15, joined.AudioIndex);
+				Assert.Equal(0, joined.FrameIndex);
+			}
+		}
+
+		[Fact]
 		public void AviWithoutVideoHasNone()
 		{
 			using (Avi avi = Avi.FromFile(WriteAvi("sound.avi", 0, 0, 25, 0, 8000)))

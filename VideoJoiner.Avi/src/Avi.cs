@@ -583,9 +583,10 @@ namespace VideoJoiner
                 // A null source pads with black frames. Otherwise the last source frame is
                 // repeated to fill the gap.
                 PadVideoData(Math.Max(0, (int)(duration * Framerate) - FrameIndex), VideoAvi);
-                // Truncation to whole frames and samples keeps each pad at zero or more. E.g. 3.25
-                // s at 25 fps is 81 frames, and 81 at 25 fps is 3.24 s.
-                PadAudioData((int)(duration * SampleRate) - AudioIndex, AudioAvi);
+                // Truncation to whole frames and samples can fall one short of the longer track,
+                // so each pad is kept at zero or more. E.g. 3.25 s at 25 fps is 81 frames, and 81
+                // at 25 fps is 3.24 s.
+                PadAudioData(Math.Max(0, (int)(duration * SampleRate) - AudioIndex), AudioAvi);
                 return duration;
             }
 
