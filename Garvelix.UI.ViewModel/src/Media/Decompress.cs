@@ -13,18 +13,9 @@ namespace Garvelix.UI.ViewModel.Media
             uint blockCountY = (height + 3) / 4;
             for (uint y = 0; y < blockCountY; ++y)
             {
-                // The last row of blocks may reach past the bottom edge; it goes to a scratch
-                // buffer and only the real rows are copied.
-                uint rows = height - y * 4;
-                uint[] tail = rows < 4 ? new uint[width * 4] : null;
-                fixed (uint* t = tail)
+                for (uint x = 0; x < blockCountX; ++x)
                 {
-                    for (uint x = 0; x < blockCountX; ++x)
-                    {
-                        DecompressBlockDXT1(x * 4, tail != null ? 0 : y * 4, width, blockStorage + x * 8, tail != null ? t : image);
-                    }
-                    for (uint k = 0; tail != null && k < rows * width; ++k)
-                        image[y * 4 * width + k] = t[k];
+                    DecompressBlockDXT1(x * 4, y * 4, width, height, blockStorage + x * 8, image);
                 }
                 // Moves to the next row of blocks; inside a row the block is found by the offset
                 // x*8.
@@ -40,15 +31,8 @@ namespace Garvelix.UI.ViewModel.Media
             uint blockCountY = (height + 3) / 4;
             for (uint y = 0; y < blockCountY; ++y)
             {
-                uint rows = height - y * 4;
-                uint[] tail = rows < 4 ? new uint[width * 4] : null;
-                fixed (uint* t = tail)
-                {
-                    for (uint x = 0; x < blockCountX; ++x)
-                        DecompressBlockDXT5(x * 4, tail != null ? 0 : y * 4, width, blockStorage + x * 16, tail != null ? t : image);
-                    for (uint k = 0; tail != null && k < rows * width; ++k)
-                        image[y * 4 * width + k] = t[k];
-                }
+                for (uint x = 0; x < blockCountX; ++x)
+                    DecompressBlockDXT5(x * 4, y * 4, width, height, blockStorage + x * 16, image);
                 blockStorage += blockCountX * 16;
             }
         }
@@ -59,7 +43,7 @@ namespace Garvelix.UI.ViewModel.Media
         /// <summary>
         /// Writes one 4x4 block whose top-left pixel is at (x, y) in the image.
         /// </summary>
-        private static unsafe void DecompressBlockDXT1(uint x, uint y, uint width, byte* blockStorage, uint* image)
+        private static unsafe void DecompressBlockDXT1(uint x, uint y, uint width, uint height, byte* blockStorage, uint* image)
         {
             var color0 = *(ushort*)(blockStorage);
             var color1 = *(ushort*)(blockStorage + 2);
@@ -131,9 +115,9 @@ namespace Garvelix.UI.ViewModel.Media
                         }
                     }
 
-                    // Pixels past the right edge are skipped. Rows past the bottom edge are kept
-                    // out by the caller, which sends the last row of blocks to a scratch buffer.
-                    if (x + i < width)
+                    // Pixels past the right or the bottom edge are skipped, so the image needs
+                    // room for width*height pixels only.
+                    if (x + i < width && y + j < height)
                     {
                         image[((y + j) * width + (x + i))] = finalColor;
                     }
@@ -141,7 +125,7 @@ namespace Garvelix.UI.ViewModel.Media
             }
 
         }
-        private static unsafe void DecompressBlockDXT5(uint x, uint y, uint width, byte* blockStorage, uint* image)
+        private static unsafe void DecompressBlockDXT5(uint x, uint y, uint width, uint height, byte* blockStorage, uint* image)
         {
             // Two reference alphas, then a 48-bit table of 3-bit codes in bytes 2..7, split into a
             // low 16-bit part and a high 32-bit part.
@@ -243,7 +227,7 @@ namespace Garvelix.UI.ViewModel.Media
                             break;
                     }
 
-                    if (x + i < width)
+                    if (x + i < width && y + j < height)
                     {
                         image[((y + j) * width + (x + i))] = finalColor;
                     }
