@@ -346,7 +346,7 @@ namespace Garvelix.UI.View.Controls.Widgets
             // check.
             if ((e.OriginalSource is FrameworkElement))
             {
-                var item = ItemsControl.ContainerFromElement(this.CategoriesTreeView, e.OriginalSource as FrameworkElement) == null ? null : (e.OriginalSource as FrameworkElement).DataContext;
+                var item = GetItem(this.CategoriesTreeView, e.OriginalSource as FrameworkElement);
                 if (item != null)
                 {
                     // The mouse arguments are passed on with the category.
@@ -406,7 +406,7 @@ namespace Garvelix.UI.View.Controls.Widgets
             // Clicks on empty space, or on elements with no data context, raise nothing.
             var result = VisualTreeHelper.HitTest(this.ItemsListView, Mouse.GetPosition(this.ItemsListView));
             var elem = result == null ? null : result.VisualHit as FrameworkElement;
-            var item = elem == null || ItemsControl.ContainerFromElement(this.ItemsListView, elem) == null ? null : elem.DataContext;
+            var item = GetItem(this.ItemsListView, elem);
 
             // Disabled elements are ignored so that clicks on them run no command.
             if (elem != null && elem.IsEnabled && item != null)
@@ -428,7 +428,7 @@ namespace Garvelix.UI.View.Controls.Widgets
             {
                 // As with categories, the item comes from the clicked element's data context. The
                 // event is raised first, then the command, without a CanExecute check.
-                var item = ItemsControl.ContainerFromElement(this.ItemsListView, e.OriginalSource as FrameworkElement) == null ? null : (e.OriginalSource as FrameworkElement).DataContext;
+                var item = GetItem(this.ItemsListView, e.OriginalSource as FrameworkElement);
                 if (item != null)
                 {
                     ItemMouseDoubleClick(this, new ItemMouseEventArgs(item, e));
@@ -437,6 +437,15 @@ namespace Garvelix.UI.View.Controls.Widgets
                         this.ItemDoubleClickCommand.Execute(item);
                 }
             }
+        }
+
+        /// <summary>
+        /// The data context of an element inside one of the control's item containers. Blank
+        /// space and scroll bars inherit the panel's own data context, so they give null.
+        /// </summary>
+        private static object GetItem(ItemsControl control, FrameworkElement element)
+        {
+            return element == null || ItemsControl.ContainerFromElement(control, element) == null ? null : element.DataContext;
         }
 
         protected void ItemsListView_SelectionChanged(object sender, SelectionChangedEventArgs e)
