@@ -349,10 +349,7 @@ namespace VideoJoiner
             // The frame decoder is closed before the compressed stream it reads from is released.
             if (m_pUncompressedVideoStream != 0)
             {
-                if (m_Writing)
-                    avifil32.AVIStreamRelease(m_pUncompressedVideoStream);
-                else
-                    avifil32.AVIStreamGetFrameClose(m_pUncompressedVideoStream);
+                ReleaseUncompressedVideoStream();
                 m_pUncompressedVideoStream = 0;
             }
             if (m_pCompressedVideoStream != 0)
@@ -674,6 +671,17 @@ namespace VideoJoiner
         }
         #endregion
         #region Video Methods
+
+        /// <summary>
+        /// Closes the frame decoder when reading, or releases the created stream when writing.
+        /// </summary>
+        void ReleaseUncompressedVideoStream()
+        {
+            if (m_Writing)
+                avifil32.AVIStreamRelease(m_pUncompressedVideoStream);
+            else
+                avifil32.AVIStreamGetFrameClose(m_pUncompressedVideoStream);
+        }
 
         void ReadVideoFormat()
         {
@@ -1110,12 +1118,7 @@ namespace VideoJoiner
                 // Closes the frame decoder when reading, or releases the created stream when
                 // writing, then releases the compressed stream.
                 if (0 != m_pUncompressedVideoStream)
-                {
-                    if (m_Writing)
-                        avifil32.AVIStreamRelease(m_pUncompressedVideoStream);
-                    else
-                        avifil32.AVIStreamGetFrameClose(m_pUncompressedVideoStream);
-                }
+                    ReleaseUncompressedVideoStream();
                 if (0 != m_pCompressedVideoStream)
                     avifil32.AVIStreamRelease(m_pCompressedVideoStream);
                 if (0 != m_pFile)
