@@ -132,11 +132,8 @@ namespace Garvelix.UI.View.Controls
 					if (child == null)
 					{
 						// If there is no left child to shrink, every child keeps its natural width
-						// plus 1.
-						foreach (FrameworkElement rightChild in Children.OfType<FrameworkElement>())
-						{
-							rightChild.Width = GetDesiredWidth(rightChild).Value + 1;
-						}
+						// plus 1, as when nothing overflows.
+						SetChildWidths(0, addedChildren);
 						return;
 					}
 
