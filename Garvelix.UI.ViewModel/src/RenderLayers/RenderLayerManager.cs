@@ -17,8 +17,7 @@ namespace Garvelix.UI.ViewModel.RenderLayers
         #region Events
 
         /// <summary>
-        /// Events start with an empty handler so they can be raised without a null check;
-        /// LayersReordered has none and must have a subscriber before ReorderLayers runs.
+        /// Events start with an empty handler so they can be raised without a null check.
         /// </summary>
         public event EventHandler<EventArgs<RenderLayer>> LayerAdded = (a, b) => { };
 
@@ -28,7 +27,7 @@ namespace Garvelix.UI.ViewModel.RenderLayers
 
         public event EventHandler<EventArgs<Actor>> ActorLayerChanged = (a, b) => { };
 
-        public event EventHandler<System.EventArgs> LayersReordered;
+        public event EventHandler<System.EventArgs> LayersReordered = (a, b) => { };
 
         #endregion
 
