@@ -420,6 +420,10 @@ namespace Garvelix.UI.ViewModel
                     DialogStates.DirectObjectProperties.ShowDialog();
                     break;
             }
+
+            // Cuts mode forces the cameras list open even while that dialog has no view, and so
+            // hears of no mode change itself.
+            DialogStates.AllCameras.IsForcedShown = (Mode.Mode == UIModes.DirectCameraCuts);
             
             // The timeline is shown in every directing mode and in timeline mode, and hidden in
             // all other modes, including modes with no case in the switch above.
