@@ -184,11 +184,11 @@ namespace Garvelix.UI.ViewModel.State
             var format = this.VideoFormat;
             var codec = this.VideoCodec;
 
-            if (ApiManager.IsInitialised && !ApiManager.IsInHandler)
+            if (ApiManager.IsInitialised && !ApiManager.IsInHandler && codec != null)
             {
                 // This call, and the matching calls in the other two handlers, dereference both
-                // the format and the codec. It assumes both are set whenever the API is
-                // initialised and the change does not come from a handler.
+                // the format and the codec. Nothing is sent while no codec is chosen, as when the
+                // initial codec does not suit the initial format; choosing one sends both.
                 ApiManager.SetVideoFormat(format.ID, codec.Guid, this.IsWatermarked);
             }
 
@@ -208,7 +208,7 @@ namespace Garvelix.UI.ViewModel.State
             var format = this.VideoFormat;
             var codec = this.VideoCodec;
 
-            if (ApiManager.IsInitialised && !ApiManager.IsInHandler)
+            if (ApiManager.IsInitialised && !ApiManager.IsInHandler && codec != null)
             {
                 ApiManager.SetVideoFormat(format.ID, codec.Guid, this.IsWatermarked);
             }
@@ -243,7 +243,7 @@ namespace Garvelix.UI.ViewModel.State
             var format = this.VideoFormat;
             var codec = this.VideoCodec;
 
-            if (ApiManager.IsInitialised && !ApiManager.IsInHandler)
+            if (ApiManager.IsInitialised && !ApiManager.IsInHandler && codec != null)
             {
                 ApiManager.SetVideoFormat(format.ID, codec.Guid, this.IsWatermarked);
             }
