@@ -25,6 +25,16 @@ namespace Garvelix.Tests
 			source.Insert(0, -1);
 			Assert.Equal(9, paged[0]);
 			Assert.Equal(2, resets);
+
+			// A value on the page is found and removed by equality.
+			Assert.True(paged.Remove(12));
+			Assert.DoesNotContain(12, source);
+
+			// Removals that leave the shown page past the end leave it empty.
+			paged.CurrentPageID = 2;
+			while (source.Count > 19)
+				source.RemoveAt(0);
+			Assert.True(paged.Count == 0);
 		}
 
 		[Fact]

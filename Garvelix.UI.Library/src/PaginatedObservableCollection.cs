@@ -96,11 +96,11 @@ namespace Garvelix.UI.Library
 
         /// <summary>
         /// Count is LastIndex minus FirstIndex: 25 items, 10 per page, page 2 gives 25 - 20 = 5. A
-        /// page past the end gives a negative count.
+        /// page past the end gives zero.
         /// </summary>
         public int Count
         {
-            get { return LastIndex - FirstIndex; }
+            get { return System.Math.Max(0, LastIndex - FirstIndex); }
 
         }
         public bool IsFixedSize
@@ -140,12 +140,12 @@ namespace Garvelix.UI.Library
         }
 
         /// <summary>
-        /// Compares by reference, so an equal but distinct value is not found on the page.
+        /// Compares as the underlying collection does, so Remove finds what Contains finds.
         /// </summary>
         public bool Contains(T item)
         {
             foreach (T value in this)
-                if (ReferenceEquals(value, item))
+                if (EqualityComparer<T>.Default.Equals(value, item))
                     return true;
             return false;
         }
