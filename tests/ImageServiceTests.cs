@@ -37,11 +37,11 @@ namespace Garvelix.Tests
 		}
 
 		/// <summary>
-		/// A 3x2 PNG, blue with one red pixel at (1, 0).
+		/// A 3x2 PNG (or one of the size given), blue with one red pixel at (1, 0).
 		/// </summary>
-		static byte[] MakePng()
+		static byte[] MakePng(int width = 3, int height = 2)
 		{
-			using (Bitmap bitmap = new Bitmap(3, 2))
+			using (Bitmap bitmap = new Bitmap(width, height))
 			using (MemoryStream stream = new MemoryStream())
 			{
 				using (Graphics graphics = Graphics.FromImage(bitmap))
@@ -77,6 +77,13 @@ namespace Garvelix.Tests
 			Assert.True(WithNative(png, data => m_Service.CreateTextureFromFileData(data, png.Length, true)));
 			m_Service.GetTextureSize(ref width, ref height);
 			Assert.Equal(new[] { 4, 2 }, new[] { width, height });
+
+			// Padded: 300x200 into 512x256 fills the height and is centred across, with clear sides.
+			m_Service.SetTextureResizeType(2);
+			png = MakePng(300, 200);
+			Assert.True(WithNative(png, data => m_Service.CreateTextureFromFileData(data, png.Length, true)));
+			int[] padded = Pixels();
+			Assert.Equal(new[] { 0, Color.Blue.ToArgb(), 0 }, new[] { padded[128 * 512 + 10], padded[128 * 512 + 256], padded[128 * 512 + 500] });
 
 			int[] pixels = { 1, 2, 3, 4 };
 			byte[] bytes = new byte[16];

@@ -31,12 +31,15 @@ namespace Garvelix.Services.Image
                 // buffer may not outlive this call.
                 Marshal.Copy(data, managedArray, 0, size);
 
-                // The bitmap is built inside this using block; the resize that follows draws it
-                // into a new bitmap while the stream is still open.
+                // A bitmap read from a stream reads from it for as long as it lives, so the one
+                // kept is a copy, which goes on working once this using block closes the stream.
                 using (MemoryStream mem = new MemoryStream(managedArray, 0, size, false))
                 {
                     // Create our bitmap
-                    m_Bitmap = new Bitmap(mem, false);
+                    using (Bitmap loaded = new Bitmap(mem, false))
+                    {
+                        m_Bitmap = new Bitmap(loaded);
+                    }
 
                     // Do we need to resize this bitmap?
                     if (bResizeIfRequired)
@@ -295,12 +298,12 @@ namespace Garvelix.Services.Image
                             Rectangle destinationRectangle = new Rectangle();
 
                             // Will the source be wider than the destination?
-                            if (sourceBitmap.Width > sourceBitmap.Height)
+                            if (sourceBitmap.Width * size.Height > size.Width * sourceBitmap.Height)
                             {
                                 destinationRectangle.X = 0;
                                 destinationRectangle.Width = size.Width;
-                                // Keeps aspect ratio, e.g. 800x400 into 1024x512 gives a 1024x512
-                                // rectangle at Y = 0.
+                                // Keeps aspect ratio, e.g. 800x300 into 1024x512 gives a 1024x384
+                                // rectangle at Y = 64.
                                 destinationRectangle.Height = size.Width * sourceBitmap.Height / sourceBitmap.Width;
                                 destinationRectangle.Y = (size.Height - destinationRectangle.Height) / 2;
                             }
@@ -308,8 +311,8 @@ namespace Garvelix.Services.Image
                             {
                                 destinationRectangle.Y = 0;
                                 destinationRectangle.Height = size.Height;
-                                // Square and tall sources fill the full height and are centred
-                                // horizontally.
+                                // Sources no wider than the destination, for their height, fill
+                                // the full height and are centred horizontally.
                                 destinationRectangle.Width = size.Height * sourceBitmap.Width / sourceBitmap.Height;
                                 destinationRectangle.X = (size.Width - destinationRectangle.Width) / 2;
                             }
