@@ -130,6 +130,15 @@ namespace Garvelix.Tests
 				Assert.Equal("9", video.Category);
 				Assert.Equal(File.ReadAllBytes(m_Video), File.ReadAllBytes(video.FileName));
 			});
+
+			// Another upload while one is under way is refused; the one under way goes on to the end.
+			File.WriteAllBytes(m_Video, new byte[64 << 20]);
+			Assert.True(service.UploadVideo(service.GetCategory(3), "Long cartoon", "", "", m_Video, false));
+			WebClient client = (WebClient)typeof(TudouService).GetField("m_WebClient", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(service);
+			Assert.True(SpinWait.SpinUntil(() => client.IsBusy, 10000));
+			Assert.False(service.UploadVideo(service.GetCategory(3), "Cartoon again", "", "", m_Video, false));
+			Assert.True(SpinWait.SpinUntil(() => m_Site.Videos.Count(v => v.Registered) == 4, 30000));
+			Assert.Equal(4, m_Site.Videos.Length);
 		}
 
 		[Fact]

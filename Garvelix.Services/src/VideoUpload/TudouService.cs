@@ -80,7 +80,9 @@ namespace Garvelix.Services.VideoUpload
 
         public bool UploadVideo(string category, string title, string description, string keywords, string filename, bool isPrivate)
         {
-            if (!String.IsNullOrWhiteSpace(m_AccessToken) && m_AccessTokenExpires > DateTime.Now)
+            // The one WebClient takes one upload at a time, so a second while one is under way is
+            // refused before the first's status and item are touched.
+            if (!m_WebClient.IsBusy && !String.IsNullOrWhiteSpace(m_AccessToken) && m_AccessTokenExpires > DateTime.Now)
             {
                 m_PercentageUploaded = 0;
                 m_UploadSuccess = true;
@@ -190,7 +192,11 @@ namespace Garvelix.Services.VideoUpload
             {
                 m_UploadSuccess = true;
                 m_ErrorType = UploadErrorType.NoError;
-                SendUploadComplete(m_ItemID);
+                // Only an upload that arrived is registered; a failed one is reported below.
+                if (e.Error == null)
+                {
+                    SendUploadComplete(m_ItemID);
+                }
             }
 
             if (e.Error != null)
