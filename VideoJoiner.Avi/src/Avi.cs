@@ -448,7 +448,8 @@ namespace VideoJoiner
             }
             catch (Exception)
             {
-                // Write errors are ignored.
+                // Write errors reach the caller, after the finally block below.
+                throw;
             }
             finally
             {
