@@ -85,7 +85,7 @@ namespace VideoJoiner
         /// </summary>
         public bool HasVideo
         {
-            get { return 0 != m_pVideoStream; }
+            get { return IntPtr.Zero != m_pVideoStream; }
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace VideoJoiner
         /// </summary>
         public bool HasAudio
         {
-            get { return 0 != m_pAudioStream; }
+            get { return IntPtr.Zero != m_pAudioStream; }
         }
 
         /// <summary>
@@ -338,7 +338,7 @@ namespace VideoJoiner
         {
             // A zero file handle means the object is already closed, so a second Close does
             // nothing.
-            if (m_pFile == 0)
+            if (m_pFile == IntPtr.Zero)
                 return;
 
             if (null != m_FrameBitmap)
@@ -347,27 +347,27 @@ namespace VideoJoiner
                 m_FrameBitmap = null;
             }
             // The frame decoder is closed before the compressed stream it reads from is released.
-            if (m_pUncompressedVideoStream != 0)
+            if (m_pUncompressedVideoStream != IntPtr.Zero)
             {
                 ReleaseUncompressedVideoStream();
-                m_pUncompressedVideoStream = 0;
+                m_pUncompressedVideoStream = IntPtr.Zero;
             }
-            if (m_pCompressedVideoStream != 0)
+            if (m_pCompressedVideoStream != IntPtr.Zero)
             {
                 avifil32.AVIStreamRelease(m_pCompressedVideoStream);
-                m_pCompressedVideoStream = 0;
+                m_pCompressedVideoStream = IntPtr.Zero;
             }
             // m_pVideoStream only aliases one of the two handles released above, so it is cleared
             // without its own release.
-            m_pVideoStream = 0;
-            if (m_pAudioStream != 0)
+            m_pVideoStream = IntPtr.Zero;
+            if (m_pAudioStream != IntPtr.Zero)
             {
                 avifil32.AVIStreamRelease(m_pAudioStream);
-                m_pAudioStream = 0;
+                m_pAudioStream = IntPtr.Zero;
             }
 
             avifil32.AVIFileRelease(m_pFile);
-            m_pFile = 0;
+            m_pFile = IntPtr.Zero;
 
             // Pairs with the AVIFileInit call made when the file was opened or created.
             avifil32.AVIFileExit();
@@ -599,7 +599,7 @@ namespace VideoJoiner
         #region Private Members
 
         string m_Filename;
-        UInt32 m_pFile;
+        IntPtr m_pFile;
         avifil32.AVIFILEINFOW m_FileInfo;
         /// <summary>
         /// Indicates whether the create methods are to be called.
@@ -612,17 +612,17 @@ namespace VideoJoiner
         /// Handle to the stream manipulated by AVIStreamSetFormat, AVIStreamRead,
         /// and AVIStreamWrite.
         /// </summary>
-        UInt32 m_pVideoStream;
+        IntPtr m_pVideoStream;
 
         /// <summary>
         /// Do not use this to transfer pixels. Use the manipulatable stream instead.
         /// </summary>
-        UInt32 m_pCompressedVideoStream;
+        IntPtr m_pCompressedVideoStream;
 
         /// <summary>
         /// Use this stream to transfer pixels.
         /// </summary>
-        UInt32 m_pUncompressedVideoStream;
+        IntPtr m_pUncompressedVideoStream;
 
         avifil32.AVISTREAMINFOW m_VideoInfo;
         avifil32.BITMAPINFOHEADER m_VideoFormat;
@@ -643,7 +643,7 @@ namespace VideoJoiner
         /// Handle to the stream manipulated by AVIStreamSetFormat,
         /// AVIStreamRead, and AVIStreamWrite.
         /// </summary>
-        UInt32 m_pAudioStream;
+        IntPtr m_pAudioStream;
         avifil32.AVISTREAMINFOW m_AudioInfo;
         avifil32.PCMWAVEFORMAT m_AudioFormat;
 
@@ -736,7 +736,7 @@ namespace VideoJoiner
             m_VideoFormat.biSizeImage = (uint)(m_VideoFormat.biWidth * m_VideoFormat.biBitCount / 8 * m_VideoFormat.biHeight);
             m_pUncompressedVideoStream = avifil32.AVIStreamGetFrameOpen(m_pCompressedVideoStream,
                 ref m_VideoFormat);
-            if (0 == m_pUncompressedVideoStream)
+            if (IntPtr.Zero == m_pUncompressedVideoStream)
                 throw new Exception(string.Format("Error reading compression from video stream in AVI file '{0}'", Filename));
 
             // Get frame indices.  Indices for the first and next are not the same always!
@@ -1114,25 +1114,25 @@ namespace VideoJoiner
             // object is touched.
             if (!m_Disposed)
             {
-                if (0 != m_pAudioStream)
+                if (IntPtr.Zero != m_pAudioStream)
                     avifil32.AVIStreamRelease(m_pAudioStream);
                 // Closes the frame decoder when reading, or releases the created stream when
                 // writing, then releases the compressed stream.
-                if (0 != m_pUncompressedVideoStream)
+                if (IntPtr.Zero != m_pUncompressedVideoStream)
                     ReleaseUncompressedVideoStream();
-                if (0 != m_pCompressedVideoStream)
+                if (IntPtr.Zero != m_pCompressedVideoStream)
                     avifil32.AVIStreamRelease(m_pCompressedVideoStream);
-                if (0 != m_pFile)
+                if (IntPtr.Zero != m_pFile)
                 {
                     avifil32.AVIFileRelease(m_pFile);
                     // Pairs with the AVIFileInit made when the file was opened or created.
                     avifil32.AVIFileExit();
                 }
-                m_pAudioStream = 0;
-                m_pUncompressedVideoStream = 0;
-                m_pCompressedVideoStream = 0;
-                m_pVideoStream = 0;
-                m_pFile = 0;
+                m_pAudioStream = IntPtr.Zero;
+                m_pUncompressedVideoStream = IntPtr.Zero;
+                m_pCompressedVideoStream = IntPtr.Zero;
+                m_pVideoStream = IntPtr.Zero;
+                m_pFile = IntPtr.Zero;
             }
             m_Disposed = true;
         }

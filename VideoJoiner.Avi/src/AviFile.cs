@@ -354,24 +354,24 @@ namespace VideoJoiner {
 		/// nonzero handle must later go to ICClose, or the driver instance stays loaded.
 		/// </summary>
 		[DllImport("msvfw32.dll",CharSet=CharSet.Ansi)]
-		public static extern UInt32 ICOpen(FOURCC fccType,FOURCC fccHandler,UInt32 wMode);
+		public static extern IntPtr ICOpen(FOURCC fccType,FOURCC fccHandler,UInt32 wMode);
 		/// <summary>
 		/// cb is the number of bytes the codec may write into lpicinfo, normally 568. A larger
 		/// value lets the codec write past the struct.
 		/// </summary>
 		[DllImport("msvfw32.dll",CharSet=CharSet.Ansi)]
-		public static extern UInt32 ICGetInfo(UInt32 hic,out ICINFO lpicinfo,int cb);
+		public static extern UInt32 ICGetInfo(IntPtr hic,out ICINFO lpicinfo,int cb);
 		[DllImport("msvfw32.dll",CharSet=CharSet.Ansi)]
-		public static extern UInt32 ICSendMessage(UInt32 hic,UInt32 wMsg,IntPtr dw1,IntPtr dw2);
+		public static extern UInt32 ICSendMessage(IntPtr hic,UInt32 wMsg,IntPtr dw1,IntPtr dw2);
 		/// <summary>
 		/// Call once per handle returned by ICOpen. The handle must not be used afterwards.
 		/// </summary>
 		[DllImport("msvfw32.dll",CharSet=CharSet.Ansi)]
-		public static extern UInt32 ICClose(UInt32 hic);
+		public static extern UInt32 ICClose(IntPtr hic);
 	}
 	/// <summary>
 	/// The AVIFile functions of avifil32.dll that Avi and Pcm use, with their records. Handles are
-	/// UInt32, as in msvfw32 above.
+	/// pointer-sized (IntPtr), as in msvfw32 above.
 	/// </summary>
 	public class avifil32 {
 		[StructLayout(LayoutKind.Sequential,Pack=1)] public struct BITMAPINFOHEADER {
@@ -563,60 +563,60 @@ namespace VideoJoiner {
 		/// uMode 32 (OF_SHARE_DENY_WRITE) reads the file; 4097 (OF_CREATE | OF_WRITE) makes it anew.
 		/// </summary>
 		[DllImport("avifil32.dll",CharSet=CharSet.Unicode)]
-		public static extern UInt32 AVIFileOpenW(out UInt32 ppfile,string szFile,int uMode,IntPtr lpHandler);
+		public static extern UInt32 AVIFileOpenW(out IntPtr ppfile,string szFile,int uMode,IntPtr lpHandler);
 		[DllImport("avifil32.dll",EntryPoint="AVIFileInfoW")]
-		public static extern UInt32 AVIFileInfo(UInt32 pfile,out AVIFILEINFOW pfi,int lSize);
+		public static extern UInt32 AVIFileInfo(IntPtr pfile,out AVIFILEINFOW pfi,int lSize);
 		/// <summary>
 		/// Returns AVIERR_NODATA when the file has no lParam-th stream of fccType.
 		/// </summary>
 		[DllImport("avifil32.dll")]
-		public static extern UInt32 AVIFileGetStream(UInt32 pfile,out UInt32 ppavi,FOURCC fccType,int lParam);
+		public static extern UInt32 AVIFileGetStream(IntPtr pfile,out IntPtr ppavi,FOURCC fccType,int lParam);
 		[DllImport("avifil32.dll",EntryPoint="AVIFileCreateStreamW")]
-		public static extern UInt32 AVIFileCreateStream(UInt32 pfile,ref UInt32 ppavi,ref AVISTREAMINFOW psi);
+		public static extern UInt32 AVIFileCreateStream(IntPtr pfile,ref IntPtr ppavi,ref AVISTREAMINFOW psi);
 		/// <summary>
 		/// A file made for writing is finished (headers and index) when its last reference goes.
 		/// </summary>
 		[DllImport("avifil32.dll")]
-		public static extern UInt32 AVIFileRelease(UInt32 pfile);
+		public static extern UInt32 AVIFileRelease(IntPtr pfile);
 		[DllImport("avifil32.dll",EntryPoint="AVIStreamInfoW")]
-		public static extern UInt32 AVIStreamInfo(UInt32 pavi,out AVISTREAMINFOW psi,int lSize);
+		public static extern UInt32 AVIStreamInfo(IntPtr pavi,out AVISTREAMINFOW psi,int lSize);
 		/// <summary>
 		/// With lpFormat zero only the size is returned in lpcbFormat; otherwise lpcbFormat holds
 		/// the buffer size on entry.
 		/// </summary>
 		[DllImport("avifil32.dll")]
-		public static extern UInt32 AVIStreamReadFormat(UInt32 pavi,int lPos,IntPtr lpFormat,out int lpcbFormat);
+		public static extern UInt32 AVIStreamReadFormat(IntPtr pavi,int lPos,IntPtr lpFormat,out int lpcbFormat);
 		[DllImport("avifil32.dll")]
-		public static extern UInt32 AVIStreamSetFormat(UInt32 pavi,int lPos,ref BITMAPINFOHEADER lpFormat,int cbFormat);
+		public static extern UInt32 AVIStreamSetFormat(IntPtr pavi,int lPos,ref BITMAPINFOHEADER lpFormat,int cbFormat);
 		[DllImport("avifil32.dll")]
-		public static extern UInt32 AVIStreamSetFormat(UInt32 pavi,int lPos,ref PCMWAVEFORMAT lpFormat,int cbFormat);
+		public static extern UInt32 AVIStreamSetFormat(IntPtr pavi,int lPos,ref PCMWAVEFORMAT lpFormat,int cbFormat);
 		/// <summary>
 		/// Start and length are in samples (frames for video); -1 on error.
 		/// </summary>
 		[DllImport("avifil32.dll")]
-		public static extern int AVIStreamStart(UInt32 pavi);
+		public static extern int AVIStreamStart(IntPtr pavi);
 		[DllImport("avifil32.dll")]
-		public static extern int AVIStreamLength(UInt32 pavi);
+		public static extern int AVIStreamLength(IntPtr pavi);
 		[DllImport("avifil32.dll")]
-		public static extern UInt32 AVIStreamRead(UInt32 pavi,int lStart,int lSamples,IntPtr lpBuffer,int cbBuffer,out int plBytes,out int plSamples);
+		public static extern UInt32 AVIStreamRead(IntPtr pavi,int lStart,int lSamples,IntPtr lpBuffer,int cbBuffer,out int plBytes,out int plSamples);
 		[DllImport("avifil32.dll")]
-		public static extern UInt32 AVIStreamWrite(UInt32 pavi,int lStart,int lSamples,IntPtr lpBuffer,int cbBuffer,int dwFlags,out int plSampWritten,out int plBytesWritten);
+		public static extern UInt32 AVIStreamWrite(IntPtr pavi,int lStart,int lSamples,IntPtr lpBuffer,int cbBuffer,int dwFlags,out int plSampWritten,out int plBytesWritten);
 		/// <summary>
 		/// Returns zero when no decompressor gives lpbiWanted from the stream's format.
 		/// </summary>
 		[DllImport("avifil32.dll")]
-		public static extern UInt32 AVIStreamGetFrameOpen(UInt32 pavi,ref BITMAPINFOHEADER lpbiWanted);
+		public static extern IntPtr AVIStreamGetFrameOpen(IntPtr pavi,ref BITMAPINFOHEADER lpbiWanted);
 		/// <summary>
 		/// A packed DIB (header, then bottom-up rows), owned by the decoder and valid until its
 		/// next call.
 		/// </summary>
 		[DllImport("avifil32.dll")]
-		public static extern IntPtr AVIStreamGetFrame(UInt32 pgf,int lPos);
+		public static extern IntPtr AVIStreamGetFrame(IntPtr pgf,int lPos);
 		[DllImport("avifil32.dll")]
-		public static extern UInt32 AVIStreamGetFrameClose(UInt32 pgf);
+		public static extern UInt32 AVIStreamGetFrameClose(IntPtr pgf);
 		[DllImport("avifil32.dll")]
-		public static extern UInt32 AVIStreamRelease(UInt32 pavi);
+		public static extern UInt32 AVIStreamRelease(IntPtr pavi);
 		[DllImport("avifil32.dll")]
-		public static extern UInt32 AVIMakeCompressedStream(ref UInt32 ppsCompressed,UInt32 ppsSource,ref AVICOMPRESSOPTIONS lpOptions,IntPtr pclsidHandler);
+		public static extern UInt32 AVIMakeCompressedStream(ref IntPtr ppsCompressed,IntPtr ppsSource,ref AVICOMPRESSOPTIONS lpOptions,IntPtr pclsidHandler);
 	}
 }

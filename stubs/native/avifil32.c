@@ -10,8 +10,9 @@
  * streams and lays out the headers and idx1 when the file is released; AVIMakeCompressedStream
  * has no compressors to offer.
  *
- * Handles are small integers (the managed side holds them in 32 bits), file names arrive as
- * UTF-16, and one lock serialises the calls (Avi's finalizer releases from another thread).
+ * Handles are small integers, passed pointer-sized as the managed side holds them (IntPtr), file
+ * names arrive as UTF-16, and one lock serialises the calls (Avi's finalizer releases from another
+ * thread).
  */
 #include <pthread.h>
 #include <stdint.h>
@@ -119,7 +120,7 @@ static int new_handle(void *object)
 	return 0;
 }
 
-static void *get(uint32_t handle, int type)
+static void *get(uintptr_t handle, int type)
 {
 	void *object = handle < 4096 ? handles[handle] : NULL;
 	return object && (!type || *(int *)object == type) ? object : NULL;
@@ -427,7 +428,7 @@ static uint32_t add_ref(STREAM *s)
 void AVIFileInit(void) {}
 void AVIFileExit(void) {}
 
-uint32_t AVIFileOpenW(uint32_t *ppfile, const uint16_t *szFile, int uMode, void *lpHandler)
+uint32_t AVIFileOpenW(uintptr_t *ppfile, const uint16_t *szFile, int uMode, void *lpHandler)
 {
 	char *name = utf8(szFile);
 	AVIFILE *f = calloc(1, sizeof(AVIFILE));
@@ -453,7 +454,7 @@ uint32_t AVIFileOpenW(uint32_t *ppfile, const uint16_t *szFile, int uMode, void 
 	return result;
 }
 
-uint32_t AVIFileRelease(uint32_t pfile)
+uint32_t AVIFileRelease(uintptr_t pfile)
 {
 	pthread_mutex_lock(&lock);
 	uint32_t refs = release(get(pfile, T_FILE));
@@ -461,7 +462,7 @@ uint32_t AVIFileRelease(uint32_t pfile)
 	return refs;
 }
 
-uint32_t AVIFileInfoW(uint32_t pfile, AVIFILEINFOW *pfi, int lSize)
+uint32_t AVIFileInfoW(uintptr_t pfile, AVIFILEINFOW *pfi, int lSize)
 {
 	AVIFILEINFOW fi = { 0 };
 	pthread_mutex_lock(&lock);
@@ -492,7 +493,7 @@ uint32_t AVIFileInfoW(uint32_t pfile, AVIFILEINFOW *pfi, int lSize)
 	return f ? AVIERR_OK : AVIERR_BADHANDLE;
 }
 
-uint32_t AVIFileGetStream(uint32_t pfile, uint32_t *ppavi, uint32_t fccType, int lParam)
+uint32_t AVIFileGetStream(uintptr_t pfile, uintptr_t *ppavi, uint32_t fccType, int lParam)
 {
 	uint32_t result = AVIERR_NODATA;
 	*ppavi = 0;
@@ -508,7 +509,7 @@ uint32_t AVIFileGetStream(uint32_t pfile, uint32_t *ppavi, uint32_t fccType, int
 	return f ? result : AVIERR_BADHANDLE;
 }
 
-uint32_t AVIFileCreateStreamW(uint32_t pfile, uint32_t *ppavi, const AVISTREAMINFOW *psi)
+uint32_t AVIFileCreateStreamW(uintptr_t pfile, uintptr_t *ppavi, const AVISTREAMINFOW *psi)
 {
 	uint32_t result = AVIERR_OK;
 	pthread_mutex_lock(&lock);
@@ -534,7 +535,7 @@ uint32_t AVIFileCreateStreamW(uint32_t pfile, uint32_t *ppavi, const AVISTREAMIN
 	return result;
 }
 
-uint32_t AVIStreamInfoW(uint32_t pavi, AVISTREAMINFOW *psi, int lSize)
+uint32_t AVIStreamInfoW(uintptr_t pavi, AVISTREAMINFOW *psi, int lSize)
 {
 	pthread_mutex_lock(&lock);
 	STREAM *s = get(pavi, T_STREAM);
@@ -546,7 +547,7 @@ uint32_t AVIStreamInfoW(uint32_t pavi, AVISTREAMINFOW *psi, int lSize)
 	return s ? AVIERR_OK : AVIERR_BADHANDLE;
 }
 
-uint32_t AVIStreamReadFormat(uint32_t pavi, int lPos, void *lpFormat, int *lpcbFormat)
+uint32_t AVIStreamReadFormat(uintptr_t pavi, int lPos, void *lpFormat, int *lpcbFormat)
 {
 	pthread_mutex_lock(&lock);
 	STREAM *s = get(pavi, T_STREAM);
@@ -559,7 +560,7 @@ uint32_t AVIStreamReadFormat(uint32_t pavi, int lPos, void *lpFormat, int *lpcbF
 	return s ? AVIERR_OK : AVIERR_BADHANDLE;
 }
 
-uint32_t AVIStreamSetFormat(uint32_t pavi, int lPos, const void *lpFormat, int cbFormat)
+uint32_t AVIStreamSetFormat(uintptr_t pavi, int lPos, const void *lpFormat, int cbFormat)
 {
 	uint32_t result = AVIERR_OK;
 	pthread_mutex_lock(&lock);
@@ -581,7 +582,7 @@ uint32_t AVIStreamSetFormat(uint32_t pavi, int lPos, const void *lpFormat, int c
 	return result;
 }
 
-int AVIStreamStart(uint32_t pavi)
+int AVIStreamStart(uintptr_t pavi)
 {
 	pthread_mutex_lock(&lock);
 	STREAM *s = get(pavi, T_STREAM);
@@ -590,7 +591,7 @@ int AVIStreamStart(uint32_t pavi)
 	return start;
 }
 
-int AVIStreamLength(uint32_t pavi)
+int AVIStreamLength(uintptr_t pavi)
 {
 	pthread_mutex_lock(&lock);
 	STREAM *s = get(pavi, T_STREAM);
@@ -601,7 +602,7 @@ int AVIStreamLength(uint32_t pavi)
 
 /* Reads whole audio samples (blocks of all channels) from lStart, across chunks; video is read through
  * AVIStreamGetFrame. */
-uint32_t AVIStreamRead(uint32_t pavi, int lStart, int lSamples, void *lpBuffer, int cbBuffer, int *plBytes, int *plSamples)
+uint32_t AVIStreamRead(uintptr_t pavi, int lStart, int lSamples, void *lpBuffer, int cbBuffer, int *plBytes, int *plSamples)
 {
 	uint32_t result = AVIERR_OK;
 	int bytes = 0, samples = 0;
@@ -637,7 +638,7 @@ uint32_t AVIStreamRead(uint32_t pavi, int lStart, int lSamples, void *lpBuffer, 
 }
 
 /* Appends one chunk at the end of movi; lStart is taken to be the stream's end. */
-uint32_t AVIStreamWrite(uint32_t pavi, int lStart, int lSamples, const void *lpBuffer, int cbBuffer, int dwFlags,
+uint32_t AVIStreamWrite(uintptr_t pavi, int lStart, int lSamples, const void *lpBuffer, int cbBuffer, int dwFlags,
 	int *plSampWritten, int *plBytesWritten)
 {
 	uint32_t result = AVIERR_OK;
@@ -673,7 +674,7 @@ uint32_t AVIStreamWrite(uint32_t pavi, int lStart, int lSamples, const void *lpB
 }
 
 /* Only uncompressed frames at the stream's own depth can be given. */
-uint32_t AVIStreamGetFrameOpen(uint32_t pavi, const BITMAPINFOHEADER *lpbiWanted)
+uintptr_t AVIStreamGetFrameOpen(uintptr_t pavi, const BITMAPINFOHEADER *lpbiWanted)
 {
 	uint32_t handle = 0;
 	pthread_mutex_lock(&lock);
@@ -701,7 +702,7 @@ uint32_t AVIStreamGetFrameOpen(uint32_t pavi, const BITMAPINFOHEADER *lpbiWanted
 }
 
 /* Reads frame lPos anew on every call; an empty chunk repeats the frame before it. */
-void *AVIStreamGetFrame(uint32_t pgf, int lPos)
+void *AVIStreamGetFrame(uintptr_t pgf, int lPos)
 {
 	void *dib = NULL;
 	pthread_mutex_lock(&lock);
@@ -722,7 +723,7 @@ void *AVIStreamGetFrame(uint32_t pgf, int lPos)
 }
 
 /* Every kind of handle comes apart the same way, so these two release whatever they are given. */
-uint32_t AVIStreamGetFrameClose(uint32_t pgf)
+uint32_t AVIStreamGetFrameClose(uintptr_t pgf)
 {
 	pthread_mutex_lock(&lock);
 	uint32_t refs = release(get(pgf, 0));
@@ -730,7 +731,7 @@ uint32_t AVIStreamGetFrameClose(uint32_t pgf)
 	return refs;
 }
 
-uint32_t AVIStreamRelease(uint32_t pavi)
+uint32_t AVIStreamRelease(uintptr_t pavi)
 {
 	pthread_mutex_lock(&lock);
 	uint32_t refs = release(get(pavi, 0));
@@ -738,7 +739,7 @@ uint32_t AVIStreamRelease(uint32_t pavi)
 	return refs;
 }
 
-uint32_t AVIMakeCompressedStream(uint32_t *ppsCompressed, uint32_t psSource, const void *lpOptions, const void *pclsidHandler)
+uint32_t AVIMakeCompressedStream(uintptr_t *ppsCompressed, uintptr_t psSource, const void *lpOptions, const void *pclsidHandler)
 {
 	*ppsCompressed = 0;
 	return AVIERR_NOCOMPRESSOR;
